@@ -1,0 +1,126 @@
+using System;
+using System.Runtime.CompilerServices;
+
+namespace AutoUpdater.Base
+{
+    /// <summary>
+    /// Each setter stores its value with no checks, except Desc.
+    /// </summary>
+    public class UpdateInfo
+    {
+        private string description;
+        private string appName;
+        private Version appVersion;
+        private Version fanVersion;
+        private Version otaVersion;
+        private Version requiredMinVersion;
+        /// <summary>
+        /// A Guid is 16 bytes, the same size as an MD5 digest.
+        /// </summary>
+        private Guid md5;
+
+        public string AppName
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return appName;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                appName = value;
+            }
+        }
+
+        public Version AppVersion
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return appVersion;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                appVersion = value;
+            }
+        }
+
+        public Version FanVersion
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return fanVersion;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                fanVersion = value;
+            }
+        }
+
+        public Version OtaVersion
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return otaVersion;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                otaVersion = value;
+            }
+        }
+
+        public Version RequiredMinVersion
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return requiredMinVersion;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                requiredMinVersion = value;
+            }
+        }
+
+        public Guid MD5
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return md5;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                md5 = value;
+            }
+        }
+
+        public String Desc
+        {
+            // Returns null until Desc has been set.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return description;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                // Splitting on '\r' and '\n' separately, with empty entries removed, turns any
+                // line-break style into Environment.NewLine and drops blank lines. For example,
+                // "a\r\n\r\nb" becomes "a", a newline, then "b". Lines holding only spaces are
+                // kept. A null value throws before anything is stored.
+                description = string.Join(Environment.NewLine,
+                    value.Split(new[] {'\r', '\n'}, StringSplitOptions.RemoveEmptyEntries));
+            }
+        }
+    }
+}

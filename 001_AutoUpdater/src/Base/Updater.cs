@@ -1,0 +1,607 @@
+using COSXML;
+using COSXML.Auth;
+using COSXML.Common;
+using COSXML.CosException;
+using COSXML.Model.Object;
+using COSXML.Model.Tag;
+using COSXML.Transfer;
+using COSXML.Utils;
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Xml.Linq;
+
+namespace AutoUpdater.Base
+{
+    public class Updater
+    {
+        public static LanguageType CurLanguage;
+        public static StorageHelper Storage = new StorageHelper();
+        public static CosXml cosXml;
+
+        public string CallExeName { get { if (string.IsNullOrEmpty(_CallExeName)) _CallExeName = System.Reflection.Assembly.GetEntryAssembly().Location.Substring(System.Reflection.Assembly.GetEntryAssembly().Location.LastIndexOf(Path.DirectorySeparatorChar) + 1).Replace(".exe", ""); return _CallExeName; } }
+
+        #region 发现新更新档
+        /// <summary>
+        /// 发现新更新档
+        /// </summary>
+        public static bool ApkHasNewVersion = false;
+        // 发现新更新档
+        public static bool OtaHasNewVersion = false;
+        #endregion
+        /// <summary>
+        /// 启动升级之前，回写PC端数据
+        /// </summary>
+        public static System.Action BackPCData = null;
+
+        /// <summary>
+        /// 当前版本
+        /// </summary>
+        public virtual Version CurrentVersion { get { return new Version(FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetEntryAssembly().Location).ProductVersion); } }
+
+        /// <summary>
+        /// 当前应用程序路径
+        /// </summary>
+        public virtual string CurrentApplicationDirectory { get { return Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location); } }
+
+        /// <summary>
+        /// APP所在文件夹路径
+        /// </summary>
+        public static string APP_Path = System.Windows.Forms.Application.StartupPath;
+
+        System.Timers.Timer downloadStateTime;
+        private int cmax;
+        public bool UpdateFinished = false;
+        #region 单例
+        private static Updater instance;
+        // 单例
+        public static Updater Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    instance = new Updater();
+                }
+                return instance;
+            }
+        }
+        public Updater()
+        {
+            cosXml = Storage.InitStorge();
+            downloadStateTime = new System.Timers.Timer();
+            this.cmax = 6 * 60;
+            BackPCData = new System.Action(BackPCDataFun);
+        }
+        #endregion
+        private string _CallExeName;
+        /// <summary>
+        /// 升级状态
+        /// </summary>
+        /// <param name="Language">当前语言</param>
+        public static void CheckUpdateStatus(string Language)
+        {
+            try
+            {
+                if (Language == "zh-cn")
+                {
+                    CurLanguage = LanguageType.简体中文;
+                }
+                else
+                {
+                    CurLanguage = LanguageType.英文;
+                }
+                string updateFileDir = System.Windows.Forms.Application.StartupPath + "\\update\\";
+                string apkFilePath = null;
+                if (cosXml == null)
+                    cosXml = Storage.InitStorge();
+                COSXML.Model.Tag.ListBucket result = Storage.SearchFileList(cosXml);
+                if (result != null)
+                {
+                    foreach (var item in result.contentsList)
+                    {
+                        #region 版本文件
+                        if (item.key == "20210621")
+                        {
+                            apkFilePath = GetMD5HashFromFile(updateFileDir + "Version.xml");
+                            if (apkFilePath == null || !item.eTag.Contains(apkFilePath))
+                            {
+                                Storage.DownloadResult = "";
+                                Storage.DownLoadFile(cosXml, "20210621", updateFileDir, "Version.xml");
+                                WaitDownloadResult();
+                                Storage.DownloadResult = "";
+                            }
+                        }
+                        #endregion
+                        #region apk版本
+                        if (item.key == "20210621/update/Fan.apk" && ApkHasNewVersion)
+                        {
+                            apkFilePath = GetMD5HashFromFile(updateFileDir + "Fan.apk");
+                            if (apkFilePath == null || !item.eTag.Contains(apkFilePath))
+                            {
+                                DeleteFile(updateFileDir + "Fan.apk");
+                                Storage.DownloadResult = "";
+                                Storage.DownLoadFile(cosXml, "20210621/update/Fan.apk", updateFileDir, "Fan.apk");
+                                WaitDownloadResult();
+                                Storage.DownloadResult = "";
+                            }
+                        }
+                        #endregion
+                        #region ota版本
+                        if (item.key == "20210617/update/OtaVersion.xml" && OtaHasNewVersion)
+                        {
+                            apkFilePath = GetMD5HashFromFile(updateFileDir + "OtaVersion.xml");
+                            if (apkFilePath == null || !item.eTag.Contains(apkFilePath))
+                            {
+                                DeleteFile(updateFileDir + "OtaVersion.xml");
+                                Storage.DownloadResult = "";
+                                Storage.DownLoadFile(cosXml, "20210617/update/OtaVersion.xml", updateFileDir, "OtaVersion.xml");
+                                WaitDownloadResult();
+                                Storage.DownloadResult = "";
+                            }
+                        }
+                        #endregion
+                    }
+                }
+                string tempPath;
+                try
+                {
+                    tempPath = System.Windows.Forms.Application.StartupPath + "\\update\\Version.xml";
+
+                    if (File.Exists(tempPath))
+                    {
+                        UpdateInfo updateInfo = new UpdateInfo();
+                        XElement xnode = XDocument.Load(tempPath).Element("package");
+                        updateInfo.AppName = xnode.Element("name").Value;
+
+                        updateInfo.AppVersion = xnode.Element("versionName") == null || string.IsNullOrEmpty(xnode.Element("versionName").Value) == true ?
+                                            null : new Version(xnode.Element("versionName").Value);
+
+
+                        updateInfo.RequiredMinVersion = xnode.Element("RequiredMinVersion") == null || string.IsNullOrEmpty(xnode.Element("RequiredMinVersion").Value) == true ?
+                                            null : new Version(xnode.Element("RequiredMinVersion").Value);
+
+                        updateInfo.Desc = xnode.Element("desc").Value;
+                        updateInfo.MD5 = System.Guid.NewGuid();
+                        Instance.StartUpdate(updateInfo);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    System.Windows.MessageBox.Show(ex.Message);
+                }
+            }
+            catch (Exception ex) { MessageBox.Show(ex.StackTrace); }
+        }
+
+        /// <summary>
+        /// 检查软件升级
+        /// </summary>
+        /// <param name="fanVersion">设备当前版本</param>
+        /// <param name="otaVersion">OTA当前版本</param>
+        /// <returns>有新版本时返回版本信息，否则返回空字符串</returns>
+        public static string CheckUpdate(string fanVersion, string otaVersion)
+        {
+            if (string.IsNullOrWhiteSpace(fanVersion))
+            {
+                fanVersion = "99.0.0.0";
+            }
+            if (!fanVersion.Contains("."))
+            {
+                fanVersion = fanVersion + "";
+            }
+            if (string.IsNullOrWhiteSpace(otaVersion))
+            {
+                otaVersion = "99.0.0.0";
+            }
+            if (!otaVersion.Contains("."))
+            {
+                otaVersion = otaVersion + "";
+            }
+            string newVersionInfo = "";
+            string updateFileDir = System.Windows.Forms.Application.StartupPath + "\\update\\";
+            if (cosXml == null)
+                cosXml = Storage.InitStorge();
+            COSXML.Model.Tag.ListBucket result = Storage.SearchFileList(cosXml);
+            if (result == null)
+            {
+                return newVersionInfo;
+            }
+            string tempPath = System.Windows.Forms.Application.StartupPath + "\\update\\Version.xml";
+            DeleteFile(tempPath);
+            foreach (var item in result.contentsList)
+            {
+                #region 版本文件
+                if (item.key != "20210621")
+                {
+                    continue;
+                }
+                Storage.DownloadResult = "";
+                Storage.DownLoadFile(cosXml, "20210621", updateFileDir, "Version.xml");
+                int retry = 0;
+                while (retry < 300)
+                {
+                    if (Storage.DownloadResult == "")
+                    {
+                        Thread.Sleep(100);
+                        retry++;
+                        continue;
+                    }
+                    Storage.DownloadResult = "";
+                    if (!File.Exists(tempPath))
+                    {
+                        retry++;
+                        continue;
+                    }
+
+                    XElement xnode = XDocument.Load(tempPath).Element("package");
+                    UpdateInfo updateInfo = new UpdateInfo();
+                    updateInfo.AppVersion = xnode.Element("versionName") == null || string.IsNullOrEmpty(xnode.Element("versionName").Value) == true ?
+                                        null : new Version(xnode.Element("versionName").Value);
+                    string appVersion = Instance.CurrentVersion < updateInfo.AppVersion ? updateInfo.AppVersion.ToString() : "";
+
+                    string fanValue = xnode.Element("fanVersion") == null || string.IsNullOrEmpty(xnode.Element("fanVersion").Value) == true ?
+                                        "0.0.0.0" : xnode.Element("fanVersion").Value;
+                    if (!fanValue.Contains("."))
+                    {
+                        fanValue = fanValue + "";
+                    }
+                    updateInfo.FanVersion = new Version(fanValue);
+                    string newVersion = new Version(fanVersion) >= updateInfo.FanVersion ? "" : updateInfo.FanVersion.ToString();
+                    if (newVersion != "")
+                    {
+                        ApkHasNewVersion = true;
+                        if (appVersion == "")
+                        {
+                            appVersion = "Fan:" + newVersion;
+                        }
+                    }
+
+                    string otaValue = xnode.Element("otaVersion") == null || string.IsNullOrEmpty(xnode.Element("otaVersion").Value) == true ?
+                                        "0.0.0.0" : xnode.Element("otaVersion").Value;
+                    if (!otaValue.Contains("."))
+                    {
+                        otaValue = otaValue + "";
+                    }
+                    updateInfo.OtaVersion = new Version(otaValue);
+                    newVersion = new Version(otaVersion) >= updateInfo.OtaVersion ? "" : updateInfo.OtaVersion.ToString();
+                    if (newVersion != "")
+                    {
+                        OtaHasNewVersion = true;
+                        if (appVersion == "")
+                        {
+                            appVersion = "Ota:" + newVersion;
+                        }
+                    }
+                    newVersionInfo = appVersion;
+                    break;
+                }
+                #endregion
+            }
+            return newVersionInfo;
+        }
+
+        /// <summary>
+        /// 检查下载状态
+        /// </summary>
+        /// <returns>下载完成，返回True</returns>
+        public static bool CheckDownLoad()
+        {
+            #region 安装包
+            try
+            {
+                string updateFileDir = System.Windows.Forms.Application.StartupPath + "\\update\\";
+                string apkFilePath = null;
+                if (cosXml == null)
+                    cosXml = Storage.InitStorge();
+                foreach (var item in Storage.SearchFileList(cosXml).contentsList)
+                {
+                    if (item.key != "20910506")
+                    {
+                        continue;
+                    }
+                    apkFilePath = GetMD5HashFromFile(updateFileDir + "Sylara Install.exe");
+                    if (apkFilePath != null && item.eTag.Contains(apkFilePath))
+                    {
+                        return true;
+                    }
+                    Storage.DownloadXiaWeiJiResult = "";
+                    Storage.DownLoadFileXiaWeiJi(cosXml, "20910506", updateFileDir, "Sylara Install.exe");
+                    return true;
+                }
+                CheckDownLoadStatus();
+                return true;
+            }
+            catch (Exception ex) { MessageBox.Show(ex.StackTrace); return false; }
+            #endregion
+        }
+        public static void CheckDownLoadStatus()
+        {
+            int cmax = 0;
+            while (cmax < 20000 && Storage.DownloadXiaWeiJiResult == "")
+            {
+                Thread.Sleep(1000);
+                cmax++;
+            }
+        }
+        #region 开始升级
+        /// <summary>
+        /// 开始升级
+        /// </summary>
+        public void StartUpdate(UpdateInfo updateInfo)
+        {
+            try
+            {
+                if ((updateInfo.RequiredMinVersion != null && Instance.CurrentVersion < updateInfo.RequiredMinVersion) || (Instance.CurrentVersion >= updateInfo.AppVersion))
+                {
+                    return;
+                }
+                string entryLocation = System.Reflection.Assembly.GetEntryAssembly().Location;
+                string appDir = Path.Combine(entryLocation.Substring(0, entryLocation.LastIndexOf(Path.DirectorySeparatorChar)));
+                string updateFileDir = appDir + "\\updatetemp";
+                if (!Directory.Exists(updateFileDir))
+                {
+                    Directory.CreateDirectory(updateFileDir);
+                }
+                else
+                {
+                    DirectoryInfo dirInfo = new DirectoryInfo(updateFileDir);
+
+                    if (dirInfo.Exists)
+                    {
+                        foreach (var d in dirInfo.GetDirectories())
+                        {
+                            d.Delete(true);
+                        }
+                        dirInfo.Delete(true);
+                    }
+                    Directory.CreateDirectory(updateFileDir);
+                }
+                if (cosXml == null)
+                    cosXml = Storage.InitStorge();
+                foreach (var item in Storage.SearchFileList(cosXml).contentsList)
+                {
+                    #region 安装包
+                    if (item.key == "20910506")
+                    {
+                        Storage.DownloadResult = "";
+                        System.Threading.Tasks.Task taa =
+                                                System.Threading.Tasks.Task.Run<bool>(CheckDownLoad);
+
+                        var awaitera = taa.GetAwaiter();
+
+                        awaitera.OnCompleted(() =>
+                        {
+                            Action action = () => this.StartUpadate(updateFileDir, appDir, updateInfo);
+                            action();
+                        });
+                    }
+                    #endregion
+                }
+            }
+            catch (Exception ex) { MessageBox.Show(ex.StackTrace); }
+        }
+
+        /// <summary>
+        /// 启动升级程序
+        /// </summary>
+        /// <param name="updateFileDir">升级临时目录</param>
+        /// <param name="appDir">应用程序目录</param>
+        /// <param name="updateInfo">升级信息</param>
+        public void StartUpadate(string updateFileDir, string appDir, UpdateInfo updateInfo)
+        {
+            try
+            {
+                string downloadDir = System.Windows.Forms.Application.StartupPath + "\\update\\";
+                if (!Directory.Exists(updateFileDir))
+                {
+                    Directory.CreateDirectory(updateFileDir);
+                }
+                if (BackPCData != null)
+                {
+                    Task.Run(() => BackPCData()).Wait();
+                }
+                int waitCount = 0;
+                while (!File.Exists(downloadDir + "Sylara Install.exe"))
+                {
+                    Thread.Sleep(1000);
+                    waitCount++;
+                    System.Windows.Forms.Application.DoEvents();
+                    if (waitCount > 20)
+                    {
+                        break;
+                    }
+                }
+                string xmlDir = updateFileDir + "\\xml";
+                if (!Directory.Exists(xmlDir))
+                {
+                    Directory.CreateDirectory(xmlDir);
+                }
+                if (File.Exists(downloadDir + "Version.xml"))
+                {
+                    File.Copy(downloadDir + "Version.xml", xmlDir + "\\Version.xml", true);
+                }
+                Thread.Sleep(1000);
+                if (File.Exists(downloadDir + "Fan.apk"))
+                {
+                    File.Copy(downloadDir + "Fan.apk", xmlDir + "\\Fan.apk", true);
+                }
+                Thread.Sleep(1000);
+                if (File.Exists(downloadDir + "OtaVersion.xml"))
+                {
+                    File.Copy(downloadDir + "OtaVersion.xml", xmlDir + "\\OtaVersion.xml", true);
+                }
+                Thread.Sleep(1000);
+                if (!File.Exists(downloadDir + "Sylara Install.exe"))
+                {
+                    return;
+                }
+                File.Copy(downloadDir + "Sylara Install.exe", updateFileDir + "\\Sylara Install.exe");
+                File.Copy(System.Windows.Forms.Application.StartupPath + "\\COSXML.dll", updateFileDir + "\\COSXML.dll");
+                File.Copy(System.Windows.Forms.Application.StartupPath + "\\ICSharpCode.SharpZipLib.dll", updateFileDir + "\\ICSharpCode.SharpZipLib.dll");
+                File.Copy(System.Windows.Forms.Application.StartupPath + "\\Xceed.Wpf.Toolkit.dll", updateFileDir + "\\Xceed.Wpf.Toolkit.dll");
+                Thread.Sleep(3000);
+                string updaterExe = Path.Combine(updateFileDir, "AutoUpdater.exe");
+                File.Copy(Path.Combine(appDir, "AutoUpdater.exe"), updaterExe, true);
+                Thread.Sleep(3000);
+                ProcessStartInfo startInfo = new ProcessStartInfo(updaterExe);
+                startInfo.UseShellExecute = true;
+                startInfo.WorkingDirectory = updaterExe.Substring(0, updaterExe.LastIndexOf(Path.DirectorySeparatorChar));
+                updateInfo.Desc = updateInfo.Desc;
+                string language = "";
+                if (CurLanguage != LanguageType.简体中文)
+                {
+                    language = "en";
+                }
+                startInfo.Arguments = string.Concat(new string[]
+                {
+                    "",
+                    Convert.ToBase64String(Encoding.UTF8.GetBytes(CallExeName)),
+                    " ",
+                    Convert.ToBase64String(Encoding.UTF8.GetBytes(updateFileDir)),
+                    " ",
+                    Convert.ToBase64String(Encoding.UTF8.GetBytes(appDir)),
+                    " ",
+                    Convert.ToBase64String(Encoding.UTF8.GetBytes(updateInfo.AppName)),
+                    " ",
+                    Convert.ToBase64String(Encoding.UTF8.GetBytes(updateInfo.AppVersion.ToString())),
+                    " ",
+                    string.IsNullOrEmpty(updateInfo.Desc) ? "" : Convert.ToBase64String(Encoding.UTF8.GetBytes(updateInfo.Desc)),
+                    " ",
+                    language
+                });
+                Process.Start(startInfo);
+            }
+            catch (Exception ex) { MessageBox.Show("StartUpadate执行异常" + ex.StackTrace); }
+        }
+        #endregion
+        #region 获取MD5
+        // 获取MD5
+        public static string GetMD5HashFromFile(string file)
+        {
+            try
+            {
+                FileStream fileStream = new FileStream(file, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                byte[] retValue = new MD5CryptoServiceProvider().ComputeHash(fileStream);
+                fileStream.Close();
+                StringBuilder sb = new StringBuilder();
+                for (int i = 0; i < retValue.Length; i++)
+                {
+                    sb.Append(retValue[i].ToString("x2"));
+                }
+                return sb.ToString();
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        #endregion
+        #region 异步下载
+        private static void WaitDownloadResult()
+        {
+            int cmax = 0;
+            while (Storage.DownloadResult == "")
+            {
+                Thread.Sleep(1000);
+                cmax++;
+                System.Windows.Forms.Application.DoEvents();
+                if (cmax > 20)
+                {
+                    break;
+                }
+            }
+        }
+        #endregion
+        #region 删除文件
+        // 删除文件
+        public static void DeleteFile(string sFile)
+        {
+            try
+            {
+                if (File.Exists(sFile))
+                {
+                    File.Delete(sFile);
+                }
+            }
+            catch (Exception objException)
+            {
+                objException.Message.ToString();
+
+            }
+        }
+        #endregion
+        #region 异步拷贝
+        public void BackPCDataFun()
+        {
+            Task.Factory.StartNew(() =>
+            {
+                string pcdataPath = APP_Path;
+                string pcdataPathNew = APP_Path + "\\wwwnew\\data\\pcdata";//PC端临时保存待升级数据的目录
+                if (!Directory.Exists(pcdataPathNew))
+                {
+                    Directory.CreateDirectory(pcdataPathNew);
+                }
+                CopyDirectory(pcdataPath + "\\config", pcdataPathNew + "\\config");
+                CopyDirectory(pcdataPath + "\\record", pcdataPathNew + "\\record");
+                pcdataPath = pcdataPath + "\\setting.json";
+                pcdataPathNew = pcdataPathNew + "\\setting.json";
+                if (File.Exists(pcdataPath))
+                {
+                    File.Copy(pcdataPath, pcdataPathNew, true);
+                }
+            }).Wait();
+        }
+        #endregion
+        #region 复制整个文件夹及其子文件内容
+        /// <summary>
+        /// 复制整个文件夹及其子文件内容
+        /// </summary>
+        /// <param name="sourceDirName">原文件夹</param>
+        /// <param name="destDirName">目标文件夹</param>
+        public static void CopyDirectory(string sourceDirName, string destDirName)
+        {
+            try
+            {
+                //如果原文件夹不存在
+                if (!Directory.Exists(sourceDirName))
+                {
+                    Console.WriteLine("原文件夹不存在");
+                    return;
+                }
+                //如果目的文件夹不存在
+                if (!Directory.Exists(destDirName))
+                {
+                    Directory.CreateDirectory(destDirName);
+                    File.SetAttributes(destDirName, File.GetAttributes(sourceDirName));
+                }
+                if (destDirName[destDirName.Length - 1] != Path.DirectorySeparatorChar)
+                    destDirName = destDirName + Path.DirectorySeparatorChar;    //确保目的路径以分隔符结尾
+                string[] fileList = Directory.GetFiles(sourceDirName);
+                foreach (string file in fileList)
+                {
+                    File.Copy(file, destDirName + Path.GetFileName(file), true);    //复制文件
+                    File.SetAttributes(destDirName + Path.GetFileName(file), FileAttributes.Normal);
+                }
+                string[] directionList = Directory.GetDirectories(sourceDirName);   //复制子目录
+                foreach (string directionName in directionList)
+                {
+                    CopyDirectory(directionName, destDirName + Path.GetFileName(directionName));
+                }
+            }
+            catch
+            {
+                throw new Exception("拷贝文件时出错");
+            }
+        }
+        #endregion
+    }
+
+}

@@ -1,0 +1,230 @@
+using AutoUpdater.Base;
+using ICSharpCode.SharpZipLib.Zip;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Timers;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace AutoUpdater.View
+{
+    public partial class DownFileProcess : WindowBase
+    {
+        private string _compressPath;
+        private string _updaterProgramName;
+        private string _updateProgramPath;
+        private string _zipPassword = string.Empty;
+        private string _tempStatus;
+        private string _updateContent;
+
+
+        private System.Timers.Timer timer = new System.Timers.Timer();
+        private int timenum = 120;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void timer_Elapsed(object sender, EventArgs e)
+        {
+            timenum--;
+            if (timenum == 0)
+            {
+                timenum = 120;
+                timer.Stop();
+                timer.Enabled = false;
+                Application.Current.FindResource("TimerBtn").ToString();
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void CloseADB()
+        {
+            try
+            {
+                Process[] localByName = Process.GetProcessesByName("adb");
+                if (localByName.Length > 0)
+                {
+                    localByName[0].Kill();
+                }
+            }
+            catch (Exception exception)
+            {
+                LogFile.Write(exception.Message);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void window_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.Title = Application.Current.FindResource("TitleTip").ToString();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void DownloadUpdateFile()
+        {
+            try
+            {
+                string zipPath = Path.Combine(this._compressPath, "cache/cache_tmp.zip");
+                ThreadPool.QueueUserWorkItem(delegate(object obj)
+                {
+                    Action method = null;
+
+                    method = new Action(this.ShowUnzipStatus);
+                    base.Dispatcher.Invoke(method);
+
+                    string path = Path.Combine(this._compressPath, (string)LookupString(3190));
+                    if (!Directory.Exists(path))
+                    {
+                        Directory.CreateDirectory(path);
+                    }
+                    CompressZip2(zipPath, path);
+
+                    if (Directory.Exists(path))
+                    {
+                        Updater.CopyDirectory(path, this._updateProgramPath);
+                    }
+
+                    method = new Action(this.CleanUpDirectories);
+                    base.Dispatcher.Invoke(method);
+
+                    try
+                    {
+                        method = new Action(this.ShowUpdateResult);
+                        base.Dispatcher.Invoke(method);
+                    }
+                    catch (Exception exception)
+                    {
+                        LogFile.Write(exception.Message);
+                    }
+                });
+            }
+            catch (Exception exception)
+            {
+                LogFile.Write(exception.Message);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void CompressZip2(string zipFilePath, string targetDir)
+        {
+            FastZip zip = new FastZip(new FastZipEvents());
+            zip.ExtractZip(zipFilePath, targetDir, "");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void UpdateProcess(long current, long total)
+        {
+            string str = null;
+            int num = (int)((((float)current) * 100f) / ((float)total));
+            str = num + "%";
+            this.txtProcess.Text = str;
+            this.rectProcess.Width = (((float)current) / ((float)total)) * this.bProcess.ActualWidth;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void window_NotifyOwnerMsg(object sender, RoutedEventArgs e)
+        {
+            this.YesButton.Content = Application.Current.FindResource("Update").ToString();
+            this.NoButton.Content = Application.Current.FindResource("UnUpdate").ToString();
+            this.YesButton.Click += new RoutedEventHandler(this.btnYes_Click);
+            this.NoButton.Click += new RoutedEventHandler(this.noBtn_Clicked);
+            this.txtProcess.Text = string.Format(Application.Current.FindResource("TmpUpdateTip").ToString(), this._tempStatus);
+            this.txtDes.Text = this._updateContent;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void btnYes_Click(object sender, RoutedEventArgs e)
+        {
+            foreach (Process process in Process.GetProcessesByName(this._updaterProgramName))
+            {
+                process.Kill();
+            }
+            CloseADB();
+            DownloadUpdateFile();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void noBtn_Clicked(object sender, RoutedEventArgs e)
+        {
+            base.Close();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ShowUnzipStatus()
+        {
+            this.txtProcess.Text = Application.Current.FindResource("Unzip").ToString();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void CleanUpDirectories()
+        {
+            this.txtProcess.Text = Application.Current.FindResource("InstallTip").ToString();
+            try
+            {
+                IEnumerator<string> enumerator = Directory.EnumerateDirectories(this._compressPath.Substring(0, this._compressPath.LastIndexOf(Path.DirectorySeparatorChar))).GetEnumerator();
+                try
+                {
+                    while (enumerator.MoveNext())
+                    {
+                        string current = enumerator.Current;
+                        if (current.ToLower().Equals(this._compressPath.ToLower()))
+                        {
+                            continue;
+                        }
+                        Directory.Delete(current, true);
+                    }
+                }
+                finally
+                {
+                    if (enumerator != null)
+                    {
+                        enumerator.Dispose();
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                LogFile.Write(ex.Message);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ShowUpdateResult()
+        {
+            string message = Application.Current.FindResource("UpdateSuccess").ToString();
+            string title = Application.Current.FindResource("TitleTip").ToString();
+            AlertWin window = new AlertWin(message);
+            window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            window.Owner = this;
+            window.Title = title;
+            window.Loaded += delegate(object o, RoutedEventArgs e)
+                {
+                    (window.YesButton as Button).Width = 40;
+                    (window.NoButton as Button).Width = 40;
+                };
+            window.Width = 300;
+            window.Height = 200;
+            window.ShowDialog();
+            if (window.YesBtnSelected)
+            {
+                ProcessStartInfo processStartInfo = new ProcessStartInfo(Path.Combine(this._updateProgramPath, "cache/install.exe"));
+                processStartInfo.UseShellExecute = true;
+                processStartInfo.WorkingDirectory = this._updateProgramPath;
+                Process.Start(processStartInfo);
+                this.Close();
+            }
+            else
+            {
+                this.Close();
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object LookupString(int id)
+        {
+            return StringResources.StringTable.JfGtGj0ivt(id);
+        }
+    }
+}

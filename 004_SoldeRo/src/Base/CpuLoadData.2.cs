@@ -1,0 +1,14 @@
+using Microsoft.Research.DynamicDataDisplay.Common;
+
+namespace SoldeRo.Base
+{
+    public class CpuLoadData : RingArray<TemperaturePoint>
+    {
+        /// <summary>
+        /// Read once at type initialization; non-numeric setting throws TypeInitializationException
+        /// on first use.
+        /// </summary>
+        private static int LoadCurveTime = 
+            System.Convert.ToInt32(XmlHelper.GetCurveTime());
+    }
+}

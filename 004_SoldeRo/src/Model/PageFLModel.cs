@@ -1,0 +1,16 @@
+using System.Runtime.CompilerServices;
+using SoldeRo.Base;
+using SoldeRo.Enum;
+
+namespace SoldeRo.Model;
+
+/// <summary>
+/// Page view model that adds no members of its own; everything it exposes comes from ShareData.
+/// </summary>
+public class PageFLModel : ShareData
+{
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public PageFLModel()
+	{
+	}
+}

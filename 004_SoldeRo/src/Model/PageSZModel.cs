@@ -1,0 +1,286 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Windows.Media;
+using GalaSoft.MvvmLight;
+using SoldeRo.Base;
+using SoldeRo.Enum;
+
+namespace SoldeRo.Model;
+
+public partial class PageSZModel : ObservableObject
+{
+	/// <summary>
+	/// Setting for what the window's close button does, minimise or exit.
+	/// </summary>
+	private bool _isMinOrClose;
+
+	private bool _isOpenStart;
+
+	/// <summary>
+	/// Selects a TemperatureValue by position: 0 is 摄氏度, 1 is 华氏度. Changing the enum order changes
+	/// what stored indexes mean.
+	/// </summary>
+	private int _temperatureUnitIndex;
+
+	private string _temperatureUnit;
+
+	/// <summary>
+	/// Position in LanguageValue: 0 is 简体中文, 1 is 英文.
+	/// </summary>
+	private int _languageIndex;
+
+	private string _softwareVersion;
+
+	/// <summary>
+	/// Position in SoftwareUpdateValue: 0 is 手动更新, 1 is 自动更新.
+	/// </summary>
+	private int _updateIndex;
+
+	private string _softwareUpdate;
+
+	private string _webSiteUrl;
+
+	/// <summary>
+	/// Kept separate from WebSiteUrl; setting one does not update the other, so both must be
+	/// assigned.
+	/// </summary>
+	private Uri _webSiteUri;
+
+	private string _qualityAssurance;
+
+	private string _telphone;
+
+	private ImageSource _qrCode;
+
+	/// <summary>
+	/// Every setter raises PropertyChanged even when the value is unchanged, so bound views refresh
+	/// on each assignment.
+	/// </summary>
+	public bool IsMinOrClose
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return _isMinOrClose;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			_isMinOrClose = value;
+			RaisePropertyChanged(() => IsMinOrClose);
+		}
+	}
+
+	public bool IsOpenStart
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return _isOpenStart;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			_isOpenStart = value;
+			RaisePropertyChanged(() => IsOpenStart);
+		}
+	}
+
+	public int TemperatureUnitIndex
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return _temperatureUnitIndex;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			_temperatureUnitIndex = value;
+			RaisePropertyChanged(() => TemperatureUnitIndex);
+		}
+	}
+
+	public string TemperatureUnit
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return _temperatureUnit;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			_temperatureUnit = value;
+			RaisePropertyChanged(() => TemperatureUnit);
+		}
+	}
+
+	public int LanguageIndex
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return _languageIndex;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			_languageIndex = value;
+			RaisePropertyChanged(() => LanguageIndex);
+		}
+	}
+
+	public string SoftwareVersion
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return _softwareVersion;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			_softwareVersion = value;
+			RaisePropertyChanged(() => SoftwareVersion);
+		}
+	}
+
+	public int UpdateIndex
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return _updateIndex;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			_updateIndex = value;
+			RaisePropertyChanged(() => UpdateIndex);
+		}
+	}
+
+	public string SoftwareUpdate
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return _softwareUpdate;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			_softwareUpdate = value;
+			RaisePropertyChanged(() => SoftwareUpdate);
+		}
+	}
+
+	public string WebSiteUrl
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return _webSiteUrl;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			_webSiteUrl = value;
+			RaisePropertyChanged(() => WebSiteUrl);
+		}
+	}
+
+	public Uri WebSiteUri
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return _webSiteUri;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			_webSiteUri = value;
+			RaisePropertyChanged(() => WebSiteUri);
+		}
+	}
+
+	public string QualityAssurance
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return _qualityAssurance;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			_qualityAssurance = value;
+			RaisePropertyChanged(() => QualityAssurance);
+		}
+	}
+
+	public string Telphone
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return _telphone;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			_telphone = value;
+			RaisePropertyChanged(() => Telphone);
+		}
+	}
+
+	public ImageSource QrCode
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return _qrCode;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			_qrCode = value;
+			RaisePropertyChanged(() => QrCode);
+		}
+	}
+
+	/// <summary>
+	/// Member order defines the index values bound to LanguageIndex; append new members rather than
+	/// inserting.
+	/// </summary>
+	public enum LanguageValue
+	{
+		简体中文,
+		英文
+	}
+
+	public enum SoftwareUpdateValue
+	{
+		手动更新,
+		自动更新
+	}
+
+	public enum TemperatureValue
+	{
+		摄氏度,
+		华氏度
+	}
+
+	/// <summary>
+	/// Fields keep their defaults (false, 0, null) unless InitializeSettings assigns them.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public PageSZModel()
+	{
+		// Passing this lets the initializer fill settings through the setters, which also raises
+		// change notifications during construction.
+		InitializeSettings(this);
+	}
+}
