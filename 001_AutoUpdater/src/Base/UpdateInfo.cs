@@ -103,6 +103,11 @@ namespace AutoUpdater.Base
             }
         }
 
+        /// <summary>
+        /// File name of the updater program in the startup folder.
+        /// </summary>
+        public string FileName { get; set; }
+
         public String Desc
         {
             // Returns null until Desc has been set.

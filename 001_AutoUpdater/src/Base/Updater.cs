@@ -1,11 +1,9 @@
 using COSXML;
 using COSXML.Auth;
-using COSXML.Common;
 using COSXML.CosException;
 using COSXML.Model.Object;
 using COSXML.Model.Tag;
 using COSXML.Transfer;
-using COSXML.Utils;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -97,7 +95,7 @@ namespace AutoUpdater.Base
                 {
                     CurLanguage = LanguageType.英文;
                 }
-                string updateFileDir = System.Windows.Forms.Application.StartupPath + "\\update\\";
+                string updateFileDir = APP_Path + "\\update\\";
                 string apkFilePath = null;
                 if (cosXml == null)
                     cosXml = Storage.InitStorge();
@@ -152,7 +150,7 @@ namespace AutoUpdater.Base
                 string tempPath;
                 try
                 {
-                    tempPath = System.Windows.Forms.Application.StartupPath + "\\update\\Version.xml";
+                    tempPath = APP_Path + "\\update\\Version.xml";
 
                     if (File.Exists(tempPath))
                     {
@@ -205,7 +203,7 @@ namespace AutoUpdater.Base
                 otaVersion = otaVersion + "";
             }
             string newVersionInfo = "";
-            string updateFileDir = System.Windows.Forms.Application.StartupPath + "\\update\\";
+            string updateFileDir = APP_Path + "\\update\\";
             if (cosXml == null)
                 cosXml = Storage.InitStorge();
             COSXML.Model.Tag.ListBucket result = Storage.SearchFileList(cosXml);
@@ -213,7 +211,7 @@ namespace AutoUpdater.Base
             {
                 return newVersionInfo;
             }
-            string tempPath = System.Windows.Forms.Application.StartupPath + "\\update\\Version.xml";
+            string tempPath = APP_Path + "\\update\\Version.xml";
             DeleteFile(tempPath);
             foreach (var item in result.contentsList)
             {
@@ -296,7 +294,7 @@ namespace AutoUpdater.Base
             #region 安装包
             try
             {
-                string updateFileDir = System.Windows.Forms.Application.StartupPath + "\\update\\";
+                string updateFileDir = APP_Path + "\\update\\";
                 string apkFilePath = null;
                 if (cosXml == null)
                     cosXml = Storage.InitStorge();
@@ -398,7 +396,7 @@ namespace AutoUpdater.Base
         {
             try
             {
-                string downloadDir = System.Windows.Forms.Application.StartupPath + "\\update\\";
+                string downloadDir = APP_Path + "\\update\\";
                 if (!Directory.Exists(updateFileDir))
                 {
                     Directory.CreateDirectory(updateFileDir);
@@ -443,9 +441,9 @@ namespace AutoUpdater.Base
                     return;
                 }
                 File.Copy(downloadDir + "Sylara Install.exe", updateFileDir + "\\Sylara Install.exe");
-                File.Copy(System.Windows.Forms.Application.StartupPath + "\\COSXML.dll", updateFileDir + "\\COSXML.dll");
-                File.Copy(System.Windows.Forms.Application.StartupPath + "\\ICSharpCode.SharpZipLib.dll", updateFileDir + "\\ICSharpCode.SharpZipLib.dll");
-                File.Copy(System.Windows.Forms.Application.StartupPath + "\\Xceed.Wpf.Toolkit.dll", updateFileDir + "\\Xceed.Wpf.Toolkit.dll");
+                File.Copy(APP_Path + "\\COSXML.dll", updateFileDir + "\\COSXML.dll");
+                File.Copy(APP_Path + "\\ICSharpCode.SharpZipLib.dll", updateFileDir + "\\ICSharpCode.SharpZipLib.dll");
+                File.Copy(APP_Path + "\\Xceed.Wpf.Toolkit.dll", updateFileDir + "\\Xceed.Wpf.Toolkit.dll");
                 Thread.Sleep(3000);
                 string updaterExe = Path.Combine(updateFileDir, "AutoUpdater.exe");
                 File.Copy(Path.Combine(appDir, "AutoUpdater.exe"), updaterExe, true);

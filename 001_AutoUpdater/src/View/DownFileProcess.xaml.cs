@@ -25,6 +25,25 @@ namespace AutoUpdater.View
         private System.Timers.Timer timer = new System.Timers.Timer();
         private int timenum = 120;
 
+        /// <summary>
+        /// Takes the values that Updater.StartUpadate sends, each Base64 in UTF-8: calling exe
+        /// name, update folder, app folder, app name, app version, description.
+        /// </summary>
+        public DownFileProcess(string callExeName, string updateFileDir, string appDir, string appName, string appVersion, string desc)
+        {
+            InitializeComponent();
+            _updaterProgramName = FromBase64(callExeName);
+            _compressPath = FromBase64(updateFileDir);
+            _updateProgramPath = FromBase64(appDir);
+            _tempStatus = FromBase64(appVersion);
+            _updateContent = FromBase64(desc);
+        }
+
+        private static string FromBase64(string value)
+        {
+            return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(value ?? ""));
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         void timer_Elapsed(object sender, EventArgs e)
         {

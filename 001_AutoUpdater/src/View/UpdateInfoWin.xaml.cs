@@ -15,6 +15,13 @@ namespace AutoUpdater.View
         public UpdateInfo Info { get; set; }
 
         public string CallExeName { get; set; }
+
+        public UpdateInfoWin()
+        {
+            InitializeComponent();
+            Loaded += OnWindowLoaded;
+        }
+
         private void OnWindowLoaded(object e, RoutedEventArgs o)
         {
             Title = (string)Application.Current.FindResource("ID_IMMEDIATEUPDATE");

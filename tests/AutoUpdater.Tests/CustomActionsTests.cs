@@ -1,0 +1,24 @@
+using System.Diagnostics;
+using System.IO;
+using CustomActionForWix;
+using Xunit;
+
+namespace AutoUpdater.Tests
+{
+    public class CustomActionsTests
+    {
+        [Fact]
+        public void KillSelf_EndsTheDaemonService()
+        {
+            // A copy of sleep named DaemonService stands for the daemon's process.
+            string exe = Path.Combine(Path.GetTempPath(), "DaemonService");
+            File.Copy("/bin/sleep", exe, true);
+            using (var daemon = Process.Start(exe, "60"))
+            {
+                CustomActions.KillSelf();
+
+                Assert.True(daemon.WaitForExit(5000));
+            }
+        }
+    }
+}
