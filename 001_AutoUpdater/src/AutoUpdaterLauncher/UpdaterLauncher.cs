@@ -57,7 +57,7 @@ namespace AutoUpdaterLauncher
                         // The dictionary is added only when it is missing, so repeated runs never
                         // load a second copy.
                         var dict = new ResourceDictionary();
-                        dict.Source = new Uri(source, UriKind.Relative);
+                        dict.Source = new Uri(source, UriKind.Absolute);
                         Application.Current.Resources.MergedDictionaries.Add(dict);
                     }
                 }
@@ -76,7 +76,7 @@ namespace AutoUpdaterLauncher
                     else
                     {
                         var dict = new ResourceDictionary();
-                        dict.Source = new Uri(source, UriKind.Relative);
+                        dict.Source = new Uri(source, UriKind.Absolute);
                         Application.Current.Resources.MergedDictionaries.Add(dict);
                     }
                 }

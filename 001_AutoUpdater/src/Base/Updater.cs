@@ -4,10 +4,13 @@ using COSXML.CosException;
 using COSXML.Model.Object;
 using COSXML.Model.Tag;
 using COSXML.Transfer;
+using ICSharpCode.SharpZipLib.Zip;
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -192,7 +195,7 @@ namespace AutoUpdater.Base
             }
             if (!fanVersion.Contains("."))
             {
-                fanVersion = fanVersion + "";
+                fanVersion = fanVersion + ".0";
             }
             if (string.IsNullOrWhiteSpace(otaVersion))
             {
@@ -200,7 +203,7 @@ namespace AutoUpdater.Base
             }
             if (!otaVersion.Contains("."))
             {
-                otaVersion = otaVersion + "";
+                otaVersion = otaVersion + ".0";
             }
             string newVersionInfo = "";
             string updateFileDir = APP_Path + "\\update\\";
@@ -248,7 +251,7 @@ namespace AutoUpdater.Base
                                         "0.0.0.0" : xnode.Element("fanVersion").Value;
                     if (!fanValue.Contains("."))
                     {
-                        fanValue = fanValue + "";
+                        fanValue = fanValue + ".0";
                     }
                     updateInfo.FanVersion = new Version(fanValue);
                     string newVersion = new Version(fanVersion) >= updateInfo.FanVersion ? "" : updateInfo.FanVersion.ToString();
@@ -265,7 +268,7 @@ namespace AutoUpdater.Base
                                         "0.0.0.0" : xnode.Element("otaVersion").Value;
                     if (!otaValue.Contains("."))
                     {
-                        otaValue = otaValue + "";
+                        otaValue = otaValue + ".0";
                     }
                     updateInfo.OtaVersion = new Version(otaValue);
                     newVersion = new Version(otaVersion) >= updateInfo.OtaVersion ? "" : updateInfo.OtaVersion.ToString();
@@ -294,30 +297,37 @@ namespace AutoUpdater.Base
             #region 安装包
             try
             {
-                string updateFileDir = APP_Path + "\\update\\";
-                string apkFilePath = null;
-                if (cosXml == null)
-                    cosXml = Storage.InitStorge();
-                foreach (var item in Storage.SearchFileList(cosXml).contentsList)
-                {
-                    if (item.key != "20910506")
-                    {
-                        continue;
-                    }
-                    apkFilePath = GetMD5HashFromFile(updateFileDir + "Sylara Install.exe");
-                    if (apkFilePath != null && item.eTag.Contains(apkFilePath))
-                    {
-                        return true;
-                    }
-                    Storage.DownloadXiaWeiJiResult = "";
-                    Storage.DownLoadFileXiaWeiJi(cosXml, "20910506", updateFileDir, "Sylara Install.exe");
-                    return true;
-                }
-                CheckDownLoadStatus();
-                return true;
+                return DownLoadPackage();
             }
             catch (Exception ex) { MessageBox.Show(ex.StackTrace); return false; }
             #endregion
+        }
+        /// <summary>
+        /// 下载安装包，等到下载完成才返回
+        /// </summary>
+        public static bool DownLoadPackage()
+        {
+            string updateFileDir = APP_Path + "\\update\\";
+            string apkFilePath = null;
+            if (cosXml == null)
+                cosXml = Storage.InitStorge();
+            foreach (var item in Storage.SearchFileList(cosXml).contentsList)
+            {
+                if (item.key != "20910506")
+                {
+                    continue;
+                }
+                apkFilePath = GetMD5HashFromFile(updateFileDir + "Sylara Install.exe");
+                if (apkFilePath != null && item.eTag.Contains(apkFilePath))
+                {
+                    return true;
+                }
+                Storage.DownloadXiaWeiJiResult = "";
+                Storage.DownLoadFileXiaWeiJi(cosXml, "20910506", updateFileDir, "Sylara Install.exe");
+                CheckDownLoadStatus();
+                return true;
+            }
+            return true;
         }
         public static void CheckDownLoadStatus()
         {
@@ -342,7 +352,7 @@ namespace AutoUpdater.Base
                 }
                 string entryLocation = System.Reflection.Assembly.GetEntryAssembly().Location;
                 string appDir = Path.Combine(entryLocation.Substring(0, entryLocation.LastIndexOf(Path.DirectorySeparatorChar)));
-                string updateFileDir = appDir + "\\updatetemp";
+                string updateFileDir = Path.Combine(appDir, "updatetemp", updateInfo.MD5.ToString());
                 if (!Directory.Exists(updateFileDir))
                 {
                     Directory.CreateDirectory(updateFileDir);
@@ -440,7 +450,8 @@ namespace AutoUpdater.Base
                 {
                     return;
                 }
-                File.Copy(downloadDir + "Sylara Install.exe", updateFileDir + "\\Sylara Install.exe");
+                Directory.CreateDirectory(updateFileDir + "\\cache");
+                File.Copy(downloadDir + "Sylara Install.exe", updateFileDir + "\\cache\\cache_tmp.zip");
                 File.Copy(APP_Path + "\\COSXML.dll", updateFileDir + "\\COSXML.dll");
                 File.Copy(APP_Path + "\\ICSharpCode.SharpZipLib.dll", updateFileDir + "\\ICSharpCode.SharpZipLib.dll");
                 File.Copy(APP_Path + "\\Xceed.Wpf.Toolkit.dll", updateFileDir + "\\Xceed.Wpf.Toolkit.dll");
@@ -452,31 +463,39 @@ namespace AutoUpdater.Base
                 startInfo.UseShellExecute = true;
                 startInfo.WorkingDirectory = updaterExe.Substring(0, updaterExe.LastIndexOf(Path.DirectorySeparatorChar));
                 updateInfo.Desc = updateInfo.Desc;
-                string language = "";
-                if (CurLanguage != LanguageType.简体中文)
-                {
-                    language = "en";
-                }
-                startInfo.Arguments = string.Concat(new string[]
-                {
-                    "",
-                    Convert.ToBase64String(Encoding.UTF8.GetBytes(CallExeName)),
-                    " ",
-                    Convert.ToBase64String(Encoding.UTF8.GetBytes(updateFileDir)),
-                    " ",
-                    Convert.ToBase64String(Encoding.UTF8.GetBytes(appDir)),
-                    " ",
-                    Convert.ToBase64String(Encoding.UTF8.GetBytes(updateInfo.AppName)),
-                    " ",
-                    Convert.ToBase64String(Encoding.UTF8.GetBytes(updateInfo.AppVersion.ToString())),
-                    " ",
-                    string.IsNullOrEmpty(updateInfo.Desc) ? "" : Convert.ToBase64String(Encoding.UTF8.GetBytes(updateInfo.Desc)),
-                    " ",
-                    language
-                });
+                startInfo.Arguments = UpdaterArguments(updateFileDir, appDir, updateInfo);
                 Process.Start(startInfo);
             }
             catch (Exception ex) { MessageBox.Show("StartUpadate执行异常" + ex.StackTrace); }
+        }
+        /// <summary>
+        /// 升级程序的命令行：-AutoUpdater 开关，然后七个值，每个都加引号，空值也占住位置
+        /// </summary>
+        public string UpdaterArguments(string updateFileDir, string appDir, UpdateInfo updateInfo)
+        {
+            string language = "";
+            if (CurLanguage != LanguageType.简体中文)
+            {
+                language = "en";
+            }
+            return string.Concat(new string[]
+            {
+                "-AutoUpdater \"",
+                Convert.ToBase64String(Encoding.UTF8.GetBytes(CallExeName)),
+                "\" \"",
+                Convert.ToBase64String(Encoding.UTF8.GetBytes(updateFileDir)),
+                "\" \"",
+                Convert.ToBase64String(Encoding.UTF8.GetBytes(appDir)),
+                "\" \"",
+                Convert.ToBase64String(Encoding.UTF8.GetBytes(updateInfo.AppName)),
+                "\" \"",
+                Convert.ToBase64String(Encoding.UTF8.GetBytes(updateInfo.AppVersion.ToString())),
+                "\" \"",
+                string.IsNullOrEmpty(updateInfo.Desc) ? "" : Convert.ToBase64String(Encoding.UTF8.GetBytes(updateInfo.Desc)),
+                "\" \"",
+                language,
+                "\""
+            });
         }
         #endregion
         #region 获取MD5
@@ -556,6 +575,60 @@ namespace AutoUpdater.Base
                     File.Copy(pcdataPath, pcdataPathNew, true);
                 }
             }).Wait();
+        }
+        #endregion
+        #region 解压升级包
+        /// <summary>
+        /// 把升级包解压到升级目录下的 folderName，再复制到应用程序目录
+        /// </summary>
+        public static void ApplyUpdatePackage(string compressPath, string folderName, string appDir)
+        {
+            string zipPath = Path.Combine(compressPath, "cache/cache_tmp.zip");
+            string path = Path.Combine(compressPath, folderName);
+            if (!Directory.Exists(path))
+            {
+                Directory.CreateDirectory(path);
+            }
+            CompressZip2(zipPath, path);
+
+            if (Directory.Exists(path))
+            {
+                CopyDirectory(path, appDir);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void CompressZip2(string zipFilePath, string targetDir)
+        {
+            FastZip zip = new FastZip(new FastZipEvents());
+            zip.ExtractZip(zipFilePath, targetDir, "");
+        }
+
+        /// <summary>
+        /// 删除升级目录旁边的旧升级目录
+        /// </summary>
+        public static void CleanUpDirectories(string compressPath)
+        {
+            IEnumerator<string> enumerator = Directory.EnumerateDirectories(compressPath.Substring(0, compressPath.LastIndexOf(Path.DirectorySeparatorChar))).GetEnumerator();
+            try
+            {
+                while (enumerator.MoveNext())
+                {
+                    string current = enumerator.Current;
+                    if (current.ToLower().Equals(compressPath.ToLower()))
+                    {
+                        continue;
+                    }
+                    Directory.Delete(current, true);
+                }
+            }
+            finally
+            {
+                if (enumerator != null)
+                {
+                    enumerator.Dispose();
+                }
+            }
         }
         #endregion
         #region 复制整个文件夹及其子文件内容

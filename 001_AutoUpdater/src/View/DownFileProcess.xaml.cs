@@ -1,5 +1,4 @@
 using AutoUpdater.Base;
-using ICSharpCode.SharpZipLib.Zip;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -32,6 +31,7 @@ namespace AutoUpdater.View
         public DownFileProcess(string callExeName, string updateFileDir, string appDir, string appName, string appVersion, string desc)
         {
             InitializeComponent();
+            Loaded += window_NotifyOwnerMsg;
             _updaterProgramName = FromBase64(callExeName);
             _compressPath = FromBase64(updateFileDir);
             _updateProgramPath = FromBase64(appDir);
@@ -85,7 +85,6 @@ namespace AutoUpdater.View
         {
             try
             {
-                string zipPath = Path.Combine(this._compressPath, "cache/cache_tmp.zip");
                 ThreadPool.QueueUserWorkItem(delegate(object obj)
                 {
                     Action method = null;
@@ -93,17 +92,7 @@ namespace AutoUpdater.View
                     method = new Action(this.ShowUnzipStatus);
                     base.Dispatcher.Invoke(method);
 
-                    string path = Path.Combine(this._compressPath, (string)LookupString(3190));
-                    if (!Directory.Exists(path))
-                    {
-                        Directory.CreateDirectory(path);
-                    }
-                    CompressZip2(zipPath, path);
-
-                    if (Directory.Exists(path))
-                    {
-                        Updater.CopyDirectory(path, this._updateProgramPath);
-                    }
+                    Updater.ApplyUpdatePackage(this._compressPath, (string)LookupString(3190), this._updateProgramPath);
 
                     method = new Action(this.CleanUpDirectories);
                     base.Dispatcher.Invoke(method);
@@ -123,13 +112,6 @@ namespace AutoUpdater.View
             {
                 LogFile.Write(exception.Message);
             }
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void CompressZip2(string zipFilePath, string targetDir)
-        {
-            FastZip zip = new FastZip(new FastZipEvents());
-            zip.ExtractZip(zipFilePath, targetDir, "");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -182,26 +164,7 @@ namespace AutoUpdater.View
             this.txtProcess.Text = Application.Current.FindResource("InstallTip").ToString();
             try
             {
-                IEnumerator<string> enumerator = Directory.EnumerateDirectories(this._compressPath.Substring(0, this._compressPath.LastIndexOf(Path.DirectorySeparatorChar))).GetEnumerator();
-                try
-                {
-                    while (enumerator.MoveNext())
-                    {
-                        string current = enumerator.Current;
-                        if (current.ToLower().Equals(this._compressPath.ToLower()))
-                        {
-                            continue;
-                        }
-                        Directory.Delete(current, true);
-                    }
-                }
-                finally
-                {
-                    if (enumerator != null)
-                    {
-                        enumerator.Dispose();
-                    }
-                }
+                Updater.CleanUpDirectories(this._compressPath);
             }
             catch (Exception ex)
             {
