@@ -6,6 +6,7 @@ using System.Text;
 using AutoUpdater.Base;
 using COSXML;
 using ICSharpCode.SharpZipLib.Zip;
+using Tests;
 using Xunit;
 
 namespace AutoUpdater.Tests
@@ -61,7 +62,7 @@ namespace AutoUpdater.Tests
             PutObject("20210621", Encoding.UTF8.GetBytes("<package><name>App</name><versionName>0.0.0.1</versionName>" +
                 "<desc>d</desc><fanVersion>13</fanVersion><otaVersion>5</otaVersion></package>"));
 
-            string result = EntryDomain.Create<UpdaterInHost>().CheckUpdate(app, "12", "5");
+            string result = EntryDomain.Create<UpdaterInHost>("AutoUpdater.exe").CheckUpdate(app, "12", "5");
 
             Assert.Equal("Fan:13.0", result);
             Assert.True(File.Exists(Path.Combine(app, "update", "Version.xml")));
@@ -70,7 +71,7 @@ namespace AutoUpdater.Tests
         [Fact]
         public void CheckUpdate_WithoutBucket_ReturnsNothing()
         {
-            Assert.Equal("", EntryDomain.Create<UpdaterInHost>().CheckUpdate(app, "12", "5"));
+            Assert.Equal("", EntryDomain.Create<UpdaterInHost>("AutoUpdater.exe").CheckUpdate(app, "12", "5"));
         }
 
         [Fact]
@@ -90,7 +91,7 @@ namespace AutoUpdater.Tests
         [Fact]
         public void UpdaterArguments_ReachMainsPositionsIntact()
         {
-            string arguments = EntryDomain.Create<UpdaterInHost>().UpdaterArguments(@"C:\App\updatetemp\x", @"C:\App", "");
+            string arguments = EntryDomain.Create<UpdaterInHost>("AutoUpdater.exe").UpdaterArguments(@"C:\App\updatetemp\x", @"C:\App", "");
 
             // printf shows each argument it gets in brackets, as the system splits the line.
             var start = new ProcessStartInfo("printf", "\"[%s]\\n\" " + arguments) { UseShellExecute = false, RedirectStandardOutput = true };

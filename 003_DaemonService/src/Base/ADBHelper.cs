@@ -29,11 +29,11 @@ namespace Base
             string result = "";
             // Looks for adb.exe under the program's Assets folder first and falls back to the
             // application path. If neither exists, Process.Start throws.
-            string dir = Application.StartupPath + "\\Assets\\ADB" + "\\adb.exe";
+            string dir = CommLibs.CommLib.APP_Path + "\\Assets\\ADB" + "\\adb.exe";
             if (!System.IO.File.Exists(dir))
             {
 
-                dir = DaemonService.App.APP_Path + "\\ADB" + "\\adb.exe";
+                dir = CommLibs.CommLib.APP_Path + "\\ADB" + "\\adb.exe";
             }
 
 

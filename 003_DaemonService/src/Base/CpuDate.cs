@@ -1,3 +1,4 @@
+using System;
 using System.Net.NetworkInformation;
 using GalaSoft.MvvmLight;
 
@@ -56,6 +57,15 @@ namespace Base
                 _DataUnit = value;
                 this.RaisePropertyChanged(() => DataUnit);
             }
+        }
+
+        /// <summary>
+        /// 写入屏端帧的整数值：DataValue 乘以 scale 后取整，空值为 0
+        /// </summary>
+        public int FrameValue(double scale = 1)
+        {
+            double value;
+            return double.TryParse(DataValue, out value) ? (int)Math.Round(value * scale) : 0;
         }
     }
 }

@@ -203,7 +203,7 @@ namespace Base
         {
             // StartupPath has no trailing separator, so SysInfo_File must begin with one. Windows
             // accepts the "/" mixed with "\".
-            return XmlHelper.ReadInfo(System.Windows.Forms.Application.StartupPath + App.config_Info.SysInfo_File, "SysName");
+            return XmlHelper.ReadInfo(CommLibs.CommLib.APP_Path + CommLibs.CommLib.config_Info.SysInfo_File, "SysName");
         }
 
         /// <summary>
@@ -212,7 +212,7 @@ namespace Base
         /// <returns></returns>
         public static string SoftwareUpdate()
         {
-            return XmlHelper.ReadInfo(System.Windows.Forms.Application.StartupPath + App.config_Info.SysInfo_File, "SoftwareUpdate");
+            return XmlHelper.ReadInfo(CommLibs.CommLib.APP_Path + CommLibs.CommLib.config_Info.SysInfo_File, "SoftwareUpdate");
         }
 
         /// <summary>
@@ -221,7 +221,7 @@ namespace Base
         /// <returns></returns>
         public static string SoftwareVersion()
         {
-            return XmlHelper.ReadInfo(System.Windows.Forms.Application.StartupPath + App.config_Info.SysInfo_File, "SoftwareVersion");
+            return XmlHelper.ReadInfo(CommLibs.CommLib.APP_Path + CommLibs.CommLib.config_Info.SysInfo_File, "SoftwareVersion");
         }
 
         /// <summary>
@@ -230,7 +230,7 @@ namespace Base
         /// <returns></returns>
         public static string WebSiteUrl()
         {
-            return XmlHelper.ReadInfo(System.Windows.Forms.Application.StartupPath + App.config_Info.SysInfo_File, "WebSiteUrl");
+            return XmlHelper.ReadInfo(CommLibs.CommLib.APP_Path + CommLibs.CommLib.config_Info.SysInfo_File, "WebSiteUrl");
         }
 
         /// <summary>
@@ -239,7 +239,7 @@ namespace Base
         /// <returns></returns>
         public static string QualityAssurance()
         {
-            return XmlHelper.ReadInfo(System.Windows.Forms.Application.StartupPath + App.config_Info.SysInfo_File, "QualityAssurance");
+            return XmlHelper.ReadInfo(CommLibs.CommLib.APP_Path + CommLibs.CommLib.config_Info.SysInfo_File, "QualityAssurance");
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace Base
         /// <returns></returns>
         public static string Telphone()
         {
-            return XmlHelper.ReadInfo(System.Windows.Forms.Application.StartupPath + App.config_Info.SysInfo_File, "Telphone");
+            return XmlHelper.ReadInfo(CommLibs.CommLib.APP_Path + CommLibs.CommLib.config_Info.SysInfo_File, "Telphone");
         }
 
         /// <summary>
@@ -257,7 +257,7 @@ namespace Base
         /// <returns></returns>
         public static string QrCode()
         {
-            return XmlHelper.ReadInfo(System.Windows.Forms.Application.StartupPath + App.config_Info.SysInfo_File, "QrCode");
+            return XmlHelper.ReadInfo(CommLibs.CommLib.APP_Path + CommLibs.CommLib.config_Info.SysInfo_File, "QrCode");
         }
 
         /// <summary>
@@ -266,12 +266,12 @@ namespace Base
         /// <returns></returns>
         public static string IsCloseOrShow()
         {
-            return XmlHelper.ReadInfo(System.Windows.Forms.Application.StartupPath + App.config_Info.SysInfo_File, "IsCloseOrShow");
+            return XmlHelper.ReadInfo(CommLibs.CommLib.APP_Path + CommLibs.CommLib.config_Info.SysInfo_File, "IsCloseOrShow");
         }
 
         public static string PlayType()
         {
-            return XmlHelper.ReadInfo(System.Windows.Forms.Application.StartupPath + App.config_Info.SysInfo_File, "PlayType");
+            return XmlHelper.ReadInfo(CommLibs.CommLib.APP_Path + CommLibs.CommLib.config_Info.SysInfo_File, "PlayType");
         }
 
         /// <summary>
@@ -279,17 +279,17 @@ namespace Base
         /// </summary>
         public static string PlayMode()
         {
-            return XmlHelper.ReadInfo(System.Windows.Forms.Application.StartupPath + App.config_Info.SysInfo_File, "PlayMode");
+            return XmlHelper.ReadInfo(CommLibs.CommLib.APP_Path + CommLibs.CommLib.config_Info.SysInfo_File, "PlayMode");
         }
 
         public static string PlayModeFile()
         {
-            return XmlHelper.ReadInfo(System.Windows.Forms.Application.StartupPath + App.config_Info.SysInfo_File, "PlayModeFile");
+            return XmlHelper.ReadInfo(CommLibs.CommLib.APP_Path + CommLibs.CommLib.config_Info.SysInfo_File, "PlayModeFile");
         }
 
         public static string GetCurveTime()
         {
-            return XmlHelper.ReadInfo(System.Windows.Forms.Application.StartupPath + App.config_Info.SysInfo_File, "CurveTime");
+            return XmlHelper.ReadInfo(CommLibs.CommLib.APP_Path + CommLibs.CommLib.config_Info.SysInfo_File, "CurveTime");
         }
 
         /// <summary>
@@ -298,14 +298,14 @@ namespace Base
         /// <returns></returns>
         public static string GetServerPort()
         {
-            string file = System.Windows.Forms.Application.StartupPath + App.config_Info.SysInfo_File;
+            string file = CommLibs.CommLib.APP_Path + CommLibs.CommLib.config_Info.SysInfo_File;
 
             if (!File.Exists(file))
             {
                 // This changes the shared setting, so every later read in the process uses the
                 // fallback path, not just this call.
-                App.config_Info.SysInfo_File = "/Xml/SysInfo.xml";
-                file = System.Windows.Forms.Application.StartupPath + App.config_Info.SysInfo_File;
+                CommLibs.CommLib.config_Info.SysInfo_File = "/Xml/SysInfo.xml";
+                file = CommLibs.CommLib.APP_Path + CommLibs.CommLib.config_Info.SysInfo_File;
             }
 
             return XmlHelper.ReadInfo(file, "ServerPort");
@@ -317,7 +317,7 @@ namespace Base
         /// <returns></returns>
         public static string GetClientPort()
         {
-            return XmlHelper.ReadInfo(System.Windows.Forms.Application.StartupPath + App.config_Info.SysInfo_File, "ClientPort");
+            return XmlHelper.ReadInfo(CommLibs.CommLib.APP_Path + CommLibs.CommLib.config_Info.SysInfo_File, "ClientPort");
         }
 
         /// <summary>
@@ -328,7 +328,7 @@ namespace Base
         {
             // A missing key gives an empty string, so int.Parse throws FormatException. A
             // non-numeric value also throws.
-            return int.Parse(XmlHelper.ReadInfo(System.Windows.Forms.Application.StartupPath + App.config_Info.SysInfo_File, "Brightness"));
+            return int.Parse(XmlHelper.ReadInfo(CommLibs.CommLib.APP_Path + CommLibs.CommLib.config_Info.SysInfo_File, "Brightness"));
         }
 
         /// <summary>
@@ -338,21 +338,21 @@ namespace Base
         public static List<string> GetPlayFiles()
         {
             // Reads the entries stored under the key "Files", as written by WritePlayFileInfo.
-            return XmlHelper.ReadPlayFileInfo(System.Windows.Forms.Application.StartupPath + App.config_Info.PlayFiles_File, "Files");
+            return XmlHelper.ReadPlayFileInfo(CommLibs.CommLib.APP_Path + CommLibs.CommLib.config_Info.PlayFiles_File, "Files");
         }
 
         public static string ReadFanVersion()
         {
             // The downloaded copy takes precedence over the one under Update\OTA. Any load error
             // or missing element leaves the result empty.
-            string file = System.Windows.Forms.Application.StartupPath + "\\DownLoadFiles\\" + "update.xml";
+            string file = CommLibs.CommLib.APP_Path + "\\DownLoadFiles\\" + "update.xml";
             string VersionInfo = "";
 
             try
             {
                 if (File.Exists(file) == false)
                 {
-                    file = System.Windows.Forms.Application.StartupPath + "\\Update\\OTA\\update.xml";
+                    file = CommLibs.CommLib.APP_Path + "\\Update\\OTA\\update.xml";
                 }
 
                 if (File.Exists(file))
@@ -374,13 +374,13 @@ namespace Base
         public static string ReadOTAVersion()
         {
             // Same lookup order as ReadFanVersion. Failures also return an empty string.
-            string file = System.Windows.Forms.Application.StartupPath + "\\DownLoadFiles\\" + "update.xml";
+            string file = CommLibs.CommLib.APP_Path + "\\DownLoadFiles\\" + "update.xml";
             string VersionInfo = "";
             try
             {
                 if (File.Exists(file) == false)
                 {
-                    file = System.Windows.Forms.Application.StartupPath + "\\Update\\OTA\\update.xml";
+                    file = CommLibs.CommLib.APP_Path + "\\Update\\OTA\\update.xml";
                 }
 
                 if (File.Exists(file))

@@ -74,6 +74,17 @@ namespace CommLibs
         public static string APP_Path = System.Windows.Forms.Application.StartupPath;
 
         /// <summary>
+        /// 用于最后监视程序运行中途文件丢失
+        /// </summary>
+        public static string AppFile = "";
+
+        /// <summary>
+        /// Members assigned through CommLib.config_Info change the shared static value. A copy
+        /// taken into a local does not see later changes.
+        /// </summary>
+        public static DaemonService.Config_Info config_Info = new DaemonService.Config_Info();
+
+        /// <summary>
         /// 缺省视频文件路径
         /// </summary>
         public static string DefaultGifFile = @"\Images\logo.jpg";
@@ -89,7 +100,7 @@ namespace CommLibs
         /// 设置属性
         /// </summary>
         public static Model.SystemSettingModel SystemSettingModel = Model.SystemSettingModel.Default;
-        public static Base.ShareData ShareData = Base.ShareData.Default;
+        public static SoldeRo.Base.ShareData ShareData = SoldeRo.Base.ShareData.Default;
 
 
 

@@ -20,15 +20,6 @@ namespace DaemonService
         //程序主任务
         public static TaskManager TaskManager = null;
 
-        //用于最后监视程序运行中途文件丢失
-        public static string AppFile = "";
-
-        /// <summary>
-        /// Members assigned through App.config_Info change the shared static value. A copy taken
-        /// into a local does not see later changes.
-        /// </summary>
-        public static Config_Info config_Info = new Config_Info();
-
         //程序启动入口
         private void Application_Startup(object sender, StartupEventArgs e)
         {
@@ -41,7 +32,7 @@ namespace DaemonService
             // TaskManager copies AppFile when it is built, so this must be set first. If SysName
             // is missing, the result is the app folder itself. File.Exists is false for a folder,
             // so the watcher ends the process on its first check.
-            AppFile = System.IO.Path.Combine(APP_Path, sysName);
+            CommLib.AppFile = System.IO.Path.Combine(APP_Path, sysName);
 
             //载入主任务
             App.TaskManager = TaskManager.Default;
@@ -56,10 +47,11 @@ namespace DaemonService
         {
             // Must be set before XmlHelper reads SysInfo.xml. GetServerPort may later switch it to
             // "/Xml/SysInfo.xml".
-            config_Info.SysInfo_File = "/Assets/Xml/SysInfo.xml";
+            CommLib.config_Info.SysInfo_File = "/Assets/Xml/SysInfo.xml";
 
             //温度传感器，初始化
-            Base.GetCPUTemp.GetCpuOpen();
+            SoldeRo.Base.GetCPUTemp.Temperature = CommLib.SystemSettingModel.TemperatureUnit;
+            SoldeRo.Base.GetCPUTemp.GetCpuOpen();
 
             //软件初始化版本为中文
             ZhongWen();
@@ -97,13 +89,13 @@ namespace DaemonService
             CommLib.ShareData.CpuWenDu.DataName = "CPU温度";
             CommLib.ShareData.CpuWenDu.DataUnit = "℃";
 
-            CommLib.ShareData.Memory = new Base.CpuDate();
-            CommLib.ShareData.Memory.DataName = "内存使用率";
-            CommLib.ShareData.Memory.DataUnit = "%";
+            CommLib.ShareData.RamUsageRate = new Base.CpuDate();
+            CommLib.ShareData.RamUsageRate.DataName = "内存使用率";
+            CommLib.ShareData.RamUsageRate.DataUnit = "%";
 
-            CommLib.ShareData.Voltage = new Base.CpuDate();
-            CommLib.ShareData.Voltage.DataName = "CPU电压";
-            CommLib.ShareData.Voltage.DataUnit = "V";
+            CommLib.ShareData.CpuVoltage = new Base.CpuDate();
+            CommLib.ShareData.CpuVoltage.DataName = "CPU电压";
+            CommLib.ShareData.CpuVoltage.DataUnit = "V";
 
             CommLib.ShareData.CpuSpe = new Base.CpuDate();
             CommLib.ShareData.CpuSpe.DataName = "环境噪音";
@@ -121,9 +113,9 @@ namespace DaemonService
             CommLib.ShareData.GpuWenDu.DataName = "GPU温度";
             CommLib.ShareData.GpuWenDu.DataUnit = "℃";
 
-            CommLib.ShareData.GpuFuzai = new Base.CpuDate();
-            CommLib.ShareData.GpuFuzai.DataName = "GPU使用率";
-            CommLib.ShareData.GpuFuzai.DataUnit = "%";
+            CommLib.ShareData.GpuFuZai = new Base.CpuDate();
+            CommLib.ShareData.GpuFuZai.DataName = "GPU使用率";
+            CommLib.ShareData.GpuFuZai.DataUnit = "%";
 
             CommLib.ShareData.GpuSpeed = new Base.CpuDate();
             CommLib.ShareData.GpuSpeed.DataName = "GPU频率";

@@ -81,6 +81,13 @@ namespace DaemonService
 
         private void CloseThis(object sender, EventArgs e)
         {
+            //停止各线程，移除托盘图标，退出程序
+            App.TaskManager.StopCheckSelfUnload = true;
+            App.TaskManager.CheckConnectionStop = true;
+            App.TaskManager.GetHardwareInfoStop = true;
+            SoldeRo.Base.GetCPUTemp.GetCpuClose();
+            notifyIcon1.Dispose();
+            System.Windows.Application.Current.Shutdown();
         }
     }
 }

@@ -1,7 +1,6 @@
 using LibreHardwareMonitor.Hardware;
 using System;
 using System.IO;
-using SoldeRo.Model;
 
 namespace SoldeRo.Base
 {
@@ -11,6 +10,11 @@ namespace SoldeRo.Base
         public static Computer computer;
 
         private static String CpuType = null;
+
+        /// <summary>
+        /// 温度单位：1 为摄氏度，其他换算为华氏度；由使用它的程序按自己的设置赋值
+        /// </summary>
+        public static int Temperature = 1;
 
 
         public GetCPUTemp()
@@ -101,7 +105,7 @@ namespace SoldeRo.Base
                                     if (sensor.Name.ToLower().Contains("Socket".ToLower()) || sensor.Name.ToLower().StartsWith("Core 1".ToLower()))
                                     {
                                         //Temperature为1时显示摄氏度，否则换算为华氏度
-                                        if (App.mainModelData.Temperature == 1)
+                                        if (Temperature == 1)
                                             shareData.CpuHxWenDu.DataValue = Convert.ToDouble(sensor.Value).ToString("0");
                                         else
                                             shareData.CpuHxWenDu.DataValue = Convert.ToDouble(32 + sensor.Value * 1.8).ToString("0");
@@ -112,7 +116,7 @@ namespace SoldeRo.Base
                                     // last one in sensor order wins.
                                     if (sensor.Name.ToUpper().Contains("TCTL") || sensor.Name.ToLower().StartsWith("t".ToLower()))
                                     {
-                                        if (App.mainModelData.Temperature == 1)
+                                        if (Temperature == 1)
                                             shareData.CpuWenDu.DataValue = Convert.ToDouble(sensor.Value).ToString("0");
                                         else
                                             shareData.CpuWenDu.DataValue = Convert.ToDouble(32 + sensor.Value * 1.8).ToString("0");
@@ -162,7 +166,7 @@ namespace SoldeRo.Base
                                 {
                                     if (sensor.Name.ToLower() == "Core Average".ToLower())
                                     {
-                                        if (App.mainModelData.Temperature == 1)
+                                        if (Temperature == 1)
                                             shareData.CpuHxWenDu.DataValue = Convert.ToDouble(sensor.Value).ToString("0");
                                         else
                                             shareData.CpuHxWenDu.DataValue = Convert.ToDouble(32 + sensor.Value * 1.8).ToString("0");
@@ -170,7 +174,7 @@ namespace SoldeRo.Base
                                     }
                                     if (sensor.Name.ToLower() == "CPU Package".ToLower())
                                     {
-                                        if (App.mainModelData.Temperature == 1)
+                                        if (Temperature == 1)
                                             shareData.CpuWenDu.DataValue = Convert.ToDouble(sensor.Value).ToString("0");
                                         else
                                             shareData.CpuWenDu.DataValue = Convert.ToDouble(32 + sensor.Value * 1.8).ToString("0");
@@ -257,7 +261,7 @@ namespace SoldeRo.Base
                                 {
                                     if (sensor.SensorType == SensorType.Temperature && sensor.Name.ToLower() == "Temperature #3".ToLower() && string.IsNullOrWhiteSpace(shareData.CpuWenDu.DataValue))
                                     {
-                                        if (App.mainModelData.Temperature == 1)
+                                        if (Temperature == 1)
                                             shareData.CpuWenDu.DataValue = Convert.ToDouble(sensor.Value).ToString("0");
                                         else
                                             shareData.CpuWenDu.DataValue = Convert.ToDouble(32 + sensor.Value * 1.8).ToString("0");
@@ -295,7 +299,7 @@ namespace SoldeRo.Base
                             // fields get none here.
                             if (sensor.SensorType == SensorType.Temperature && sensor.Name == "GPU Core")
                             {
-                                if (App.mainModelData.Temperature == 1)
+                                if (Temperature == 1)
                                 {
                                     shareData.GpuWenDu.DataValue = Convert.ToDouble(sensor.Value).ToString("0");
                                     shareData.GpuWenDu.DataUnit = "°C";
@@ -406,9 +410,9 @@ namespace SoldeRo.Base
                         hardDisk += (drives[i].TotalFreeSpace / 1024 / 1024 / 1024);
                     }
                 }
-                App.shareData.HddCapacity.DataValue = totalSize.ToString();
+                ShareData.Default.HddCapacity.DataValue = totalSize.ToString();
                 //计算占用率
-                App.shareData.HddUsedRate.DataValue = Convert.ToDouble((totalSize - hardDisk) * 100 / totalSize).ToString("0");
+                ShareData.Default.HddUsedRate.DataValue = Convert.ToDouble((totalSize - hardDisk) * 100 / totalSize).ToString("0");
             }
             catch (Exception ex)
             {

@@ -1,6 +1,5 @@
 using log4net;
 using System;
-using SoldeRo.Config;
 
 namespace SoldeRo.Base
 {
@@ -56,13 +55,6 @@ namespace SoldeRo.Base
         }
 
         public static void Fatal(string msg)
-        {
-        }
-
-        /// <summary>
-        /// Takes a SysLogMsg for callers that build a structured entry instead of a plain string.
-        /// </summary>
-        public static void LogMessage(SysLogMsg logMessage)
         {
         }
 

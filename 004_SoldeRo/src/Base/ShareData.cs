@@ -1,4 +1,6 @@
+using Base;
 using GalaSoft.MvvmLight;
+using System.Linq;
 
 namespace SoldeRo.Base
 {
@@ -511,11 +513,20 @@ namespace SoldeRo.Base
 			}
 		}
 
+		private static ShareData _default;
+
 		/// <summary>
-		/// Leaves every field at its default: false for the flag, null for the rest.
+		/// The one store of readings that the sensor reader fills and both programs read.
+		/// </summary>
+		public static ShareData Default => _default ?? (_default = new ShareData());
+
+		/// <summary>
+		/// Creates every reading, so the sensor reader can fill each one before any labels are set.
 		/// </summary>
 		public ShareData()
 		{
+			foreach (var property in GetType().GetProperties().Where(p => p.PropertyType == typeof(CpuDate)))
+				property.SetValue(this, new CpuDate());
 		}
 	}
 }

@@ -2,6 +2,7 @@ using Base;
 using CommLibs;
 
 using DaemonService.Properties;
+using SoldeRo.Base;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -52,8 +53,8 @@ namespace DaemonService.CommLibs
 
         public TaskManager()
         {
-            // Copied once, so App.AppFile must be set before Default is first read.
-            AppFile = App.AppFile;
+            // Copied once, so CommLib.AppFile must be set before Default is first read.
+            AppFile = CommLib.AppFile;
             //初始化监视程序目录线程
             thread_CheckSelfUnload = new Thread(this.CheckSelfUnload);
             // Background threads do not keep the process alive after the app exits.
@@ -166,27 +167,7 @@ namespace DaemonService.CommLibs
             {
                 try
                 {
-                    //获取 CPU温度数据
-                    GetCPUTemp.GetShareData(CommLib.ShareData);
-
-                    //写入CPU数据到屏端
-                    byte[] buf = ADBFileHelper.Set_FanData(
-                        480, 520, 480,
-                        1376, 384, 50,
-                        3165, 45, 50,
-                        5, 54, 1101,
-                        0, 0, 5,
-                        0, 0, 0,
-                        14, 1114, 43,
-                        4677, 0, 0,
-                        0, 1, 3,
-                        15
-                        );
-                    if (buf != null)
-                    {
-                        //暂时不接收控制命令，由客户端进行发送数据
-                        int cmd = buf[0];
-                    }
+                    SendHardWareInfo();
                     // Readings are refreshed and sent about once a second; after an error the loop
                     // waits two seconds instead.
                     Thread.Sleep(1000);
@@ -201,6 +182,36 @@ namespace DaemonService.CommLibs
             }
         }
 
+
+        /// <summary>
+        /// 读取一次硬件信息并写入屏端；屏端的回复决定是否已连接
+        /// </summary>
+        public static void SendHardWareInfo()
+        {
+            //获取 CPU温度数据
+            GetCPUTemp.GetShareData(CommLib.ShareData);
+            ShareData d = CommLib.ShareData;
+
+            //写入CPU数据到屏端：温度以 0.1 度、电压以 mV 为单位，其余取整
+            byte[] buf = ADBFileHelper.Set_FanData(
+                d.CpuWenDu.FrameValue(10), d.CpuHxWenDu.FrameValue(10), d.CpuWenDu.FrameValue(10),
+                d.CpuVoltage.FrameValue(1000), d.CpuPower.FrameValue(), d.CpuFuZai.FrameValue(),
+                d.CpuSpeed.FrameValue(), d.RamUsageRate.FrameValue(), d.GpuWenDu.FrameValue(10),
+                d.GpuFuZai.FrameValue(), d.GpuSpeed.FrameValue(), d.CpuFszs.FrameValue(),
+                d.GpuCapacityUsed.FrameValue(), d.GpuCapacityTotal.FrameValue(), d.GpuFuZai.FrameValue(),
+                d.GpuVoltage.FrameValue(1000), d.GpuPower.FrameValue(), d.GpuFszs.FrameValue(),
+                d.RamUsed.FrameValue(), d.CpuSbzs.FrameValue(), d.HddWenDu.FrameValue(10),
+                d.HddCapacity.FrameValue(), 0, 0,
+                d.HddUsedRate.FrameValue(), d.LanUploadSpeed.FrameValue(), d.LanDownloadSpeed.FrameValue(),
+                d.RamAvailable.FrameValue()
+                );
+            if (buf != null)
+            {
+                //暂时不接收控制命令，由客户端进行发送数据；0xDE 表示屏端没有回复
+                int cmd = buf[0];
+                CommLib.SystemSettingModel.IsConnection = cmd != 0xDE;
+            }
+        }
 
         /// <summary>
         /// 删除自身

@@ -1,16 +1,16 @@
 using System;
 using System.IO;
 
-namespace AutoUpdater.Tests
+namespace Tests
 {
     /// <summary>
-    /// Updater reads the running program's version from the entry assembly, which the test host
-    /// does not have. This creates T in an AppDomain whose entry assembly is AutoUpdater.exe, as
-    /// when the updater runs.
+    /// The programs read their version and folder (StartupPath) from the entry assembly, which the
+    /// test host does not have. This creates T in an AppDomain whose entry assembly is the given
+    /// program, as when it runs.
     /// </summary>
     public static class EntryDomain
     {
-        public static T Create<T>(string entryExe = "AutoUpdater.exe") where T : MarshalByRefObject
+        public static T Create<T>(string entryExe) where T : MarshalByRefObject
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             var domain = AppDomain.CreateDomain(entryExe, null, new AppDomainSetup { ApplicationBase = dir });
