@@ -22,7 +22,7 @@ namespace SoldeRo
     {
         /// <summary>
         /// Loads settings, falls back to defaults on any failure, then always attaches the change
-        /// handler, adds custom themes, subscribes to messages and applies the language.
+        /// handler and adds custom themes.
         /// </summary>
         private void LoadConfigData()
         {
@@ -31,8 +31,8 @@ namespace SoldeRo
                 string text = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigPath");
                 if (!File.Exists(text))
                 {
-                    App.MainData = new MainModel();
-                    ConfigHelper.InitConfig(App.MainData);
+                    App.mainModelData = new MainModel();
+                    App.mainModelData.Init();
                 }
                 else
                 {
@@ -40,7 +40,7 @@ namespace SoldeRo
                     FileStream fileStream = new FileStream(text, FileMode.Open);
                     try
                     {
-                        App.MainData = (MainModel)xmlSerializer.Deserialize(fileStream);
+                        App.mainModelData = (MainModel)xmlSerializer.Deserialize(fileStream);
                     }
                     finally
                     {
@@ -52,26 +52,24 @@ namespace SoldeRo
                 }
                 // This runs for both a freshly initialised model and a deserialised one, so a
                 // saved file with an empty default-theme list gets the built-in themes again.
-                if (App.MainData.defaultTheme_List.Count <= 0)
+                if (App.mainModelData.defaultTheme_List.Count <= 0)
                 {
-                    App.MainData.InitDefaultThemeList(App.MainData.defaultTheme_List);
+                    App.mainModelData.InitDefaultThemeList(App.mainModelData.defaultTheme_List);
                 }
-                // CheckConfig runs after defaults are filled in, so it sees a complete theme list.
-                ConfigHelper.CheckConfig(App.MainData);
             }
             catch (Exception ex)
             {
                 // Any exception above, including a malformed XML file, replaces the whole model
                 // with defaults. Partially loaded values are discarded.
-                App.MainData = new MainModel();
-                ConfigHelper.InitConfig(App.MainData);
-                LogHelper.SaveError("LoadConfigDataError" + ex);
+                App.mainModelData = new MainModel();
+                App.mainModelData.Init();
+                LogHelper.Error("LoadConfigDataError" + ex);
             }
             finally
             {
                 // This block is in finally so that both the loaded path and the fallback path get
                 // the handler, theme list and subscriptions.
-                App.MainData.PropertyChanged += this.MainData_PropertyChanged;
+                App.mainModelData.PropertyChanged += this.MainData_PropertyChanged;
                 string text2 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigCustomThemePath");
                 if (Directory.Exists(text2))
                 {
@@ -81,22 +79,19 @@ namespace SoldeRo
                         // folder are ignored.
                         if (fileInfo.Extension == ".short")
                         {
-                            List<ThemeComboxItem> customThemeItems = App.MainData.CustomThemeItems;
+                            List<ThemeComboxItem> customThemeItems = App.mainModelData.CustomThemeItems;
                             ThemeComboxItem themeComboxItem = new ThemeComboxItem();
                             // The display name is the file name with ".short" removed, e.g.
                             // "Wave.short" becomes "Wave".
                             themeComboxItem.Name = fileInfo.Name.Replace(".short", "");
-                            themeComboxItem.Path = fileInfo.FullName;
+                            themeComboxItem.FilePath = fileInfo.FullName;
                             customThemeItems.Add(themeComboxItem);
                         }
                     }
                 }
-                text2 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigPath");
-                if (!Directory.Exists(text2))
-                {
-                    Directory.CreateDirectory(text2);
-                }
-                text2 = Path.Combine(text2, "ConfigFilePath");
+                // The settings file itself is BaseDirectory\ConfigPath, so the theme list sits beside
+                // it rather than in a folder of that name.
+                text2 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigFilePath");
                 // Custom theme definitions are optional. With no file, only the ".short" themes
                 // are listed.
                 if (File.Exists(text2))
@@ -105,7 +100,7 @@ namespace SoldeRo
                     FileStream fileStream2 = new FileStream(text2, FileMode.Open);
                     try
                     {
-                        App.MainData.CustomDefaultThemeItems = (List<DefaultThemeModel>)xmlSerializer2.Deserialize(fileStream2);
+                        App.mainModelData.CustomDefaultThemeItems = (List<DefaultThemeModel>)xmlSerializer2.Deserialize(fileStream2);
                     }
                     finally
                     {
@@ -114,31 +109,17 @@ namespace SoldeRo
                             fileStream2.Dispose();
                         }
                     }
-                    foreach (DefaultThemeModel defaultThemeModel in App.MainData.CustomDefaultThemeItems)
+                    foreach (DefaultThemeModel defaultThemeModel in App.mainModelData.CustomDefaultThemeItems)
                     {
-                        List<ThemeComboxItem> customThemeItems2 = App.MainData.CustomThemeItems;
+                        List<ThemeComboxItem> customThemeItems2 = App.mainModelData.CustomThemeItems;
                         ThemeComboxItem themeComboxItem2 = new ThemeComboxItem();
-                        themeComboxItem2.Name = defaultThemeModel.ThemeName;
-                        // Entries built from the serialized list carry an empty Path, unlike
+                        // Saved copies are found again by their title.
+                        themeComboxItem2.Name = defaultThemeModel.ThemeTitle;
+                        // Entries built from the serialized list carry an empty FilePath, unlike
                         // entries backed by a ".short" file.
-                        themeComboxItem2.Path = "";
+                        themeComboxItem2.FilePath = "";
                         customThemeItems2.Add(themeComboxItem2);
                     }
-                }
-                MessageBus.Default.Subscribe("ConnectSheBei", OnConnectSheBeiMessage);
-                MessageBus.Default.Subscribe("Send21Data", OnSend21DataMessage);
-                ServiceLocator.Current.GetInstance<PageXSViewModel>().XSFS(false);
-                // With LANGUAGE 0, the saved selection drives LanguageIndex. Otherwise it sets
-                // CurrentLanguage directly and LanguageIndex is cleared to -1.
-                if (App.MainData.LANGUAGE == 0)
-                {
-                    App.MainData.LanguageIndex = App.MainData.MyLanguageSelect;
-                    ServiceLocator.Current.GetInstance<PageXSViewModel>().XSFS(true);
-                }
-                else
-                {
-                    App.MainData.CurrentLanguage = App.MainData.MyLanguageSelect;
-                    App.MainData.LanguageIndex = -1;
                 }
             }
         }
@@ -146,13 +127,13 @@ namespace SoldeRo
         public static void SaveConfigData()
         {
             string text = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigPath");
-            XmlSerializer xmlSerializer = new XmlSerializer(App.MainData.GetType());
+            XmlSerializer xmlSerializer = new XmlSerializer(App.mainModelData.GetType());
             // FileMode.Create truncates an existing file, so the saved XML fully replaces the
             // previous settings.
             FileStream fileStream = new FileStream(text, FileMode.Create);
             try
             {
-                xmlSerializer.Serialize(fileStream, App.MainData);
+                xmlSerializer.Serialize(fileStream, App.mainModelData);
             }
             finally
             {
@@ -165,19 +146,13 @@ namespace SoldeRo
 
         public static void SaveCustomThemeConfigData()
         {
-            string text = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigPath");
-            // The directory is created before the file path inside it is opened, because
-            // FileStream does not create missing folders.
-            if (!Directory.Exists(text))
-            {
-                Directory.CreateDirectory(text);
-            }
-            text = Path.Combine(text, "ConfigFilePath");
+            // Beside the settings file BaseDirectory\ConfigPath, as LoadConfigData reads it.
+            string text = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigFilePath");
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(List<DefaultThemeModel>));
             FileStream fileStream = new FileStream(text, FileMode.Create);
             try
             {
-                xmlSerializer.Serialize(fileStream, App.MainData.CustomDefaultThemeItems);
+                xmlSerializer.Serialize(fileStream, App.mainModelData.CustomDefaultThemeItems);
             }
             finally
             {
@@ -192,41 +167,9 @@ namespace SoldeRo
         {
             switch (e.PropertyName)
             {
-                case "DarkMode":
-                    ThemeHelper.SetDarkMode(App.MainData.DarkMode);
-                    return;
-                case "为了提供数据":
-                    DataHelper.PrepareData();
-                    MessageBus.Default.Publish("UpdateData", null);
-                    return;
-                case "CurrentTheme":
-                    {
-                        // The base interval per speed step is scaled by 1.5: speed 0 gives 45, 1
-                        // gives 75, 2 gives 120, and any other value gives 150.
-                        double num3 = 1.5;
-                        int num2;
-                        if (App.MainData.PlaySpeed == 0)
-                        {
-                            num2 = Convert.ToInt32(30.0 * num3);
-                        }
-                        else if (App.MainData.PlaySpeed == 1)
-                        {
-                            num2 = Convert.ToInt32(50.0 * num3);
-                        }
-                        else if (App.MainData.PlaySpeed == 2)
-                        {
-                            num2 = Convert.ToInt32(80.0 * num3);
-                        }
-                        else
-                        {
-                            num2 = Convert.ToInt32(100.0 * num3);
-                        }
-                        PlayerHelper.SetInterval(num2);
-                        return;
-                    }
                 case "PlayType":
                     // The play timer runs for every play type except 关闭.
-                    if (App.MainData.PlayType != App.PlayTypeWay.关闭)
+                    if (App.mainModelData.PlayType != App.PlayTypeWay.关闭)
                     {
                         App.Timer_Play.Start();
                     }
@@ -243,10 +186,11 @@ namespace SoldeRo
         public void ConnectSheBei()
         {
             // The search timer ticks once per second.
-            this.SD7up75Qc.Interval = TimeSpan.FromSeconds(1.0);
-            this.SD7up75Qc.Tick += this.SearchPortTimer_Tick;
-            this.SD7up75Qc.IsEnabled = true;
-            this.SD7up75Qc.Start();
+            this.dispatcherTimer = new DispatcherTimer();
+            this.dispatcherTimer.Interval = TimeSpan.FromSeconds(1.0);
+            this.dispatcherTimer.Tick += this.SearchPortTimer_Tick;
+            this.dispatcherTimer.IsEnabled = true;
+            this.dispatcherTimer.Start();
         }
 
         private void SearchPortTimer_Tick(object sender, EventArgs e)
@@ -257,11 +201,17 @@ namespace SoldeRo
             {
                 return;
             }
-            if (!DeviceHelper.IsConnected())
+            // adb devices and the port forward run each tick until the screen is found; after that
+            // the sensor frame's reply keeps IsConnection up to date.
+            if (!IsConnection)
+            {
+                IsConnection = ADBHelper.ConnectDevice();
+            }
+            if (!IsConnection)
             {
                 // isPushData is reset on disconnect, so the next tick after a reconnect pushes
                 // configuration and data again.
-                this.FyGABLEEf++;
+                this.sendLength++;
                 this.isPushData = false;
                 return;
             }
@@ -273,99 +223,54 @@ namespace SoldeRo
                 {
                     return;
                 }
-                // The device is initialised only once, before the first push.
-                if (!DeviceHelper.IsInitialized())
-                {
-                    DeviceHelper.Initialize();
-                }
-                PlayerHelper.SetInterval(this.GetPushInterval());
-                DeviceHelper.SendConfig();
-                App.SendData();
+                SendConfig();
+                SendData();
                 // The flag is set only after every send succeeds. If any step throws, the next
                 // tick retries the whole push.
                 this.isPushData = true;
             }
             catch (Exception ex)
             {
-                LogHelper.SaveError("推送数据异常 " + ex);
+                LogHelper.Error("推送数据异常 " + ex);
             }
         }
 
         /// <summary>
-        /// Checks the fan firmware and then the wireless (OTA) firmware, installing a bundled file
-        /// only when its version is strictly greater than the device's.
+        /// 新连接上屏幕后：唤醒屏幕，设置时间、语言、亮度，读取终端和 OTA 版本
         /// </summary>
-        public static void UpdateAPKAndOTA_org()
+        private static void SendConfig()
         {
-            byte[] fanData = DeviceHelper.ReadFanVersion();
-            // The device reply is padded with NUL bytes, which are trimmed so the text can be
-            // parsed as an integer.
-            string fanVersion = Encoding.Default.GetString(fanData).Trim('\0');
-            App.FanVersion = fanVersion;
-            string newFanVersion = DeviceHelper.GetFanFileVersion();
-            LogHelper.SaveInfo("FanFileVersion:" + newFanVersion + " FanVersion:" + fanVersion);
-            int newFan = 0;
-            int currentFan = 0;
-            // If either version is not a plain integer, the fan update is skipped silently. Equal
-            // versions are not reinstalled.
-            if (int.TryParse(newFanVersion, out newFan) && int.TryParse(fanVersion, out currentFan) && newFan > currentFan)
+            ADBHelper.SetScreenEnabled();
+            ADBFileHelper.Set_Time();
+            ADBFileHelper.Set_Language(mainModelData.LanguageIndex);
+            ADBFileHelper.Set_Brightness2(mainModelData.BrightnessIndex);
+            FanVersion = GetFanVersion();
+            OtaVersion = GetOtaVersion();
+        }
+
+        /// <summary>
+        /// 推送上次选择的主题
+        /// </summary>
+        private static void SendData()
+        {
+            if (mainModelData.LastThemeType == ThemeType.DefaultTheme)
             {
-                string fanPath = Environment.CurrentDirectory.Replace("\\", "/") + "/APK/FAN_Update.bin";
-                // The .bin file is preferred, and the .hex file is used only when no .bin exists.
-                if (!File.Exists(fanPath))
+                if (mainModelData.LastThemeIndex >= 0 && mainModelData.LastThemeIndex < mainModelData.defaultTheme_List.Count)
                 {
-                    fanPath = Environment.CurrentDirectory.Replace("\\", "/") + "/APK/FAN_Update.hex";
-                }
-                if (File.Exists(fanPath))
-                {
-                    if (DeviceHelper.LoadFanFile(fanPath))
-                    {
-                        DeviceHelper.UpdateFan();
-                        MessageBox.Show((string)App.Lan["WF_100048"]);
-                    }
-                    else
-                    {
-                        MessageBox.Show((string)App.Lan["WF_100076"]);
-                    }
+                    PushTheme(mainModelData.defaultTheme_List[mainModelData.LastThemeIndex], false);
                 }
             }
-            // The OTA check runs whether or not the fan was updated.
-            byte[] otaData = DeviceHelper.ReadOtaVersion();
-            string otaVersion = Encoding.Default.GetString(otaData).Trim('\0');
-            App.OtaVersion = otaVersion;
-            // A leading "V" is stripped so that, for example, "V12" compares as 12.
-            string newOtaVersion = DeviceHelper.GetOtaFileVersion().Replace("V", "");
-            LogHelper.SaveInfo("OtaFileVersion:" + newOtaVersion + " OtaVersion:" + otaVersion);
-            int newOta = 0;
-            int currentOta = 0;
-            if (!int.TryParse(newOtaVersion, out newOta) || !int.TryParse(otaVersion, out currentOta) || newOta <= currentOta)
+            else if (mainModelData.LastThemeIndex >= 0 && mainModelData.LastThemeIndex < mainModelData.CustomThemeItems.Count)
             {
-                return;
-            }
-            string otaPath = Environment.CurrentDirectory.Replace("\\", "/") + "/APK/OTA_Update.bin";
-            if (!File.Exists(otaPath))
-            {
-                otaPath = Environment.CurrentDirectory.Replace("\\", "/") + "/APK/OTA_Update.hex";
-            }
-            if (!File.Exists(otaPath))
-            {
-                return;
-            }
-            if (!DeviceHelper.LoadOtaFile(otaPath))
-            {
-                MessageBox.Show((string)App.Lan["WF_100079"]);
-                return;
-            }
-            byte[] result = DeviceHelper.UpdateOta();
-            // Success is reported only when the device answers exactly "OK" after NUL padding is
-            // trimmed.
-            if (Encoding.Default.GetString(result).Trim('\0') == "OK")
-            {
-                MessageBox.Show((string)App.Lan["WF_100077"]);
-            }
-            else
-            {
-                MessageBox.Show((string)App.Lan["WF_100078"]);
+                ThemeComboxItem item = mainModelData.CustomThemeItems[mainModelData.LastThemeIndex];
+                if (item.FilePath == "")
+                {
+                    PushTheme(mainModelData.CustomDefaultThemeItems.FirstOrDefault(theme => theme.ThemeTitle == item.Name), false);
+                }
+                else
+                {
+                    PushCustomeTheme(item);
+                }
             }
         }
     }

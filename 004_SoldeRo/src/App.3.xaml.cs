@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Windows;
-using SoldeRo.Common;
+using SoldeRo.Base;
 using SoldeRo.Model;
 using SoldeRo.ViewModel;
 
@@ -51,7 +51,7 @@ namespace SoldeRo
             var _v = new Version(_fanVersion);
             if (new Version(_apkVersion) > _v)
             {
-                Tools.addLog("检测到新的APK版本,开始更新");
+                LogHelper.Info("检测到新的APK版本,开始更新");
                 // The Update subfolder is tried first, then the program folder; if neither holds
                 // the file, this step is skipped without a message.
                 string apkPath = AppDomain.CurrentDomain.BaseDirectory.Replace("\\", "/") + "Update/WellaDex.apk";
@@ -61,16 +61,16 @@ namespace SoldeRo
                 }
                 if (File.Exists(apkPath))
                 {
-                    Tools.addLog("找到APK文件:" + apkPath + ",开始安装");
+                    LogHelper.Info("找到APK文件:" + apkPath + ",开始安装");
                     if (InstallApk(apkPath))
                     {
-                        Tools.addLog("APK安装完成");
+                        LogHelper.Info("APK安装完成");
                         Thread.Sleep(500);
                         RestartFan();
                         // FanVersion is set to the file version only after install and restart, so
                         // a failed install leaves the device value read at the start.
                         FanVersion = _apkVersion;
-                        Tools.addLog("APK版本已更新为:" + _apkVersion + "");
+                        LogHelper.Info("APK版本已更新为:" + _apkVersion + "");
                         s = (string)Application.Current.MainWindow.FindResource("APK_Update_Success");
                     }
                     else
@@ -113,16 +113,16 @@ namespace SoldeRo
                 }
                 if (File.Exists(otaPath))
                 {
-                    Tools.addLog("OTA文件:" + otaPath + " 开始发送");
+                    LogHelper.Info("OTA文件:" + otaPath + " 开始发送");
                     if (SendOtaFile(otaPath))
                     {
-                        Tools.addLog("OTA文件:" + otaPath + " 发送完成");
+                        LogHelper.Info("OTA文件:" + otaPath + " 发送完成");
                         byte[] result = ReadOtaResult();
-                        Tools.addLog("OTA文件:" + otaPath + " 读取结果");
+                        LogHelper.Info("OTA文件:" + otaPath + " 读取结果");
                         // The device reply may carry trailing NUL padding, which is trimmed before
                         // the exact, case-sensitive match against "OK".
                         string ret = Encoding.UTF8.GetString(result).TrimEnd('\0');
-                        Tools.addLog("OTA文件:" + otaPath + " 结果:" + ret);
+                        LogHelper.Info("OTA文件:" + otaPath + " 结果:" + ret);
                         if (ret.Equals("OK"))
                         {
                             // OTA success is only reported, and OtaVersion only advanced, when the
@@ -146,6 +146,63 @@ namespace SoldeRo
             }
         }
 
+        /// <summary>
+        /// 屏幕端 APK 版本（0x2E 的回复）；未连接时为空
+        /// </summary>
+        private static string GetFanVersion()
+        {
+            byte[] data = ADBFileHelper.Get_TerminalVersion();
+            return data == null ? "" : Encoding.Default.GetString(data).TrimEnd('\0');
+        }
+
+        /// <summary>
+        /// 随程序发布的 APK 版本（SysInfo 的 RMON）
+        /// </summary>
+        private static string GetApkFileVersion()
+        {
+            return XmlHelper.ReadFanVersion();
+        }
+
+        private static bool InstallApk(string apkPath)
+        {
+            return ADBHelper.PushUpdate(apkPath);
+        }
+
+        private static void RestartFan()
+        {
+            ADBHelper.ReBootDevice();
+        }
+
+        /// <summary>
+        /// 屏幕端 OTA 版本（0x33 的回复）；未连接时为空
+        /// </summary>
+        private static string GetOtaVersion()
+        {
+            byte[] data = ADBFileHelper.Get_OTAVersion();
+            return data == null ? "" : Encoding.Default.GetString(data).TrimEnd('\0');
+        }
+
+        /// <summary>
+        /// 随程序发布的 OTA 版本（SysInfo 的 OTA）
+        /// </summary>
+        private static string GetOtaFileVersion()
+        {
+            return XmlHelper.ReadOTAVersion();
+        }
+
+        private static bool SendOtaFile(string otaPath)
+        {
+            return ADBHelper.PushOTA(otaPath);
+        }
+
+        /// <summary>
+        /// 通知屏幕升级 OTA（0x32）并读回结果；未连接时为空
+        /// </summary>
+        private static byte[] ReadOtaResult()
+        {
+            return ADBFileHelper.Set_OTA() ?? new byte[0];
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool CheckSheBei()
         {
@@ -159,14 +216,14 @@ namespace SoldeRo
 
             try
             {
-                if (GXQd7b7j8 && isSleep)
+                if (runFlag && isSleep)
                 {
-                    GXQd7b7j8 = false;
+                    runFlag = false;
                 }
 
                 if (IsConnection)
                 {
-                    Tools.addLog("安卓主机已经加载成功........");
+                    LogHelper.Info("安卓主机已经加载成功........");
                     IsConnection = true;
                     IsJiaZAi = true;
                 }
@@ -174,16 +231,16 @@ namespace SoldeRo
                 {
                     // Set on each failed check and cleared on the next check once isSleep is also
                     // set.
-                    GXQd7b7j8 = true;
-                    Tools.addLog("安卓主机加载中。。。。。");
+                    runFlag = true;
+                    LogHelper.Info("安卓主机加载中。。。。。");
                     IsConnection = false;
                     IsJiaZAi = false;
                 }
             }
             catch (Exception ex)
             {
-                log.Error("安卓主机加载中数据异常:" + ex.ToString());
-                Tools.addLog("安卓主机加载中。。。。。");
+                LogHelper.Error("安卓主机加载中数据异常:" + ex.ToString());
+                LogHelper.Info("安卓主机加载中。。。。。");
                 IsConnection = false;
                 IsJiaZAi = false;
             }
@@ -195,16 +252,16 @@ namespace SoldeRo
         {
             try
             {
-                // _index is the theme count minus one, so the last list entry is never chosen and
-                // rotation only runs with four or more themes.
-                int _index = ((MainModel)mAin.DataContext).defaultTheme_List.Count - 1;
+                // _index is the theme count minus one, so the last list entry (the custom tile) is
+                // never chosen and rotation only runs with four or more themes.
+                int _index = mainModelData.defaultTheme_List.Count - 1;
 
                 if (_index > 1)
                 {
-                    int index = ((MainModel)mAin.DataContext).selectedDefaultTheme_Index;
-                    if (((MainModel)mAin.DataContext).PlayMode != PlayMode.Order)
+                    int index = mainModelData.ThemeIndex;
+                    if (mainModelData.PlayType == PlayTypeWay.随机播放)
                     {
-                        int random = iqvctGSKU.Next(_index);
+                        int random = this.random.Next(_index);
                         // Next(n) already returns 0..n-1; the range check falls back to the first
                         // theme.
                         if (random < 0 || random >= _index)
@@ -224,9 +281,9 @@ namespace SoldeRo
                         }
                     }
 
-                    ((MainModel)mAin.DataContext).selectedDefaultTheme_Index = index;
+                    mainModelData.ThemeIndex = index;
 
-                    if (CurrentPage.Equals("SkinXS"))
+                    if (CurrentPage == "PageXS")
                     {
                         CheckImageVideoType(PageXSViewModel.XSIV, true);
                     }
@@ -235,18 +292,18 @@ namespace SoldeRo
                         CheckImageVideoType(PageYJViewModel.YJIV, true);
                     }
 
-                    int selected = ((MainModel)mAin.DataContext).selectedDefaultTheme_Index;
+                    int selected = mainModelData.ThemeIndex;
                     // The selection is read again and bounds-checked after the page refresh, and
                     // only pushed while connected.
-                    if (IsConnection && selected >= 0 && ((MainModel)mAin.DataContext).defaultTheme_List.Count > selected)
+                    if (IsConnection && selected >= 0 && mainModelData.defaultTheme_List.Count > selected)
                     {
-                        PushTheme(((MainModel)mAin.DataContext).defaultTheme_List[selected], false);
+                        PushTheme(mainModelData.defaultTheme_List[selected], false);
                     }
                 }
             }
             catch (Exception ex)
             {
-                log.Error("主题轮播切换异常:" + ex.ToString());
+                LogHelper.Error("主题轮播切换异常:" + ex.ToString());
             }
         }
 

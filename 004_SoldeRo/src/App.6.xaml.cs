@@ -6,8 +6,7 @@ using System.Windows;
 using System.Windows.Threading;
 using SoldeRo.Model;
 using SoldeRo.Base;
-using SoldeRo.Resources.Language;
-using Message = SoldeRo.ViewModel.Message;
+using System.IO;
 
 namespace SoldeRo
 {
@@ -21,8 +20,8 @@ namespace SoldeRo
             // Helpers and timers are stopped before the external processes are asked to close.
             ADBFileHelper.StopRunADB();
             Timer_Play.Stop();
-            LkJi3SEX9.Stop();
-            LkJi3SEX9.Start();
+            dataTimer.Stop();
+            GetCPUTemp.GetCpuClose();
             CloseADB();
             CloseFFmepg();
             CloseAutoUpdater();
@@ -128,99 +127,48 @@ namespace SoldeRo
             }
             try
             {
-                // When showMessageBox is false no popup is opened, but the close message is still
-                // sent in finally.
+                // When showMessageBox is false no popup is opened.
                 if (showMessageBox)
                 { 
-                    //傳送訊息至主頁面ShowInPopup，顯示設備連線中視窗
-                    Message.Show.Send(CommonText.Sending, CommonText.MessageBoxTitleSending,true);
+                    //顯示設備連線中視窗
+                    DisplayLoadingImg("切换主题中", "请耐心等待......", true);
                 }
                 string BackgroundPicture = string.Empty;
-                // Title and background name both start as the default image name and are
-                // overridden only by the theme branches below.
-                string BackgroundPictureName = Common.DefaultThemeDisplayImageName;
-                string title = Common.DefaultThemeDisplayImageName;
                 List<(int AgreementNumber, int DeviceData, string Unit)> DisplayDataList = null;
 
-                // 背景設定
-                if (theme.Type == DefaultThemeDisplayType.ThemeImage ||
-                    theme.Type == DefaultThemeDisplayType.Image)
+                // 背景設定：純色背景沒有檔案
+                if (theme.Type != DefaultThemeDisplayType.Color)
                 {
-                    // The existence check runs on the path as given; the .jpg built below is not
-                    // checked before sending.
-                    string img = APP_Path + theme.BackgroundPicture;
-                    if (BlankHelper.ExistsFile(img))
+                    string img = APP_Path + theme.ImageFilePath;
+                    if (File.Exists(img))
                     {
-                        // The name is taken before the extension swap, so the device-side name
-                        // keeps the original extension while the file sent is the .jpg sibling of
-                        // the checked .png.
-                        BackgroundPicture = BlankHelper.GetFileName(img);
-                        img = BlankHelper.GetReplace(img, ".png", ".jpg");
+                        BackgroundPicture = Path.GetFileName(img);
                         // 傳送檔案至機櫃主機 (背景圖片設定)
-                        ADBFileHelper.Set_DefaultThemeFile(img, BackgroundPicture);
+                        ADBHelper.PushFile(img, BackgroundPicture);
                     }
                     else
                     {
-                        LogHelper.Error(BlankHelper.GetFormatString(CommonText.DefaultThemeFileNotFound, img, CommonText.NotFoundFile));
+                        LogHelper.Error("PushTheme: " + img + " not found");
                     }
                 } 
-                else if (theme.Type == DefaultThemeDisplayType.Default)
-                {
-                    if (theme.Name == Common.DefaultThemeNoneed)
-                    {
-                        // 去除背景圖
-                        string img = APP_Path + theme.BackgroundPicture;
-                        if (BlankHelper.ExistsFile(img))
-                        {
-                            BackgroundPicture = BlankHelper.GetFileName(img);
-                            img = BlankHelper.GetReplace(img, ".png", ".jpg");
-                            //傳送檔案至機櫃主機 (背景圖片設定)
-                            ADBFileHelper.Set_DefaultThemeFile(img, BackgroundPicture);
-                        }
-                    }
-                    // 標題的圖片檔名稱
-                    title = theme.CustomerImage.ToString();
-                }
-                // 標題設定
-                if (theme.CicqLog != string.Empty)
-                {
-                    BackgroundPictureName = theme.CicqLog.ToString();
-                }
                 // Half-second pause after a possible background file transfer and before the
                 // display settings go out to the cabinet.
                 Thread.Sleep(500);
                 // 機櫃-顯示資訊設定
-                DisplayDataList = Get_DisplayDataList();
-                // The DefaultThemeNoneed theme only sends the background picture name; the display
-                // readings fetched above are not sent for it.
-                if (theme.Name == Common.DefaultThemeNoneed)
-                {
-                    // 外觀2，除了色號設定，不傳送標題檔案
-                    ADBFileHelper.Set_BackgroundPicture(BackgroundPicture);
-                }
-                else
-                {
-                    // The last argument is passed as 0; the other values are the ones resolved
-                    // above, so their defaults reach the device when the theme supplied nothing.
-                    ADBFileHelper.Set_DisplayDataByProject(theme.CacheFilesName, DisplayDataList, BackgroundPicture, title, BackgroundPictureName, 0);
-                }
-
-                //關閉連線中視窗
-                Message.Show.Send(string.Empty, string.Empty,false);
-                if (showMessageBox)
-                {
-                    //開啟視窗
-                    Message.Show.Send(CommonText.OperationCompleted);
-                }
+                DisplayDataList = Get_DisplayDataList() ?? new List<(int AgreementNumber, int DeviceData, string Unit)>();
+                ADBFileHelper.Set_DisplayDataByProject(theme.ThemeIndexForDevice, DisplayDataList, BackgroundPicture, ConvertColor(theme.BackgroundColors), ConvertColor(theme.FontColors), theme.Angle);
             }
             catch (Exception ex)
             {
-                LogHelper.Error(CommonText.ErrorMessage + ex.Message, ex);
+                LogHelper.Error("PushTheme: " + ex.Message, ex);
             }
             finally
             {
                 //關閉連線中視窗
-                Message.Show.Send(string.Empty, string.Empty, false);
+                if (showMessageBox)
+                {
+                    DisplayLoadingImg("", "", false);
+                }
             }
         }
         #endregion 
@@ -236,7 +184,7 @@ namespace SoldeRo
             try
             {
                 // BrushConverter accepts named colours and "#RGB", "#ARGB", "#RRGGBB" or
-                // "#AARRGGBB"; anything else throws and the method returns CommonText.Unkown
+                // "#AARRGGBB"; anything else throws and the method returns an empty string
                 // instead of a hex string.
                 var forecolor = (System.Windows.Media.SolidColorBrush)(new System.Windows.Media.BrushConverter().ConvertFrom(orgColor));
                 color = forecolor.Color.ToString();
@@ -255,8 +203,8 @@ namespace SoldeRo
             }
             catch (Exception ex)
             {
-                LogHelper.Error(CommonText.ErrorMessage + ex.Message, ex);
-                return CommonText.Unkown;
+                LogHelper.Error("ConvertColor: " + ex.Message, ex);
+                return string.Empty;
             }
         }
     }

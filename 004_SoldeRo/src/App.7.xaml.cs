@@ -7,8 +7,8 @@ using System.Text;
 using System.Windows;
 using System.Windows.Threading;
 using System.Xml.Serialization;
+using Base;
 using SoldeRo.Base;
-using SoldeRo.Enums;
 using SoldeRo.Model;
 using SoldeRo.UserControls;
 using SoldeRo.ViewModel;
@@ -333,7 +333,7 @@ namespace SoldeRo
             SetAutoRun(isAutoRun);
         }
 
-        internal static ShareData GetShareData()
+        internal static ShareData GetShareDataStore()
         {
             return shareData;
         }
@@ -477,19 +477,9 @@ namespace SoldeRo
             return ADBFileHelper.Get_TerminalVersion();
         }
 
-        internal static object GetTerminalVersion()
-        {
-            return ADBHelper.Get_TerminalVersion();
-        }
-
         internal static object GetDeviceOTAVersion()
         {
             return ADBFileHelper.Get_OTAVersion();
-        }
-
-        internal static object GetOTAVersion()
-        {
-            return ADBHelper.Get_OTAVersion();
         }
 
         internal static object ReadFanVersion()
@@ -520,11 +510,6 @@ namespace SoldeRo
         internal static bool ReBootDevice()
         {
             return ADBHelper.ReBootDevice();
-        }
-
-        internal static void DeviceHome()
-        {
-            ADBHelper.DeviceHome();
         }
 
         internal static bool ConnectDevice()

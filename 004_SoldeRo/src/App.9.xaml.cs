@@ -18,35 +18,6 @@ namespace SoldeRo
     /// </summary>
     public partial class App : Application
     {
-        /// <summary>
-        /// The four tasks are started without being awaited, so their order is not fixed; the
-        /// sleeps delay only the first task, not the others.
-        /// </summary>
-        private void ShowIndicator()
-        {
-            Task.Run(() =>
-            {
-                StopSend21 = true;
-                ADBFileHelper.Set_ImageVideoOrDelete(0, CloseScreen);
-                Thread.Sleep(500);
-                Thread.Sleep(500);
-            });
-            Task.Run(() =>
-            {
-                if (IsConnection)
-                {
-                    ADBHelper.SetScreenEnabled();
-                }
-            });
-            Task.Run(() =>
-            {
-                GetVersion();
-            });
-            Task.Run(() =>
-            {
-                RunCMD("tasklist|find /i \"chrome.exe\"");
-            });
-        }
 
         private static void AddCustomTheme(object obj)
         {

@@ -1,4 +1,3 @@
-using AutoUpdaterDotNET;
 using Microsoft.Win32;
 using Panuon.UI.Silver;
 using SoldeRo.Base;
@@ -46,119 +45,122 @@ namespace SoldeRo
                 }
                 if (themodel == null)
                 {
-                    Common.SendLog("无效主题");
+                    LogHelper.Error("无效主题");
                     return;
                 }
-                Fenritor160xInfo tkxinfo = XmlHelper.GetFenritor160xConfig(item.FilePath);
-                string bgName = tkxinfo.BgName;
-                tkxinfo.BgName = bgName;
+                // 背景图片：第一个图片元素，先推送到屏幕
+                ThemeElement background = themodel.ThemeElements.FirstOrDefault(r => r.ElementType == 3 && File.Exists(r.ImageFilePath));
+                string bgName = background == null ? "" : Path.GetFileName(background.ImageFilePath);
+                if (background != null)
+                {
+                    ADBHelper.PushFile(background.ImageFilePath, bgName);
+                }
                 List<ThemeElement> ls = new List<ThemeElement>();
-                // Elements with SubType 0 are dropped. The rest are pushed in ascending Location.Z
-                // order, so later entries are drawn over earlier ones.
-                foreach (var ele in themodel.ThemeElements.Where(r => r.SubType != 0).OrderBy(r => r.Location.Z))
+                // Text and image elements are not sent as elements. The rest are pushed in
+                // ascending ZIndex order, so later entries are drawn over earlier ones.
+                foreach (var ele in GetVisibleElements(themodel.ThemeElements))
                 {
                     tem = new ThemeElement();
-                    // SubType 2 becomes 1, and every other non-zero SubType becomes 2.
-                    tem.SubType = (ele.SubType == 2 ? 1 : 2);
+                    // ElementType 2 (data) becomes 1, and every other type becomes 2.
+                    tem.ElementType = (ele.ElementType == 2 ? 1 : 2);
                     // Editor coordinates are scaled by 1.6 into device pixels, for example X = 100
-                    // becomes 160 and Width = 50 becomes 80. Z is copied unscaled.
+                    // becomes 160; the device size is 14 × ScaleX. ZIndex is copied unscaled.
                     tem.X = ele.X * 1.6;
                     tem.Y = ele.Y * 1.6;
-                    tem.Width = ele.Width * 1.6;
-                    tem.Height = ele.Height * 1.6;
-                    tem.Z = ele.Z;
+                    tem.ScaleX = ele.ScaleX * 1.6;
+                    tem.ScaleY = ele.ScaleY * 1.6;
+                    tem.ZIndex = ele.ZIndex;
+                    tem.DataUnit = ele.DataUnit ?? "";
+                    tem.ColorString = ele.ColorString ?? "";
                     // Data types not listed in the switch keep device type 0.
-                    tem.Type = 0;
-                    dataType = (DataType)ele.Type;
+                    tem.DataType = 0;
+                    dataType = (DataType)ele.DataType;
                     switch (dataType)
                     {
                         case DataType.RAM容量:
-                            tem.Type = 12;
+                            tem.DataType = 12;
                             break;
                         case DataType.HDD已用:
-                            tem.Type = 32;
+                            tem.DataType = 32;
                             break;
                         case DataType.HDD可用:
-                            tem.Type = 33;
+                            tem.DataType = 33;
                             break;
                         case DataType.RAM已用:
-                            tem.Type = 28;
+                            tem.DataType = 28;
                             break;
                         case DataType.CPU使用率:
-                            tem.Type = 5;
+                            tem.DataType = 5;
                             break;
                         case DataType.CPU电压:
-                            tem.Type = 3;
+                            tem.DataType = 3;
                             break;
                         case DataType.时间:
-                            tem.Type = 19;
+                            tem.DataType = 19;
                             break;
                         case DataType.RAM使用率:
-                            tem.Type = 6;
+                            tem.DataType = 6;
                             break;
                         case DataType.HDD使用率:
-                            tem.Type = 34;
+                            tem.DataType = 34;
                             break;
                         case DataType.GPU使用率:
-                            tem.Type = 14;
+                            tem.DataType = 14;
                             break;
                         case DataType.GPU频率:
-                            tem.Type = 15;
+                            tem.DataType = 15;
                             break;
                         case DataType.GPU温度:
-                            tem.Type = 13;
+                            tem.DataType = 13;
                             break;
                         case DataType.HDD容量:
-                            tem.Type = 31;
+                            tem.DataType = 31;
                             break;
                         case DataType.CPU温度:
-                            tem.Type = 2;
+                            tem.DataType = 2;
                             break;
                         case DataType.CPU风扇转速:
-                            tem.Type = 17;
+                            tem.DataType = 17;
                             break;
                         case DataType.HDD温度:
-                            tem.Type = 30;
+                            tem.DataType = 30;
                             break;
                         case DataType.CPU频率:
-                            tem.Type = 7;
+                            tem.DataType = 7;
                             break;
                         case DataType.RAM可用:
-                            tem.Type = 37;
+                            tem.DataType = 37;
                             break;
                         case DataType.日期:
-                            tem.Type = 20;
+                            tem.DataType = 20;
                             break;
                         case DataType.星期:
-                            tem.Type = 21;
+                            tem.DataType = 21;
                             break;
                         case DataType.LAN下载速度:
-                            tem.Type = 36;
+                            tem.DataType = 36;
                             break;
                         case DataType.LAN上传速度:
-                            tem.Type = 35;
+                            tem.DataType = 35;
                             break;
                         case DataType.CPU功耗:
-                            tem.Type = 4;
+                            tem.DataType = 4;
                             break;
                         default:
                             break;
                     }
                     ls.Add(tem);
                 }
-                // The first argument 2 and the background name are passed through unchanged.
-                ADBFileHelper.Set_CustomThemeData(2, ls, bgName);
+                // The first argument 2 and the background name are passed through unchanged. The
+                // frames are sent off the UI thread and waited for, so the overlay closes after them.
+                Task.Run(() => ADBFileHelper.Set_CustomThemeData(2, ls, bgName)).Wait();
 
-                // The overlay is hidden here so the preview starts with the window enabled. The
-                // second hide in finally then finds no handler and only re-enables the view.
                 DisplayLoadingImg("", "", false);
-
-                modeview.btn_PreviewTheme_Click(JieMianPeiZhi.AutoPendingWindow.Text, null);
 
             }
             catch (Exception ex)
             {
-                Common.SendLog("推送自定义主题时发生异常：" + ex.Message, ex);
+                LogHelper.Error("推送自定义主题时发生异常：" + ex.Message, ex);
 
                 return;
             }
@@ -212,37 +214,6 @@ namespace SoldeRo
         }
 
         /// <summary>
-        /// 开启检查更新
-        /// </summary>
-        public async void CheckUpdateClick()
-        {
-            // Versions are only refreshed while connected. Otherwise the values from the last read
-            // are used.
-            if (IsConnection)
-            {
-                // GetVersion loops with Thread.Sleep until it returns, so it runs off the UI
-                // thread.
-                await Task.Run(() => { GetVersion(); });
-                await Task.Delay(1000);
-            }
-            GetUSBFanFireware();
-            if (FanVersion != null)
-            {
-                // The two versions are compared as strings, so the result depends on FormatVersion
-                // giving text that sorts in version order. The firmware upgrade runs only when
-                // OtaVersion sorts after FanVersion.
-                if (string.Compare(FormatVersion(OtaVersion), FormatVersion(FanVersion)) > 0)
-                {
-                    ADBFileHelper.UpGradeFanFireware(Path.Combine(PathHelper.OtaPath, OtaVersion), Path.Combine(PathHelper.FanPath, OtaVersion));
-                }
-            }
-            // The application update runs independently of the firmware check.
-            if (Global.AutoSoftMode)
-            {
-                Common.AppUpdateHelper();
-            }
-        }
-        /// <summary>
         /// 获取13位时间戳
         /// </summary>
         /// <returns></returns>
@@ -253,126 +224,7 @@ namespace SoldeRo
             DateTimeOffset dto = new DateTimeOffset(DateTime.Now);
             return dto.ToUnixTimeMilliseconds();
         }
-        /// <summary>
-        /// 检查最新版本
-        /// </summary>
-        public static void GetVersion()
-        {
-            // Queries the device for FanVersion and OtaVersion, retrying until a version parses as
-            // a number. While disconnected it keeps looping every 2 seconds and never returns.
-            string appversion = string.Empty;
-            string devversion = string.Empty;
-            double appnum = 0;
-            double devnum = 0;
 
-            while (true)
-            {
-                if (IsConnection)
-                {
-                    // The millisecond timestamp makes each request URL distinct.
-                    appversion = ADBFileHelper.GetUSBDeviceHWID(string.Format("/api/file/ver_app.cgi?t={0}", GetDateTimeForMilliseconds()));
-                    FanVersion = appversion;
-                    devversion = ADBFileHelper.GetUSBDeviceHWID(string.Format("/api/file/ver.cgi?t={0}", GetDateTimeForMilliseconds()));
-                    OtaVersion = devversion;
-
-                    System.Threading.Thread.Sleep(1000);
-                }
-
-                // A numeric OtaVersion ends the loop, whatever the app version is.
-                if (double.TryParse(devversion, out devnum))
-                {
-                    return;
-                }
-
-                if (double.TryParse(appversion, out appnum))
-                {
-                    if (devnum > 0)
-                    {
-                        return;
-                    }
-                    if (appnum > 0)
-                    {
-                        return;
-                    }
-                }
-
-                // Each retry while connected waits about 3 seconds in total, 1 second above plus 2
-                // seconds here.
-                System.Threading.Thread.Sleep(2000);
-            }
-        }
-
-        /// <summary>
-        /// 恢复电脑数据
-        /// </summary>
-        public static void RestorePCData()
-        {
-            try
-            {
-                // Wait blocks the caller until LoadFanInfo finishes. Its exception arrives wrapped
-                // in an AggregateException, which is caught below.
-                Task.Factory.StartNew(() =>
-                {
-                    modeview.LoadFanInfo();
-                }).Wait();
-            }
-            catch (Exception ex)
-            {
-                Common.SendLog($"善后工作发生异常{ex.Message}", ex);
-            }
-        }
-        /// <summary>
-        /// 拷贝文件夹
-        /// </summary>
-        /// <param name="sourceDirPath"></param>
-        /// <param name="saveDirPath"></param>
-        public static void CopyDirectory(string sourceDirPath, string saveDirPath)
-        {
-            // Recursively merges the source tree into the destination. Files that already exist at
-            // the destination are never overwritten, even though File.Copy is given overwrite
-            // true.
-            try
-            {
-                if (!Directory.Exists(sourceDirPath))
-                {
-                    Common.SendLog("拷贝文件夹时源目录不存在");
-                    // A missing source only logs and copies nothing.
-                    return;
-                }
-                if (!Directory.Exists(saveDirPath))
-                {
-                    Directory.CreateDirectory(saveDirPath);
-                }
-                string[] files = Directory.GetFiles(sourceDirPath);
-                for (int i = 0; i < files.Length; i++)
-                {
-                    string fileName = files[i];
-                    // Files are placed directly in saveDirPath, so the source folder name itself
-                    // is not recreated.
-                    string str = $"{saveDirPath}\\{Path.GetFileName(fileName)}";
-                    if (!File.Exists(str))
-                    {
-                        File.Copy(fileName, str, true);
-                    }
-                }
-                string[] directories = Directory.GetDirectories(sourceDirPath);
-                if (directories.Length != 0)
-                {
-                    foreach (var path in directories)
-                    {
-                        var fileName = $"{saveDirPath}\\{Path.GetFileName(path)}";
-                        CopyDirectory(path, fileName);
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                // The first failure aborts the rest of this level, and files copied before it stay
-                // in place.
-                Common.SendLog($"拷贝文件夹时发生异常{ex.Message}", ex);
-                return;
-            }
-        }
         /// <summary>
         /// 获取删除目录文件的期限
         /// </summary>
@@ -430,7 +282,7 @@ namespace SoldeRo
                     }
                     catch (Exception ex)
                     {
-                        Common.SendLog($"删除目录文件失败，目录:{strFilePath}", ex);
+                        LogHelper.Error($"删除目录文件失败，目录:{strFilePath}", ex);
                         // One failed entry does not stop the others. It only keeps the list file.
                         isSuccess = false;
                     }
@@ -444,7 +296,22 @@ namespace SoldeRo
             }
             catch (Exception ex)
             {
-                Common.SendLog($"删除目录文件失败，目录:{strFilePath}", ex);
+                LogHelper.Error($"删除目录文件失败，目录:{strFilePath}", ex);
+            }
+        }
+
+        /// <summary>
+        /// 删除文件或整个文件夹
+        /// </summary>
+        private static void DeleteFileAndFolder(string path)
+        {
+            if (Directory.Exists(path))
+            {
+                Directory.Delete(path, true);
+            }
+            else if (File.Exists(path))
+            {
+                File.Delete(path);
             }
         }
 
@@ -482,7 +349,7 @@ namespace SoldeRo
             }
             catch (Exception ex)
             {
-                Common.SendLog("设置开启自启动发生异常", ex);
+                LogHelper.Error("设置开启自启动发生异常", ex);
             }
         }
     }

@@ -12,8 +12,11 @@ using System.Windows.Threading;
 using Microsoft.Win32;
 using Panuon.UI.Silver;
 using SoldeRo.Base;
-using SoldeRo.Function;
 using SoldeRo.Model;
+using DaemonService;
+using Base;
+using CommonServiceLocator;
+using SoldeRo.ViewModel;
 
 namespace SoldeRo
 {
@@ -85,12 +88,25 @@ namespace SoldeRo
 		public static bool StopSend21;
 
 		private static bool runFlag;
+		private static bool isSleep;
 		private static int runCount;
 
 		public static List<string> ProcessList;
 
-		private static ProcessManage processManage;
 		public static readonly int ThemeRefreshTimeSpan;
+
+		/// <summary>
+		/// 主题轮播方式
+		/// </summary>
+		public enum PlayTypeWay
+		{
+			关闭,
+			列表顺序播放,
+			标签顺序播放,
+			随机播放,
+			列表顺序循环播放,
+			循环播放
+		}
 
 		#endregion
 		private int sendLength;
@@ -119,6 +135,25 @@ namespace SoldeRo
 			}
 		}
 
+		/// <summary>
+		/// 睡眠：停止发送，屏幕显示关屏视频
+		/// </summary>
+		private void OnSystemSuspend()
+		{
+			isSleep = true;
+			StopSend21 = true;
+			ADBFileHelper.Set_ImageVideoOrDelete(0, CloseScreen);
+		}
+
+		/// <summary>
+		/// 唤醒：StopSend21 已清除，下一次连接检查重新推送配置和主题
+		/// </summary>
+		private void OnSystemResume()
+		{
+			isSleep = false;
+			isPushData = false;
+		}
+
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private void Application_Startup(object sender, StartupEventArgs e)
 		{
@@ -126,7 +161,7 @@ namespace SoldeRo
 			{
 				this.DispatcherUnhandledException += new DispatcherUnhandledExceptionEventHandler(this.App_DispatcherUnhandledException);
 				SystemEvents.PowerModeChanged += new PowerModeChangedEventHandler(this.SystemEvents_PowerModeChanged);
-				Log4NetHelper.Debug("启动参数: " + Process.GetCurrentProcess().MainModule.FileVersionInfo.FileVersion.ToString());
+				LogHelper.Debug("启动参数: " + Process.GetCurrentProcess().MainModule.FileVersionInfo.FileVersion.ToString());
 				this.Init_Config_Info();
 				// CheckSingle exits the process itself when another copy owns the mutex, so the
 				// return below only runs if Environment.Exit does not end the process first.
@@ -134,6 +169,7 @@ namespace SoldeRo
 				{
 					return;
 				}
+				LoadConfigData();
 				Set_SystemLanguage();
 
 				string[] args = e.Args;
@@ -142,27 +178,27 @@ namespace SoldeRo
 				{
 					for (int i = 0; i < e.Args.Length; i++)
 					{
-						Log4NetHelper.Info(string.Format("启动参数{0} 值{1}", i, e.Args[i]));
+						LogHelper.Info(string.Format("启动参数{0} 值{1}", i, e.Args[i]));
 					}
 					if (e.Args[0] == _autostart)
 					{
 						Autostart = true;
-						Log4NetHelper.Info(string.Format("StartUp = {0}", e.Args[0]));
+						LogHelper.Info(string.Format("StartUp = {0}", e.Args[0]));
 					}
 					else
 					{
-						Log4NetHelper.Info("自启动失败");
+						LogHelper.Info("自启动失败");
 					}
 				}
 				else
 				{
-					Log4NetHelper.Info("未获取到启动参数！");
+					LogHelper.Info("未获取到启动参数！");
 				}
 				InitStartup();
 
 				// This repeats the reordering already done by Set_SystemLanguage, so the affected
 				// dictionary is moved to the end a second time.
-				if (mainModelData.Language != 0)
+				if (mainModelData.LanguageIndex != 0)
 				{
 					// The list is copied first so the lookup does not depend on the collection
 					// that is changed next.
@@ -190,16 +226,15 @@ namespace SoldeRo
 				Task.Run(new Action(this.BackgroundInit));
 				this.ShowMainWindow();
 				this.InitData();
-				if (mainModelData.StartMode == 1)
+				// UpdateIndex 1 is the automatic update mode.
+				if (mainModelData.UpdateIndex == 1)
 				{
 					Task.Run(new Action(this.AutoStartWork));
 				}
-				modeview = new MainWindow();
-				modeview.Show();
 			}
 			catch (Exception ex) 
 			{
-				Log4NetHelper.Error("Startup error: " + ex.Message);
+				LogHelper.Error("Startup error: " + ex.Message);
 			}
 		}
 
@@ -231,11 +266,11 @@ namespace SoldeRo
 					'='
 				})[1].Replace("VALUE_TRIM", "").Contains("VALUE_MATCH"))
 				{
-					IniFileHelper.WriteValue(AppDomain.CurrentDomain.BaseDirectory + config_Info.SysInfo_File, "SETTING_KEY", "SETTING_VALUE_ON");
+					XmlHelper.WriteInfo(AppDomain.CurrentDomain.BaseDirectory + config_Info.SysInfo_File, "SETTING_KEY", "SETTING_VALUE_ON");
 				}
 				else
 				{
-					IniFileHelper.WriteValue(AppDomain.CurrentDomain.BaseDirectory + config_Info.SysInfo_File, "SETTING_KEY", "SETTING_VALUE_OFF");
+					XmlHelper.WriteInfo(AppDomain.CurrentDomain.BaseDirectory + config_Info.SysInfo_File, "SETTING_KEY", "SETTING_VALUE_OFF");
 				}
 			}
 			reader.Close();
@@ -249,7 +284,7 @@ namespace SoldeRo
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static void Set_SystemLanguage()
 		{
-			if (mainModelData.Language != 0)
+			if (mainModelData.LanguageIndex != 0)
 			{
 				List<ResourceDictionary> dictionaries = Application.Current.Resources.MergedDictionaries.ToList();
 				string themeSource = "pack://application:,,,/Style/Button_Theme_Black.xaml";
@@ -289,7 +324,7 @@ namespace SoldeRo
 			}
 			catch (Exception ex) 
 			{
-				Log4NetHelper.Error("启动wfan主程序出错：" + ex.Message);
+				LogHelper.Error("启动wfan主程序出错：" + ex.Message);
 			}
 			return false;
 		}
@@ -322,6 +357,163 @@ namespace SoldeRo
 			config_Info.Jpg_MoRen4_File = "JPG_MOREN4_FILE";
 		}
 
+		private void App_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
+		{
+			LogHelper.Error("未处理的异常: " + e.Exception.Message, e.Exception);
+			e.Handled = true;
+		}
+
+		/// <summary>
+		/// 启动时的初始化：程序目录、关屏视频名、程序写入的文件夹
+		/// </summary>
+		private void InitStartup()
+		{
+			APP_Path = AppDomain.CurrentDomain.BaseDirectory;
+			CloseScreen = "CloseDefault.mp4";
+			NotCloseScreen = "NotCloseDefault.mp4";
+			Directory.CreateDirectory(APP_Path + "tempPic");
+			Directory.CreateDirectory(APP_Path + "config");
+		}
+
+		/// <summary>
+		/// 后台启动工作：删除上次登记的过期文件
+		/// </summary>
+		private void StartupWork()
+		{
+			DeleteObsoleteFiles();
+		}
+
+		/// <summary>
+		/// 后台初始化：拷贝升级留下的待拷贝文件
+		/// </summary>
+		private void BackgroundInit()
+		{
+			CopyPendingFiles();
+		}
+
+		private void ShowMainWindow()
+		{
+			modeview = new MainWindow();
+			modeview.Show();
+		}
+
+		/// <summary>
+		/// 自动更新模式：屏幕连接后检查更新
+		/// </summary>
+		private void AutoStartWork()
+		{
+			while (!IsConnection)
+			{
+				Thread.Sleep(1000);
+			}
+			Dispatcher.Invoke(() => ServiceLocator.Current.GetInstance<PageYJViewModel>().SoftwareVersionCheck());
+		}
+
+		/// <summary>
+		/// 后台打开传感器
+		/// </summary>
+		private void InitDataInBackground()
+		{
+			GetCPUTemp.GetCpuOpen();
+		}
+
+		/// <summary>
+		/// 设置加载后：保存预设主题的原始副本，恢复上次选择的主题
+		/// </summary>
+		private void InitSettings()
+		{
+			mainModelData.InitDefaultThemeList2();
+			if (mainModelData.LastThemeType == ThemeType.DefaultTheme)
+			{
+				mainModelData.ThemeIndex = mainModelData.LastThemeIndex;
+				mainModelData.CustomThemeIndex = -1;
+			}
+			else
+			{
+				mainModelData.ThemeIndex = -1;
+				mainModelData.CustomThemeIndex = mainModelData.LastThemeIndex;
+			}
+		}
+
+		/// <summary>
+		/// 主题轮播：定时器和切换间隔（秒）
+		/// </summary>
+		private void InitPlayList()
+		{
+			Timer_Play = new DispatcherTimer();
+			random = new Random();
+			TimeOrderPlaySpan = 5;
+		}
+
+		/// <summary>
+		/// 每项硬件数据的名称和单位
+		/// </summary>
+		private static void InitShareDataItems()
+		{
+			Label(shareData.CpuType, "CPU型号", "");
+			Label(shareData.CpuWenDu, "CPU温度", "℃");
+			Label(shareData.CpuHxWenDu, "CPU核心温度", "℃");
+			Label(shareData.CpuFuZai, "CPU使用率", "%");
+			Label(shareData.CpuPower, "CPU功耗", "W");
+			Label(shareData.CpuSpeed, "CPU频率", "MHz");
+			Label(shareData.CpuVoltage, "CPU电压", "V");
+			Label(shareData.CpuFszs, "风扇转速", "RPM");
+			Label(shareData.CpuSpe, "环境噪音", "dB(A)");
+			Label(shareData.CpuSbzs, "水泵转速", "RPM");
+			Label(shareData.CpuJxfs, "机箱风扇", "RPM");
+			Label(shareData.GpuType, "GPU型号", "");
+			Label(shareData.GpuWenDu, "GPU温度", "℃");
+			Label(shareData.GpuFuZai, "GPU使用率", "%");
+			Label(shareData.GpuSpeed, "GPU频率", "MHz");
+			Label(shareData.GpuPower, "GPU功耗", "W");
+			Label(shareData.GpuVoltage, "GPU电压", "V");
+			Label(shareData.GpuFszs, "GPU风扇转速", "RPM");
+			Label(shareData.GpuCapacityTotal, "显存容量", "MB");
+			Label(shareData.GpuCapacityUsed, "显存已用", "MB");
+			Label(shareData.GpuCapacityFree, "显存可用", "MB");
+			Label(shareData.LanUploadSpeed, "上传速度", "KB/s");
+			Label(shareData.LanDownloadSpeed, "下载速度", "KB/s");
+			Label(shareData.RamType, "内存型号", "");
+			Label(shareData.RamUsed, "内存已用", "GB");
+			Label(shareData.RamAvailable, "内存可用", "GB");
+			Label(shareData.RamUsageRate, "内存使用率", "%");
+			Label(shareData.HddWenDu, "硬盘温度", "℃");
+			Label(shareData.HddCapacity, "硬盘容量", "GB");
+			Label(shareData.HddUsedRate, "硬盘使用率", "%");
+		}
+
+		private static void Label(CpuDate reading, string name, string unit)
+		{
+			reading.DataName = name;
+			reading.DataUnit = unit;
+		}
+
+		/// <summary>
+		/// 默认语言（中文）：中文词典放到最后，覆盖其他语言
+		/// </summary>
+		public static void ApplyDefaultLanguage()
+		{
+			MoveDictionaryToEnd("pack://application:,,,/Language/Chinese.xaml");
+		}
+
+		/// <summary>
+		/// 第二语言（英文）
+		/// </summary>
+		public static void ApplySecondaryLanguage()
+		{
+			MoveDictionaryToEnd("pack://application:,,,/Language/English.xaml");
+		}
+
+		private static void MoveDictionaryToEnd(string source)
+		{
+			ResourceDictionary dictionary = ((App)Current).FindMergedDictionary(source);
+			if (dictionary != null)
+			{
+				Current.Resources.MergedDictionaries.Remove(dictionary);
+				Current.Resources.MergedDictionaries.Add(dictionary);
+			}
+		}
+
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void InitData()
 		{
@@ -333,13 +525,13 @@ namespace SoldeRo
 				InitSettings();
 				InitPlayList();
 				UpdateSysInfoFromFile();
-				shareData = new ShareData();
+				shareData = ShareData.Default;
 				InitShareDataItems();
 				GetShareData();
 				ConnectSheBei();
 				// Tick is added each time InitData runs, so calling it twice would make each tick
 				// run the handler twice.
-				Timer_Play.Tick += new EventHandler(Timer_Play_Tick);
+				Timer_Play.Tick += new EventHandler(timer_AppPlay_Tick);
 				// TimeOrderPlaySpan is in seconds; 5 gives one tick every 5 seconds.
 				Timer_Play.Interval = TimeSpan.FromSeconds(TimeOrderPlaySpan);
 				// When play is off the timer is set up but not started.
@@ -350,7 +542,7 @@ namespace SoldeRo
 			}
 			catch (Exception ex)
 			{
-				Log4NetHelper.Error(ex.Message);
+				LogHelper.Error(ex.Message);
 			}
 		}
 	}

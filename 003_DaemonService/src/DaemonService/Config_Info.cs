@@ -13,5 +13,7 @@ namespace DaemonService
         public string Jpg_MoRen3_File;
         public string Jpg_MoRen4_File;
         public double CPUWarnValue;
+        public string DeleteFilePlay;
+        public string ClearFilePlay;
     }
 }

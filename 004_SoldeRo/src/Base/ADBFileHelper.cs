@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading.Tasks;
+using Base;
 using SoldeRo.Model;
 
 namespace SoldeRo.Base
@@ -107,6 +108,92 @@ namespace SoldeRo.Base
             catch (Exception ex)
             {
                 LogHelper.Info("发送:" + ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// 发送数据
+        /// </summary>
+        /// <param name="cmd"></param>
+        public static byte[] sendOperationData(byte[] cmd)
+        {
+            // Prefilled with 0xDE so the caller can tell "no reply arrived" apart from a reply of
+            // zeros. A short read overwrites only the leading bytes.
+            var result = new byte[8] { 0xde, 0xde, 0xde, 0xde, 0xde, 0xde, 0xde, 0xde };
+           
+            try
+            {
+
+                // Only one connect attempt here, unlike sendData, so a failed link costs a single
+                // try per fan-data frame.
+                if (!_sock.Connected)
+                 {
+
+                    _sock.Connect(new IPEndPoint(IPAddress.Parse("127.0.0.1"), port));
+
+                 }
+            }
+            catch (Exception ex)
+            {
+
+                try
+                {
+                    _sock.Shutdown(SocketShutdown.Both);
+                    _sock.Close();
+
+                    _sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                }
+                catch (Exception ex2)
+                {
+
+                    
+
+                    // This matches a localized (Chinese) Windows error message text. On a system
+                    // in another language the text differs, IsConnection stays true, and the send
+                    // below still runs.
+                    if (ex2.Message.Contains("由于套接字没有连接并且(当使用一个 sendto 调用发送数据报套接字时)没有提供地址，发送或接收数据的请求没有被接受"))
+                    {
+
+                        
+                        // Clears the global connection flag, so every Set_* and Get_* method that
+                        // checks IsConnection stops sending.
+                        App.IsConnection = false;
+
+                        return result;
+                    }
+                }
+              
+            }
+           
+            try
+            {
+
+                        _sock.Send(cmd);
+                        _sock.Receive(result);
+                        Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][发送] ") + DataHandle.ByteArrayToHexString(cmd.ToArray()));
+
+            }
+            catch (Exception ex)
+            {
+                string ss = ex.Message;
+
+
+            }
+
+            return result;
+        }
+        /// <summary>
+        /// 关闭与屏幕的连接
+        /// </summary>
+        public static void StopRunADB()
+        {
+            try
+            {
+                _sock.Close();
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Error("StopRunADB:" + ex.Message);
             }
         }
 

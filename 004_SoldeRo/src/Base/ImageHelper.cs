@@ -253,7 +253,7 @@ namespace SoldeRo.Base
                 var image = new ImageMagick.MagickImage(sourceFilePath);
                 if (image.Format != ImageMagick.MagickFormat.Gif)
                 {
-                    image.Resize(outWidth, outtHeight);
+                    image.Resize((uint)outWidth, (uint)outtHeight);
                     // The resized picture overwrites the source file, and every following read
                     // sees the resized size rather than the original.
                     image.Write(sourceFilePath);
@@ -280,7 +280,7 @@ namespace SoldeRo.Base
                     files.Coalesce(); //Combine all source images.
                     // Animated GIFs are only resized. They are not cut to the 480 square like
                     // still images.
-                    foreach (var img in files) img.Resize(outWidth, outtHeight);
+                    foreach (var img in files) img.Resize((uint)outWidth, (uint)outtHeight);
                     files.Write(outFilePath);
                 }
 

@@ -7,6 +7,16 @@ namespace SoldeRo.Base
 {
     public class ProcessHelper
     {
+        /// <summary>
+        /// 本程序的进程名（exe 文件名，不含扩展名）
+        /// </summary>
+        public static string ProcessName => Process.GetCurrentProcess().ProcessName;
+
+        public static string ConvertToUpper(string value)
+        {
+            return value.ToUpper();
+        }
+
         public class RunResult
         {
             public bool Success;

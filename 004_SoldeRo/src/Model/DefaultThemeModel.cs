@@ -4,6 +4,7 @@ using GalaSoft.MvvmLight.Command;
 namespace SoldeRo.Model
 {
     /// <summary>
+    /// Chooses how the default theme is drawn: a plain color, an image, or a theme image.
     /// Numeric values are explicit so a stored or transmitted integer maps to the same look even if
     /// members are reordered; keep them stable.
     /// </summary>
@@ -11,7 +12,9 @@ namespace SoldeRo.Model
     {
         SingleColor = 0,
         GradationColor = 1,
-        Image = 2
+        Image = 2,
+        Color,
+        ThemeImage
     }
     /// <summary>
     /// Theme record bound to the UI. Every setter skips unchanged values, so PropertyChanged fires

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Xml.Serialization;
 using SoldeRo.ViewModel;
-using static SoldeRo.ViewModel.ControlViewModel;
 
 namespace SoldeRo.Model
 {

@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using SoldeRo.Base;
-using SoldeRo.Enum;
 
 namespace SoldeRo.Model;
 

@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Media;
 using GalaSoft.MvvmLight;
 using SoldeRo.Base;
-using SoldeRo.Enum;
 
 namespace SoldeRo.Model;
 

@@ -1,4 +1,3 @@
-using LibreHardwareMonitor.Hardware;
 using Panuon.UI.Silver;
 using System;
 using System.IO;

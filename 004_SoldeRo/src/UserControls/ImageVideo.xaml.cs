@@ -8,11 +8,8 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Media;
 using SoldeRo.Base;
-using SoldeRo.Base.ViewModel;
 using SoldeRo.Common;
 using SoldeRo.Model;
-using SoldeRo.Views;
-using SoldeRo.Views.Themes;
 
 namespace SoldeRo.UserControls
 {

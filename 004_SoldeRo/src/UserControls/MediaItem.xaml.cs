@@ -1,4 +1,3 @@
-using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,12 +1,7 @@
 using System.Runtime.CompilerServices;
 using System.Windows;
 using SoldeRo.Base;
-using SoldeRo.Core.Controller;
-using SoldeRo.Core.Data;
-using SoldeRo.Core.Extensions;
-using SoldeRo.Core.Services;
 using SoldeRo.Model;
-using SoldeRo.WindowViews;
 
 
 namespace SoldeRo.UserControls

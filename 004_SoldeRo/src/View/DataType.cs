@@ -1,4 +1,3 @@
-using Microsoft.Research.DynamicDataDisplay.Common;
 
 namespace SoldeRo.View
 {

@@ -118,7 +118,7 @@ namespace SoldeRo.View
             // as an image. Paths are relative to the application folder.
             if (type == 0)
                 return new SoldeRo.UserControls.ThemeMediaItem(width, height, ImageHelper.GetVideoImageByPath(System.AppDomain.CurrentDomain.BaseDirectory + imagePath), imagePath, aniFile);
-            var image = FileHelper.CreateBitmapImage(System.AppDomain.CurrentDomain.BaseDirectory + imagePath);
+            var image = ImageHelper.LoadImage(System.AppDomain.CurrentDomain.BaseDirectory + imagePath);
 
             return new SoldeRo.UserControls.ThemeMediaItem(width, height, image, imagePath, aniFile);
         }

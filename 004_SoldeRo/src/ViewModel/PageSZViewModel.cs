@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using GalaSoft.MvvmLight.Command;
-using SoldeRo.Common.Helpers;
 using SoldeRo.Model;
 
 namespace SoldeRo.ViewModel

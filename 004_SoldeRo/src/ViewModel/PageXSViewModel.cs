@@ -15,9 +15,7 @@ using ImageType = SoldeRo.UserControls.ImageVideo.ImageType;
 using Application = System.Windows.Application;
 using System.Windows.Controls;
 using System.ComponentModel;
-using SoldeRo.Base.Device.HardwareMonitor;
 using System.IO;
-using SoldeRo.Model.Device;
 
 namespace SoldeRo.ViewModel
 {

@@ -12,7 +12,6 @@ using SoldeRo.Base;
 using SoldeRo.Model;
 using SoldeRo.View;
 using SoldeRo.UserControls;
-using static SoldeRo.ViewModel.PageFXViewModel;
 
 namespace SoldeRo.ViewModel
 {

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Threading;
-using SoldeRo.Localize;
 using SoldeRo.Model;
 
 namespace SoldeRo.UserControls.DefaultThemes
@@ -39,6 +38,11 @@ namespace SoldeRo.UserControls.DefaultThemes
 
             }
         }
+
+        // 未设置字体颜色时各文字的默认颜色
+        private const string LicenseMode_ForeColor_Title = "#FFFFFFFF";
+        private const string Normal_ForeColor_TempData = "#FFFFFFFF";
+        private const string Normal_ForeColor_Nickname = "#FFFFFFFF";
 
         string fGround;
         public string ForegroundUC

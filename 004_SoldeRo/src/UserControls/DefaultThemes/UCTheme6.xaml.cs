@@ -5,9 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using SoldeRo.Controls;
 using SoldeRo.Model;
-using LibreHardwareMonitor.Hardware;
 using System.Security.Policy;
 using System.Windows.Interop;
 

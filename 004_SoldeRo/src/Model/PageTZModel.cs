@@ -1,0 +1,9 @@
+namespace SoldeRo.Model
+{
+    /// <summary>
+    /// 图片导入界面的数据
+    /// </summary>
+    public class PageTZModel
+    {
+    }
+}
