@@ -28,42 +28,7 @@ namespace SoldeRo
         {
             try
             {
-                string text = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigPath");
-                if (!File.Exists(text))
-                {
-                    App.mainModelData = new MainModel();
-                    App.mainModelData.Init();
-                }
-                else
-                {
-                    XmlSerializer xmlSerializer = new XmlSerializer(typeof(MainModel));
-                    FileStream fileStream = new FileStream(text, FileMode.Open);
-                    try
-                    {
-                        App.mainModelData = (MainModel)xmlSerializer.Deserialize(fileStream);
-                    }
-                    finally
-                    {
-                        if (fileStream != null)
-                        {
-                            fileStream.Dispose();
-                        }
-                    }
-                }
-                // This runs for both a freshly initialised model and a deserialised one, so a
-                // saved file with an empty default-theme list gets the built-in themes again.
-                if (App.mainModelData.defaultTheme_List.Count <= 0)
-                {
-                    App.mainModelData.InitDefaultThemeList(App.mainModelData.defaultTheme_List);
-                }
-            }
-            catch (Exception ex)
-            {
-                // Any exception above, including a malformed XML file, replaces the whole model
-                // with defaults. Partially loaded values are discarded.
-                App.mainModelData = new MainModel();
-                App.mainModelData.Init();
-                LogHelper.Error("LoadConfigDataError" + ex);
+                App.mainModelData = MainModel.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigPath"));
             }
             finally
             {
@@ -126,22 +91,7 @@ namespace SoldeRo
 
         public static void SaveConfigData()
         {
-            string text = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigPath");
-            XmlSerializer xmlSerializer = new XmlSerializer(App.mainModelData.GetType());
-            // FileMode.Create truncates an existing file, so the saved XML fully replaces the
-            // previous settings.
-            FileStream fileStream = new FileStream(text, FileMode.Create);
-            try
-            {
-                xmlSerializer.Serialize(fileStream, App.mainModelData);
-            }
-            finally
-            {
-                if (fileStream != null)
-                {
-                    fileStream.Dispose();
-                }
-            }
+            App.mainModelData.Save(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigPath"));
         }
 
         public static void SaveCustomThemeConfigData()
@@ -169,7 +119,7 @@ namespace SoldeRo
             {
                 case "PlayType":
                     // The play timer runs for every play type except 关闭.
-                    if (App.mainModelData.PlayType != App.PlayTypeWay.关闭)
+                    if (App.mainModelData.PlayType != PlayTypeWay.关闭)
                     {
                         App.Timer_Play.Start();
                     }

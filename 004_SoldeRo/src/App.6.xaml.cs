@@ -18,6 +18,7 @@ namespace SoldeRo
         public static void Application_Exit()
         {
             // Helpers and timers are stopped before the external processes are asked to close.
+            SaveConfigData();
             ADBFileHelper.StopRunADB();
             Timer_Play.Stop();
             dataTimer.Stop();

@@ -36,12 +36,11 @@ namespace SoldeRo
 		[DllImport("User32.dll", CharSet = CharSet.Auto)]
 		private static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
 
-		public static Config_Info config_Info;
 		public static Mutex mutex;
 		public static string CurrentPage;
 		public static TimeSpan CurrentTimSpan;
 
-		public static bool IsConnection;
+		public static bool IsConnection { get => StaticConfig.IsConnection; set => StaticConfig.IsConnection = value; }
 		private static System.Timers.Timer dataTimer;
 
 		private DispatcherTimer dispatcherTimer;
@@ -74,7 +73,7 @@ namespace SoldeRo
 		public static List<DisplayDataItem> DisplayDataItems;
 		public static UserControl CurUCTheme;
 		public static int CurCustomeThemeIndexForTheme;
-		public static string APP_Path;
+		public static string APP_Path { get => StaticConfig.APP_Path; set => StaticConfig.APP_Path = value; }
 
 		public static IPendingHandler _handler;
 		public static MainWindow modeview;
@@ -93,20 +92,7 @@ namespace SoldeRo
 
 		public static List<string> ProcessList;
 
-		public static readonly int ThemeRefreshTimeSpan;
-
-		/// <summary>
-		/// 主题轮播方式
-		/// </summary>
-		public enum PlayTypeWay
-		{
-			关闭,
-			列表顺序播放,
-			标签顺序播放,
-			随机播放,
-			列表顺序循环播放,
-			循环播放
-		}
+		public static readonly int ThemeRefreshTimeSpan = 1;
 
 		#endregion
 		private int sendLength;
@@ -266,11 +252,11 @@ namespace SoldeRo
 					'='
 				})[1].Replace("VALUE_TRIM", "").Contains("VALUE_MATCH"))
 				{
-					XmlHelper.WriteInfo(AppDomain.CurrentDomain.BaseDirectory + config_Info.SysInfo_File, "SETTING_KEY", "SETTING_VALUE_ON");
+					XmlHelper.WriteInfo(AppDomain.CurrentDomain.BaseDirectory + StaticConfig.config_Info.SysInfo_File, "SETTING_KEY", "SETTING_VALUE_ON");
 				}
 				else
 				{
-					XmlHelper.WriteInfo(AppDomain.CurrentDomain.BaseDirectory + config_Info.SysInfo_File, "SETTING_KEY", "SETTING_VALUE_OFF");
+					XmlHelper.WriteInfo(AppDomain.CurrentDomain.BaseDirectory + StaticConfig.config_Info.SysInfo_File, "SETTING_KEY", "SETTING_VALUE_OFF");
 				}
 			}
 			reader.Close();
@@ -348,13 +334,13 @@ namespace SoldeRo
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void Init_Config_Info()
 		{
-			config_Info.SysInfo_File = "SYSINFO_FILE";
-			config_Info.PlayFiles_File = "PLAYFILES_FILE";
-			config_Info.Video_MoRen_File = "VIDEO_MOREN_FILE";
-			config_Info.Jpg_MoRen1_File = "JPG_MOREN1_FILE";
-			config_Info.Jpg_MoRen2_File = "JPG_MOREN2_FILE";
-			config_Info.Jpg_MoRen3_File = "JPG_MOREN3_FILE";
-			config_Info.Jpg_MoRen4_File = "JPG_MOREN4_FILE";
+			StaticConfig.config_Info.SysInfo_File = "/Assets/Xml/SysInfo.xml";
+			StaticConfig.config_Info.PlayFiles_File = "PLAYFILES_FILE";
+			StaticConfig.config_Info.Video_MoRen_File = "VIDEO_MOREN_FILE";
+			StaticConfig.config_Info.Jpg_MoRen1_File = "JPG_MOREN1_FILE";
+			StaticConfig.config_Info.Jpg_MoRen2_File = "JPG_MOREN2_FILE";
+			StaticConfig.config_Info.Jpg_MoRen3_File = "JPG_MOREN3_FILE";
+			StaticConfig.config_Info.Jpg_MoRen4_File = "JPG_MOREN4_FILE";
 		}
 
 		private void App_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
@@ -364,11 +350,10 @@ namespace SoldeRo
 		}
 
 		/// <summary>
-		/// 启动时的初始化：程序目录、关屏视频名、程序写入的文件夹
+		/// 启动时的初始化：关屏视频名、程序写入的文件夹
 		/// </summary>
 		private void InitStartup()
 		{
-			APP_Path = AppDomain.CurrentDomain.BaseDirectory;
 			CloseScreen = "CloseDefault.mp4";
 			NotCloseScreen = "NotCloseDefault.mp4";
 			Directory.CreateDirectory(APP_Path + "tempPic");

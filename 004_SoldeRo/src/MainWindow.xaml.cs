@@ -49,7 +49,7 @@ namespace SoldeRo
                 Exit.Click += new EventHandler(Exit_Click);
 
                 //注册消息订阅
-                MessageBus.Instance.Subscribe("HomePage_Config", (object content) => { CallBack(); });
+                MessageBus.Instance.Subscribe("Language_update", (object content) => { CallBack(); });
             }
             catch (Exception ex)
             {
@@ -100,7 +100,7 @@ namespace SoldeRo
 
         #region ---回调函数，重建托盘菜单
         /// <summary>
-        /// Called through the "HomePage_Config" message. It rebuilds the tray menu so the Exit text
+        /// Called through the "Language_update" message. It rebuilds the tray menu so the Exit text
         /// is read again from the current resources. The old menu is replaced, not edited.
         /// </summary>
         private void CallBack()
@@ -182,17 +182,11 @@ namespace SoldeRo
         /// <param name="e"></param>
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            if (this.notifyIcon != null)
-            {
-                this.notifyIcon.Visible = false;
-                this.notifyIcon.Dispose();
-            }
             // The state change happens before the cancel. Without it the window would stay on
             // screen as if nothing happened.
             this.WindowState = WindowState.Minimized;
             // Cancelling here means the window is never really closed by the close button; it only
-            // minimizes. The tray icon has already been disposed above, so after this the window
-            // can be restored only from the taskbar, and the tray Exit item is gone.
+            // minimizes. The tray icon stays, so the window can be restored and exited from it.
             e.Cancel = true; //取消关闭
         }
         #endregion

@@ -157,7 +157,7 @@ namespace SoldeRo.Base
                         
                         // Clears the global connection flag, so every Set_* and Get_* method that
                         // checks IsConnection stops sending.
-                        App.IsConnection = false;
+                        StaticConfig.IsConnection = false;
 
                         return result;
                     }
@@ -260,7 +260,7 @@ namespace SoldeRo.Base
             list.Add((byte)brightness);
             // The checksum must be appended last, because it covers every byte added before it.
             list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
-            if (App.IsConnection)
+            if (StaticConfig.IsConnection)
             {
                 sendData(list.ToArray());
             }
@@ -410,7 +410,7 @@ namespace SoldeRo.Base
             list.AddRange(BitConverter.GetBytes((ushort)0));
             list.AddRange(BitConverter.GetBytes((ushort)speed));
             list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
-            if (App.IsConnection)
+            if (StaticConfig.IsConnection)
             {
                 sendOperationData(list.ToArray());
             }
@@ -436,7 +436,7 @@ namespace SoldeRo.Base
             DataHandle.List_Add(list, 0, 32 - array.Length);
             byte value = DataHandle.CheckSum(list.ToArray(), list.Count, 0);
             list.Add(value);
-            if (App.IsConnection)
+            if (StaticConfig.IsConnection)
             {
                 sendData(list.ToArray());
             }
@@ -471,7 +471,7 @@ namespace SoldeRo.Base
             DataHandle.List_Add(list, 0, 32 - array2.Length);
             byte value = DataHandle.CheckSum(list.ToArray(), list.Count, 0);
             list.Add(value);
-            if (App.IsConnection)
+            if (StaticConfig.IsConnection)
             {
                 sendData(list.ToArray());
             }
@@ -494,7 +494,7 @@ namespace SoldeRo.Base
             bytes.AddRange(bytes2);
             DataHandle.List_Add(bytes, 0, 32 - bytes2.Length);
             bytes.Add(DataHandle.CheckSum(bytes.ToArray(), bytes.Count, 0));
-            if (!App.IsConnection)
+            if (!StaticConfig.IsConnection)
             {
                 return null;
             }
@@ -512,7 +512,7 @@ namespace SoldeRo.Base
             list.Add(36);
             list.Add((byte)operation);
             list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
-            if (App.IsConnection)
+            if (StaticConfig.IsConnection)
             {
                 sendData(list.ToArray());
             }
@@ -529,7 +529,7 @@ namespace SoldeRo.Base
             list.Add(38);
             list.Add((byte)operation);
             list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
-            if (App.IsConnection)
+            if (StaticConfig.IsConnection)
             {
                 sendData(list.ToArray());
             }
@@ -546,7 +546,7 @@ namespace SoldeRo.Base
             list.Add(39);
             list.Add((byte)operation);
             list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
-            if (App.IsConnection)
+            if (StaticConfig.IsConnection)
             {
                 sendData(list.ToArray());
             }
@@ -563,7 +563,7 @@ namespace SoldeRo.Base
             list.Add(46);
             list.Add(0);
             list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
-            if (!App.IsConnection)
+            if (!StaticConfig.IsConnection)
             {
                 return null;
             }
@@ -581,7 +581,7 @@ namespace SoldeRo.Base
             list.Add(47);
             list.Add(0);
             list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
-            if (!App.IsConnection)
+            if (!StaticConfig.IsConnection)
             {
                 return null;
             }
@@ -599,7 +599,7 @@ namespace SoldeRo.Base
             list.Add(50);
             list.Add((byte)angle);
             list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
-            if (App.IsConnection)
+            if (StaticConfig.IsConnection)
             {
                 sendData(list.ToArray());
             }
@@ -616,7 +616,7 @@ namespace SoldeRo.Base
             list.Add(48);
             list.Add((byte)language);
             list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
-            if (App.IsConnection)
+            if (StaticConfig.IsConnection)
             {
                 sendData(list.ToArray());
             }
@@ -632,7 +632,7 @@ namespace SoldeRo.Base
             list.Add((byte)NextSequence(0));
             list.Add(50);
             list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
-            if (App.IsConnection)
+            if (StaticConfig.IsConnection)
             {
                 return sendData(list.ToArray());
             }
@@ -649,7 +649,7 @@ namespace SoldeRo.Base
             list.Add((byte)NextSequence(0));
             list.Add(51);
             list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
-            if (!App.IsConnection)
+            if (!StaticConfig.IsConnection)
             {
                 return null;
             }
@@ -672,7 +672,7 @@ namespace SoldeRo.Base
             Console.WriteLine(string.Format("{0}:{1}", totalMilliseconds, DataHandle.ByteArrayToHexString(BitConverter.GetBytes(totalMilliseconds))));
             list.AddRange(BitConverter.GetBytes(totalMilliseconds));
             list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
-            if (App.IsConnection)
+            if (StaticConfig.IsConnection)
             {
                 sendData(list.ToArray());
             }
@@ -706,7 +706,7 @@ namespace SoldeRo.Base
             DataHandle.List_Add(list, 0, 32 - array2.Length);
             list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
             Console.WriteLine(string.Format("{0},{1},{2},{3},{4}", theme_index, type, showData, Unit, FileName));
-            if (App.IsConnection)
+            if (StaticConfig.IsConnection)
             {
                 sendData(list.ToArray());
             }
@@ -739,7 +739,7 @@ namespace SoldeRo.Base
             list.AddRange(array);
             DataHandle.List_Add(list, 0, 32 - array.Length);
             list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
-            if (App.IsConnection)
+            if (StaticConfig.IsConnection)
             {
                 sendData(list.ToArray());
             }
@@ -837,7 +837,7 @@ namespace SoldeRo.Base
             list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
             BitConverter.ToString(list.ToArray());
             byte[] buffer = null;
-            if (App.IsConnection)
+            if (StaticConfig.IsConnection)
             {
                 buffer = sendData(list.ToArray());
             }
@@ -885,7 +885,7 @@ namespace SoldeRo.Base
             // The delay comes before each send, so consecutive frames are at least 100 ms apart
             // even when called back to back.
             await Task.Delay(100);
-            if (App.IsConnection)
+            if (StaticConfig.IsConnection)
             {
                 sendData(list.ToArray());
             }
@@ -942,7 +942,7 @@ namespace SoldeRo.Base
 
                 list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
                 await Task.Delay(100);
-                if (App.IsConnection)
+                if (StaticConfig.IsConnection)
                 {
                     sendData(list.ToArray());
                 }
@@ -962,7 +962,7 @@ namespace SoldeRo.Base
             list.Add(56);
             list.Add((byte)angle);
             list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
-            if (App.IsConnection)
+            if (StaticConfig.IsConnection)
             {
                 sendData(list.ToArray());
             }

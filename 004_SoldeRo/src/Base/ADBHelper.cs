@@ -29,11 +29,11 @@ namespace SoldeRo.Base
             string result = "";
             // Looks for adb.exe under the program's Assets folder first and falls back to the
             // application path. If neither exists, Process.Start throws.
-            string dir = Application.StartupPath + "\\Assets\\ADB" + "\\adb.exe";
+            string dir = StaticConfig.APP_Path + "\\Assets\\ADB" + "\\adb.exe";
             if (!System.IO.File.Exists(dir))
             {
 
-                dir = App.APP_Path + "\\ADB" + "\\adb.exe";
+                dir = StaticConfig.APP_Path + "\\ADB" + "\\adb.exe";
             }
 
 

@@ -205,7 +205,7 @@ namespace SoldeRo.Base
         /// <returns></returns>
         public static string SysName()
         {
-            return ReadInfo(Application.StartupPath + App.config_Info.SysInfo_File, "SysName");
+            return ReadInfo(StaticConfig.APP_Path + StaticConfig.config_Info.SysInfo_File, "SysName");
         }
 
         /// <summary>
@@ -214,7 +214,7 @@ namespace SoldeRo.Base
         /// <returns></returns>
         public static string PlayType()
         {
-            return ReadInfo(Application.StartupPath + App.config_Info.SysInfo_File, "PlayType");
+            return ReadInfo(StaticConfig.APP_Path + StaticConfig.config_Info.SysInfo_File, "PlayType");
         }
 
         /// <summary>
@@ -223,7 +223,7 @@ namespace SoldeRo.Base
         /// <returns></returns>
         public static string PlayMode()
         {
-            return ReadInfo(Application.StartupPath + App.config_Info.SysInfo_File, "PlayMode");
+            return ReadInfo(StaticConfig.APP_Path + StaticConfig.config_Info.SysInfo_File, "PlayMode");
         }
 
         /// <summary>
@@ -232,7 +232,7 @@ namespace SoldeRo.Base
         /// <returns></returns>
         public static string PlayModeFile()
         {
-            return ReadInfo(Application.StartupPath + App.config_Info.SysInfo_File, "PlayModeFile");
+            return ReadInfo(StaticConfig.APP_Path + StaticConfig.config_Info.SysInfo_File, "PlayModeFile");
         }
         /// <summary>
         /// 获取当前线扫间隔
@@ -241,7 +241,7 @@ namespace SoldeRo.Base
 
         public static string GetCurveTime()
         {
-            return ReadInfo(Application.StartupPath + App.config_Info.SysInfo_File, "CurveTime");
+            return ReadInfo(StaticConfig.APP_Path + StaticConfig.config_Info.SysInfo_File, "CurveTime");
         }
         /// <summary>
         /// 获取当前服务器端口
@@ -249,7 +249,7 @@ namespace SoldeRo.Base
         /// <returns></returns>
         public static string GetServerPort()
         {
-            return ReadInfo(Application.StartupPath + App.config_Info.SysInfo_File, "ServerPort");
+            return ReadInfo(StaticConfig.APP_Path + StaticConfig.config_Info.SysInfo_File, "ServerPort");
         }
 
         /// <summary>
@@ -258,7 +258,7 @@ namespace SoldeRo.Base
         /// <returns></returns>
         public static string GetClientPort()
         {
-            return ReadInfo(Application.StartupPath + App.config_Info.SysInfo_File, "ClientPort");
+            return ReadInfo(StaticConfig.APP_Path + StaticConfig.config_Info.SysInfo_File, "ClientPort");
         }
         /// <summary>
         /// 获取当前亮度
@@ -268,7 +268,7 @@ namespace SoldeRo.Base
         {
             // int.Parse throws a FormatException when the setting is missing, because ReadInfo
             // then returns "". Callers must handle that or make sure the key exists.
-            return int.Parse(ReadInfo(Application.StartupPath + App.config_Info.SysInfo_File, "Brightness"));
+            return int.Parse(ReadInfo(StaticConfig.APP_Path + StaticConfig.config_Info.SysInfo_File, "Brightness"));
         }
         /// <summary>
         /// 获取播控文件列表
@@ -276,7 +276,7 @@ namespace SoldeRo.Base
         /// <returns></returns>
         public static List<string> GetPlayFiles()
         {
-            return XmlHelper.ReadPlayFileInfo(Application.StartupPath + App.config_Info.PlayFiles_File, "Action");
+            return XmlHelper.ReadPlayFileInfo(StaticConfig.APP_Path + StaticConfig.config_Info.PlayFiles_File, "Action");
         }
 
         /// <summary>
@@ -288,7 +288,7 @@ namespace SoldeRo.Base
             string result = "";
             try
             {
-                var filepath = Application.StartupPath + App.config_Info.SysInfo_File;
+                var filepath = StaticConfig.APP_Path + StaticConfig.config_Info.SysInfo_File;
 
                 if (File.Exists(filepath))
                 {
@@ -318,7 +318,7 @@ namespace SoldeRo.Base
             string result = "";
             try
             {
-                var filepath = Application.StartupPath + App.config_Info.SysInfo_File;
+                var filepath = StaticConfig.APP_Path + StaticConfig.config_Info.SysInfo_File;
 
                 if (File.Exists(filepath))
                 {
@@ -368,7 +368,7 @@ namespace SoldeRo.Base
             }
             catch (Exception ex)
             {
-                LogHelper.Error($"{nameof(App.config_Info.DeleteFilePlay)}:{ex.Message}", ex);
+                LogHelper.Error($"{nameof(StaticConfig.config_Info.DeleteFilePlay)}:{ex.Message}", ex);
             }
         }
 
@@ -426,7 +426,7 @@ namespace SoldeRo.Base
             }
             catch (Exception ex)
             {
-                LogHelper.Error($"{nameof(App.config_Info.ClearFilePlay)}:{ex.Message}", ex);
+                LogHelper.Error($"{nameof(StaticConfig.config_Info.ClearFilePlay)}:{ex.Message}", ex);
             }
         }
         #endregion
@@ -440,7 +440,7 @@ namespace SoldeRo.Base
         {
             // Throws a FormatException when the key is missing or not an integer, the same as
             // GetBrightness.
-            return int.Parse(ReadInfo(Application.StartupPath + App.config_Info.SysInfo_File, "NoCpuWenDuRestart"));
+            return int.Parse(ReadInfo(StaticConfig.APP_Path + StaticConfig.config_Info.SysInfo_File, "NoCpuWenDuRestart"));
         }
 
         /// <summary>
@@ -449,7 +449,7 @@ namespace SoldeRo.Base
         /// <returns></returns>
         public static int GetNotConnectionRestart()
         {
-            return int.Parse(ReadInfo(Application.StartupPath + App.config_Info.SysInfo_File, "NotConnectionRestart"));
+            return int.Parse(ReadInfo(StaticConfig.APP_Path + StaticConfig.config_Info.SysInfo_File, "NotConnectionRestart"));
         }
 
         /// <summary>
@@ -460,7 +460,7 @@ namespace SoldeRo.Base
         {
             // The comparison ignores case, so "True" also counts as true. A missing key gives "",
             // which reads as false.
-            return ReadInfo(Application.StartupPath + App.config_Info.SysInfo_File, "AutoRestart").ToLower().Equals("true");
+            return ReadInfo(StaticConfig.APP_Path + StaticConfig.config_Info.SysInfo_File, "AutoRestart").ToLower().Equals("true");
         }
 
 

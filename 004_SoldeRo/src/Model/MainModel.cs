@@ -5,7 +5,9 @@ using System.IO.Ports;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
+using System.IO;
 using System.Xml.Serialization;
+using SoldeRo.Base;
 using SoldeRo.ViewModel;
 
 namespace SoldeRo.Model
@@ -47,12 +49,81 @@ namespace SoldeRo.Model
             ThemeIndex = 0;
             // BrightnessIndex is a position in a list of backlight levels, not a percentage.
             BrightnessIndex = 3;
-            PlayType = App.PlayTypeWay.关闭;
+            PlayType = PlayTypeWay.关闭;
 
             // Init only appends, so a second call without clearing defaultTheme_List doubles the
             // presets.
             InitDefaultThemeList(defaultTheme_List);
         }
+        /// <summary>
+        /// 读取设置文件：没有文件时用默认设置；读取失败时也用默认设置
+        /// </summary>
+        public static MainModel Load(string text)
+        {
+            MainModel model;
+            try
+            {
+                if (!File.Exists(text))
+                {
+                    model = new MainModel();
+                    model.Init();
+                }
+                else
+                {
+                    XmlSerializer xmlSerializer = new XmlSerializer(typeof(MainModel));
+                    FileStream fileStream = new FileStream(text, FileMode.Open);
+                    try
+                    {
+                        model = (MainModel)xmlSerializer.Deserialize(fileStream);
+                    }
+                    finally
+                    {
+                        if (fileStream != null)
+                        {
+                            fileStream.Dispose();
+                        }
+                    }
+                }
+                // This runs for both a freshly initialised model and a deserialised one, so a
+                // saved file with an empty default-theme list gets the built-in themes again.
+                if (model.defaultTheme_List.Count <= 0)
+                {
+                    model.InitDefaultThemeList(model.defaultTheme_List);
+                }
+            }
+            catch (Exception ex)
+            {
+                // Any exception above, including a malformed XML file, replaces the whole model
+                // with defaults. Partially loaded values are discarded.
+                model = new MainModel();
+                model.Init();
+                LogHelper.Error("LoadConfigDataError" + ex);
+            }
+            return model;
+        }
+
+        /// <summary>
+        /// 保存设置文件（覆盖原文件）
+        /// </summary>
+        public void Save(string text)
+        {
+            XmlSerializer xmlSerializer = new XmlSerializer(GetType());
+            // FileMode.Create truncates an existing file, so the saved XML fully replaces the
+            // previous settings.
+            FileStream fileStream = new FileStream(text, FileMode.Create);
+            try
+            {
+                xmlSerializer.Serialize(fileStream, this);
+            }
+            finally
+            {
+                if (fileStream != null)
+                {
+                    fileStream.Dispose();
+                }
+            }
+        }
+
         private int pageIndex;
         public int PageIndex
         {
@@ -100,8 +171,8 @@ namespace SoldeRo.Model
         /// <summary>
         /// 播放方式
         /// </summary>
-        private App.PlayTypeWay playType;
-        public App.PlayTypeWay PlayType { get { return playType; } set { playType = value; RaisePropertyChanged(() => PlayType); } }
+        private PlayTypeWay playType;
+        public PlayTypeWay PlayType { get { return playType; } set { playType = value; RaisePropertyChanged(() => PlayType); } }
         /// <summary>
         /// 主题
         /// </summary>

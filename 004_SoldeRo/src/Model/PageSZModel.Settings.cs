@@ -19,7 +19,7 @@ public partial class PageSZModel
 		model.UpdateIndex = main.UpdateIndex;
 		model.SoftwareUpdate = ((SoftwareUpdateValue)model.UpdateIndex).ToString();
 		model.SoftwareVersion = Application.ProductVersion;
-		string sysInfo = Application.StartupPath + App.config_Info.SysInfo_File;
+		string sysInfo = StaticConfig.APP_Path + StaticConfig.config_Info.SysInfo_File;
 		model.WebSiteUrl = XmlHelper.ReadInfo(sysInfo, "WebSiteUrl");
 		model.QualityAssurance = XmlHelper.ReadInfo(sysInfo, "QualityAssurance");
 		model.Telphone = XmlHelper.ReadInfo(sysInfo, "Telphone");

@@ -56,7 +56,7 @@ namespace SoldeRo.View
         {
             // The value is written once per mouse release rather than on every change, so dragging
             // does not rewrite the file.
-            XmlHelper.WriteInfo($"{System.AppDomain.CurrentDomain.BaseDirectory}{App.config_Info.SysInfo_File}", "Brightness",
+            XmlHelper.WriteInfo($"{System.AppDomain.CurrentDomain.BaseDirectory}{StaticConfig.config_Info.SysInfo_File}", "Brightness",
                 BrightnessSlider.Value.ToString());
         }
     }

@@ -85,7 +85,7 @@ namespace SoldeRo.View
                 {
                     App.ReloadDefaultTheme(App.mainModelData.defaultTheme_List[App.mainModelData.ThemeIndex].Index);
                 }
-                App.mainModelData.PlayType = App.PlayTypeWay.关闭;
+                App.mainModelData.PlayType = PlayTypeWay.关闭;
                 ServiceLocator.Current.GetInstance<PageXSViewModel>().pageXSModel.IsDefaultTheme = false;
                 ThemeComboxItem themeCbxItem = (ThemeComboxItem)e.AddedItems[0];
                 if (themeCbxItem.FilePath != "")

@@ -119,15 +119,15 @@ namespace SoldeRo.ViewModel
                 if (pageIndex == mainModel.PageIndex) return;
                 if (pageIndex == 0)
                 {
-                    _naviSer.NavigateTo("Temperature_Page");
+                    _naviSer.NavigateTo("YJPage");
                 }
                 else if (pageIndex == 1)
                 {
-                    _naviSer.NavigateTo("Fan_Page");
+                    _naviSer.NavigateTo("XSPage");
                 }
                 else if (pageIndex == 2)
                 {
-                     _naviSer.NavigateTo("Setting_Page");
+                     _naviSer.NavigateTo("SZPage");
                 }
                 // An index other than 0, 1 or 2 navigates nowhere but is still stored, and
                 // PageTitle_Update then leaves the title unchanged.
@@ -215,14 +215,14 @@ namespace SoldeRo.ViewModel
         }
 
         /// <summary>
-        /// Opens the temperature page on window load and sets index 0 to match, so the first menu
+        /// Opens the hardware page on window load and sets index 0 to match, so the first menu
         /// click on page 0 is ignored.
         /// </summary>
         public void MainLoad()
         {
             try
             {
-                _naviSer.NavigateTo("Temperature_Page");
+                _naviSer.NavigateTo("YJPage");
                 mainModel.PageIndex = 0;
                 mainModel.PageTitle = (string)Application.Current.FindResource("str_SMEnable");
             }
@@ -246,6 +246,8 @@ namespace SoldeRo.ViewModel
                 if (index == mainModel.LanguageIndex) return;
 
                 mainModel.LanguageIndex = index;
+                App.Set_SystemLanguage();
+                ADBFileHelper.Set_Language(index);
 
                 // The title is read again from application resources so it follows the newly
                 // selected language.

@@ -88,9 +88,9 @@ namespace SoldeRo.ViewModel
                 }
 
                 // The frame is looked up on every call by walking the main window's visual tree;
-                // if no element named "HRAndNextFrame" exists, the source is not changed but the
+                // if no element named "MainFrame" exists, the source is not changed but the
                 // key and history still are.
-                Frame frame = FindVisualChildByName(Application.Current.MainWindow, "HRAndNextFrame") as Frame;
+                Frame frame = FindVisualChildByName(Application.Current.MainWindow, "MainFrame") as Frame;
                 if (frame != null)
                 {
                     frame.Source = _pagesByKey[pageKey];

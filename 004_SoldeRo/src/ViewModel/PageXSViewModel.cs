@@ -115,7 +115,7 @@ namespace SoldeRo.ViewModel
                 // when no device is connected and the method returns early.
                 pageXSModel.RandomPlay = false;
                 pageXSModel.LoopPlay = false;
-                App.mainModelData.PlayType = App.PlayTypeWay.关闭;
+                App.mainModelData.PlayType = PlayTypeWay.关闭;
                 // Without a device connection nothing is saved or pushed.
                 if (!App.IsConnection) return;
                 if (App.mainModelData.ThemeIndex >= 0)
@@ -267,11 +267,11 @@ namespace SoldeRo.ViewModel
                 bool isValid = met.IsChecked.GetValueOrDefault();
                 if (isValid)
                 {
-                    App.mainModelData.PlayType = App.PlayTypeWay.循环播放;
+                    App.mainModelData.PlayType = PlayTypeWay.循环播放;
                 }
                 else
                 {
-                    App.mainModelData.PlayType = App.PlayTypeWay.关闭;
+                    App.mainModelData.PlayType = PlayTypeWay.关闭;
                 }
             }
             catch (Exception ex)
@@ -286,11 +286,11 @@ namespace SoldeRo.ViewModel
                 bool isValid = met.IsChecked.GetValueOrDefault();
                 if (isValid)
                 {
-                    App.mainModelData.PlayType = App.PlayTypeWay.随机播放;
+                    App.mainModelData.PlayType = PlayTypeWay.随机播放;
                 }
                 else
                 {
-                    App.mainModelData.PlayType = App.PlayTypeWay.关闭;
+                    App.mainModelData.PlayType = PlayTypeWay.关闭;
                 }
             }
             catch (Exception ex)
@@ -410,7 +410,7 @@ namespace SoldeRo.ViewModel
             try
             {
                 // Play mode is switched off before the dialog, even if the user later cancels.
-                App.mainModelData.PlayType = App.PlayTypeWay.关闭;
+                App.mainModelData.PlayType = PlayTypeWay.关闭;
                 string pathS;
                 //从启动路径中初始化
                 System.Windows.Forms.OpenFileDialog FileDialog = new System.Windows.Forms.OpenFileDialog();
