@@ -151,51 +151,22 @@ namespace SoldeRo
             {
                 return;
             }
-            // adb devices and the port forward run each tick until the screen is found; after that
-            // the sensor frame's reply keeps IsConnection up to date.
-            if (!IsConnection)
-            {
-                IsConnection = ADBHelper.ConnectDevice();
-            }
-            if (!IsConnection)
-            {
-                // isPushData is reset on disconnect, so the next tick after a reconnect pushes
-                // configuration and data again.
-                this.sendLength++;
-                this.isPushData = false;
-                return;
-            }
             try
             {
-                // After one successful push, later ticks skip the device until a disconnect resets
-                // the flag.
-                if (this.isPushData)
+                // On a new connection the screen is set up and the last theme pushed once.
+                if (ADBFileHelper.ConnectTick(ref this.isPushData, mainModelData.LanguageIndex, mainModelData.BrightnessIndex))
                 {
-                    return;
+                    SendData();
                 }
-                SendConfig();
-                SendData();
-                // The flag is set only after every send succeeds. If any step throws, the next
-                // tick retries the whole push.
-                this.isPushData = true;
+                if (!IsConnection)
+                {
+                    this.sendLength++;
+                }
             }
             catch (Exception ex)
             {
                 LogHelper.Error("推送数据异常 " + ex);
             }
-        }
-
-        /// <summary>
-        /// 新连接上屏幕后：唤醒屏幕，设置时间、语言、亮度，读取终端和 OTA 版本
-        /// </summary>
-        private static void SendConfig()
-        {
-            ADBHelper.SetScreenEnabled();
-            ADBFileHelper.Set_Time();
-            ADBFileHelper.Set_Language(mainModelData.LanguageIndex);
-            ADBFileHelper.Set_Brightness2(mainModelData.BrightnessIndex);
-            FanVersion = GetFanVersion();
-            OtaVersion = GetOtaVersion();
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace SoldeRo
         public static void UpdateAPKAndOTA()
         {
             string s = string.Empty;
-            string _fanVersion = GetFanVersion();
+            string _fanVersion = ADBFileHelper.GetFanVersion();
             FanVersion = _fanVersion;
             string _apkVersion = GetApkFileVersion();
 
@@ -80,7 +80,7 @@ namespace SoldeRo
                 }
             }
 
-            string _otaVersion = GetOtaVersion();
+            string _otaVersion = ADBFileHelper.GetOtaVersion();
             OtaVersion = _otaVersion;
             // Dots are stripped before padding, so a file version "1.2.3" becomes "123.0" while
             // the device value keeps its dots; the OTA comparison is between these two forms.
@@ -146,14 +146,6 @@ namespace SoldeRo
             }
         }
 
-        /// <summary>
-        /// 屏幕端 APK 版本（0x2E 的回复）；未连接时为空
-        /// </summary>
-        private static string GetFanVersion()
-        {
-            byte[] data = ADBFileHelper.Get_TerminalVersion();
-            return data == null ? "" : Encoding.Default.GetString(data).TrimEnd('\0');
-        }
 
         /// <summary>
         /// 随程序发布的 APK 版本（SysInfo 的 RMON）
@@ -173,14 +165,6 @@ namespace SoldeRo
             ADBHelper.ReBootDevice();
         }
 
-        /// <summary>
-        /// 屏幕端 OTA 版本（0x33 的回复）；未连接时为空
-        /// </summary>
-        private static string GetOtaVersion()
-        {
-            byte[] data = ADBFileHelper.Get_OTAVersion();
-            return data == null ? "" : Encoding.Default.GetString(data).TrimEnd('\0');
-        }
 
         /// <summary>
         /// 随程序发布的 OTA 版本（SysInfo 的 OTA）

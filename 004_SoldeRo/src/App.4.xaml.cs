@@ -141,29 +141,7 @@ namespace SoldeRo
         {
             try
             {
-                GetCPUTemp.Temperature = mainModelData.Temperature;
-                GetCPUTemp.GetShareData(shareData);
-                if (!IsConnection || StopSend21)
-                {
-                    return;
-                }
-                ShareData d = shareData;
-                byte[] reply = ADBFileHelper.Set_FanData(
-                    d.CpuWenDu.FrameValue(10), d.CpuHxWenDu.FrameValue(10), d.CpuWenDu.FrameValue(10),
-                    d.CpuVoltage.FrameValue(1000), d.CpuPower.FrameValue(), d.CpuFuZai.FrameValue(),
-                    d.CpuSpeed.FrameValue(), d.RamUsed.FrameValue() + d.RamAvailable.FrameValue(), d.RamUsageRate.FrameValue(),
-                    d.GpuWenDu.FrameValue(10), d.GpuFuZai.FrameValue(), d.GpuSpeed.FrameValue(), d.CpuFszs.FrameValue(),
-                    d.GpuCapacityUsed.FrameValue(), d.GpuCapacityTotal.FrameValue(), d.GpuFuZai.FrameValue(),
-                    d.GpuVoltage.FrameValue(1000), d.GpuPower.FrameValue(), d.GpuFszs.FrameValue(),
-                    d.RamUsed.FrameValue(), d.CpuSbzs.FrameValue(), d.HddWenDu.FrameValue(10),
-                    d.HddCapacity.FrameValue(), 0, 0,
-                    d.HddUsedRate.FrameValue(), d.LanUploadSpeed.FrameValue(), d.LanDownloadSpeed.FrameValue(),
-                    d.RamAvailable.FrameValue());
-                // A first reply byte of 0xDE means no screen answered.
-                if (reply != null)
-                {
-                    IsConnection = reply[0] != 0xDE;
-                }
+                ADBFileHelper.SensorPass(shareData, mainModelData.Temperature, IsConnection && !StopSend21);
             }
             catch (Exception ex)
             {

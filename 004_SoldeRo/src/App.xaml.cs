@@ -78,8 +78,8 @@ namespace SoldeRo
 		public static IPendingHandler _handler;
 		public static MainWindow modeview;
 		public static double TimeOrderPlaySpan;
-		public static string FanVersion;
-		public static string OtaVersion;
+		public static string FanVersion { get => StaticConfig.FanVersion; set => StaticConfig.FanVersion = value; }
+		public static string OtaVersion { get => StaticConfig.OtaVersion; set => StaticConfig.OtaVersion = value; }
 		public static string CloseScreen;
 		public static string NotCloseScreen;
 		public static readonly string _autostart;

@@ -27,5 +27,11 @@ namespace SoldeRo.Base
         /// 是否已连接屏幕；未连接时不向屏幕发送命令
         /// </summary>
         public static bool IsConnection;
+
+        /// <summary>
+        /// 屏幕的 APK 版本和 OTA 版本（连接后读取）
+        /// </summary>
+        public static string FanVersion;
+        public static string OtaVersion;
     }
 }

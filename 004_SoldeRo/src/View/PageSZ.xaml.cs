@@ -58,6 +58,9 @@ namespace SoldeRo.View
             // does not rewrite the file.
             XmlHelper.WriteInfo($"{System.AppDomain.CurrentDomain.BaseDirectory}{StaticConfig.config_Info.SysInfo_File}", "Brightness",
                 BrightnessSlider.Value.ToString());
+            // The screen follows the slider, and the settings keep it for the next connection.
+            App.mainModelData.BrightnessIndex = (int)BrightnessSlider.Value;
+            ADBFileHelper.Set_Brightness2((int)BrightnessSlider.Value);
         }
     }
 }
