@@ -134,30 +134,7 @@ namespace SoldeRo
                     //顯示設備連線中視窗
                     DisplayLoadingImg("切换主题中", "请耐心等待......", true);
                 }
-                string BackgroundPicture = string.Empty;
-                List<(int AgreementNumber, int DeviceData, string Unit)> DisplayDataList = null;
-
-                // 背景設定：純色背景沒有檔案
-                if (theme.Type != DefaultThemeDisplayType.Color)
-                {
-                    string img = APP_Path + theme.ImageFilePath;
-                    if (File.Exists(img))
-                    {
-                        BackgroundPicture = Path.GetFileName(img);
-                        // 傳送檔案至機櫃主機 (背景圖片設定)
-                        ADBHelper.PushFile(img, BackgroundPicture);
-                    }
-                    else
-                    {
-                        LogHelper.Error("PushTheme: " + img + " not found");
-                    }
-                } 
-                // Half-second pause after a possible background file transfer and before the
-                // display settings go out to the cabinet.
-                Thread.Sleep(500);
-                // 機櫃-顯示資訊設定
-                DisplayDataList = Get_DisplayDataList() ?? new List<(int AgreementNumber, int DeviceData, string Unit)>();
-                ADBFileHelper.Set_DisplayDataByProject(theme.ThemeIndexForDevice, DisplayDataList, BackgroundPicture, ConvertColor(theme.BackgroundColors), ConvertColor(theme.FontColors), theme.Angle);
+                ADBFileHelper.PushDefaultTheme(theme, Get_DisplayDataList() ?? new List<(int AgreementNumber, int DeviceData, string Unit)>(), ConvertColor(theme.BackgroundColors), ConvertColor(theme.FontColors));
             }
             catch (Exception ex)
             {

@@ -83,15 +83,6 @@ namespace SoldeRo
             }
         }
 
-        private static List<ThemeElement> GetVisibleElements(IEnumerable<ThemeElement> elements)
-        {
-            // Elements of type 1 and 3 are dropped, and the rest are ordered by ZIndex, lowest
-            // first.
-            return elements
-                .Where(element => element.ElementType != 1 && element.ElementType != 3)
-                .OrderBy(element => element.ZIndex)
-                .ToList();
-        }
 
         private static void CopyPendingFiles()
         {

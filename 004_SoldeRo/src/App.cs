@@ -27,133 +27,12 @@ namespace SoldeRo
         public static void PushCustomeTheme(ThemeComboxItem item)
         {
             // Converts a saved layout into the device's element list and pushes it. The busy
-            // overlay is always cleared by the finally block, including on the early return for an
-            // invalid theme.
-            ThemeElement tem;
-            DataType dataType;
+            // overlay is always cleared by the finally block, including on an invalid theme.
             try
             {
                 DisplayLoadingImg("切换自定义模式中", "请耐心等待......", true);
 
-                XmlSerializer load = new XmlSerializer(typeof(ThemeModel));
-                ThemeModel themodel = null;
-                // FileMode.Open throws if the file is missing. The catch below logs it, and the
-                // overlay is still cleared.
-                using (var stream = new FileStream(item.FilePath, FileMode.Open))
-                {
-                    themodel = (ThemeModel)load.Deserialize(stream);
-                }
-                if (themodel == null)
-                {
-                    LogHelper.Error("无效主题");
-                    return;
-                }
-                // 背景图片：第一个图片元素，先推送到屏幕
-                ThemeElement background = themodel.ThemeElements.FirstOrDefault(r => r.ElementType == 3 && File.Exists(r.ImageFilePath));
-                string bgName = background == null ? "" : Path.GetFileName(background.ImageFilePath);
-                if (background != null)
-                {
-                    ADBHelper.PushFile(background.ImageFilePath, bgName);
-                }
-                List<ThemeElement> ls = new List<ThemeElement>();
-                // Text and image elements are not sent as elements. The rest are pushed in
-                // ascending ZIndex order, so later entries are drawn over earlier ones.
-                foreach (var ele in GetVisibleElements(themodel.ThemeElements))
-                {
-                    tem = new ThemeElement();
-                    // ElementType 2 (data) becomes 1, and every other type becomes 2.
-                    tem.ElementType = (ele.ElementType == 2 ? 1 : 2);
-                    // Editor coordinates are scaled by 1.6 into device pixels, for example X = 100
-                    // becomes 160; the device size is 14 × ScaleX. ZIndex is copied unscaled.
-                    tem.X = ele.X * 1.6;
-                    tem.Y = ele.Y * 1.6;
-                    tem.ScaleX = ele.ScaleX * 1.6;
-                    tem.ScaleY = ele.ScaleY * 1.6;
-                    tem.ZIndex = ele.ZIndex;
-                    tem.DataUnit = ele.DataUnit ?? "";
-                    tem.ColorString = ele.ColorString ?? "";
-                    // Data types not listed in the switch keep device type 0.
-                    tem.DataType = 0;
-                    dataType = (DataType)ele.DataType;
-                    switch (dataType)
-                    {
-                        case DataType.RAM容量:
-                            tem.DataType = 12;
-                            break;
-                        case DataType.HDD已用:
-                            tem.DataType = 32;
-                            break;
-                        case DataType.HDD可用:
-                            tem.DataType = 33;
-                            break;
-                        case DataType.RAM已用:
-                            tem.DataType = 28;
-                            break;
-                        case DataType.CPU使用率:
-                            tem.DataType = 5;
-                            break;
-                        case DataType.CPU电压:
-                            tem.DataType = 3;
-                            break;
-                        case DataType.时间:
-                            tem.DataType = 19;
-                            break;
-                        case DataType.RAM使用率:
-                            tem.DataType = 6;
-                            break;
-                        case DataType.HDD使用率:
-                            tem.DataType = 34;
-                            break;
-                        case DataType.GPU使用率:
-                            tem.DataType = 14;
-                            break;
-                        case DataType.GPU频率:
-                            tem.DataType = 15;
-                            break;
-                        case DataType.GPU温度:
-                            tem.DataType = 13;
-                            break;
-                        case DataType.HDD容量:
-                            tem.DataType = 31;
-                            break;
-                        case DataType.CPU温度:
-                            tem.DataType = 2;
-                            break;
-                        case DataType.CPU风扇转速:
-                            tem.DataType = 17;
-                            break;
-                        case DataType.HDD温度:
-                            tem.DataType = 30;
-                            break;
-                        case DataType.CPU频率:
-                            tem.DataType = 7;
-                            break;
-                        case DataType.RAM可用:
-                            tem.DataType = 37;
-                            break;
-                        case DataType.日期:
-                            tem.DataType = 20;
-                            break;
-                        case DataType.星期:
-                            tem.DataType = 21;
-                            break;
-                        case DataType.LAN下载速度:
-                            tem.DataType = 36;
-                            break;
-                        case DataType.LAN上传速度:
-                            tem.DataType = 35;
-                            break;
-                        case DataType.CPU功耗:
-                            tem.DataType = 4;
-                            break;
-                        default:
-                            break;
-                    }
-                    ls.Add(tem);
-                }
-                // The first argument 2 and the background name are passed through unchanged. The
-                // frames are sent off the UI thread and waited for, so the overlay closes after them.
-                Task.Run(() => ADBFileHelper.Set_CustomThemeData(2, ls, bgName)).Wait();
+                ADBFileHelper.PushCustomTheme(item.FilePath);
 
                 DisplayLoadingImg("", "", false);
 
@@ -255,8 +134,8 @@ namespace SoldeRo
             return second;
         }
         /// <summary>
-        /// Removes the entries listed in DeleteList.xml, relative to the DeleteList folder beside
-        /// the executable.
+        /// Removes the files listed in config\DeleteFile.xml from the tempPic folder beside the
+        /// executable.
         /// </summary>
         private void DeleteObsoleteFiles()
         {
@@ -265,18 +144,17 @@ namespace SoldeRo
             try
             {
                 var strFileAssembly = AppDomain.CurrentDomain.BaseDirectory;
-                var deletePath = Path.Combine(strFileAssembly, "DeleteList.xml");
+                var deletePath = Path.Combine(strFileAssembly, "config", "DeleteFile.xml");
                 var deleteList = XmlHelper.GetDeleteFileList(deletePath);
-                var deleteListPath = Path.Combine(strFileAssembly, "DeleteList");
+                var deleteListPath = Path.Combine(strFileAssembly, "tempPic");
                 foreach (string v in deleteList)
                 {
                     try
                     {
                         if (!string.IsNullOrEmpty(v))
                         {
-                            // No separator is inserted, so each entry must begin with a path
-                            // separator, for example "\old.dll" gives "...\DeleteList\old.dll".
-                            strFilePath = deleteListPath + v;
+                            // Each entry is a file name in tempPic, as the display page records it.
+                            strFilePath = Path.Combine(deleteListPath, v);
                             DeleteFileAndFolder(strFilePath);
                         }
                     }
@@ -289,9 +167,9 @@ namespace SoldeRo
                 }
                 if (isSuccess)
                 {
-                    // The list file is deleted only when every entry succeeded, so any failed
-                    // entries are retried on the next run.
-                    File.Delete(deletePath);
+                    // The list is emptied only when every entry succeeded, so any failed entries
+                    // are retried on the next run; the file stays for the page to write into.
+                    XmlHelper.ClearNodes(deletePath, "List");
                 }
             }
             catch (Exception ex)

@@ -1,7 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.Net.Sockets;
+using System.Text;
+using System.Xml.Serialization;
+using SoldeRo.Model;
+using SoldeRo.View;
 using LibreHardwareMonitor.Hardware;
 using SoldeRo.Base;
 using Tests;
@@ -12,13 +18,15 @@ namespace SoldeRo.Tests
     /// <summary>SoldeRo's work with the screen, against the adb, screen and sensor stand-ins.</summary>
     public class ScreenTests : IDisposable
     {
-        private static readonly string App = AppDomain.CurrentDomain.BaseDirectory;
+        // The program's folder, with the separator at its end as the program has it.
+        private static readonly string App = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
         private readonly StandIns standIns;
 
         static ScreenTests()
         {
             // As App.Init_Config_Info sets it at start.
             StaticConfig.config_Info.SysInfo_File = "/Assets/Xml/SysInfo.xml";
+            StaticConfig.APP_Path = App;
         }
 
         public ScreenTests()
@@ -95,6 +103,81 @@ namespace SoldeRo.Tests
             Assert.Equal(1300, p[6] | p[7] << 8 | p[8] << 16);
             Assert.Equal(new[] { 30, 40, 4200, 16 }, new[] { U16(p, 11), U16(p, 13), U16(p, 15), U16(p, 27) });
             Assert.True(StaticConfig.IsConnection);
+        }
+
+        private static string Picture(string name)
+        {
+            string file = Path.Combine(App, "tempPic", name);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllBytes(file, new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
+            return file;
+        }
+
+        private static string Text(byte[] bytes, int offset, int count) => Encoding.UTF8.GetString(bytes, offset, count).TrimEnd('\0');
+
+        [Fact]
+        public void PresetPush_SendsThePictureThenItsColoursAndName()
+        {
+            Picture("preset.jpg");
+            var theme = new DefaultThemeModel { ThemeIndexForDevice = 25, ImageFilePath = @"tempPic\preset.jpg", Type = DefaultThemeDisplayType.ThemeImage };
+            StaticConfig.IsConnection = true;
+
+            Assert.True(ADBFileHelper.PushDefaultTheme(theme, new List<(int, int, string)> { (2, 480, "C") }, "000000", "FF8000"));
+
+            Assert.Contains(standIns.AdbCommands, c => c.Contains(" push ") && c.EndsWith("/storage/emulated/0/preset.jpg"));
+            byte[] p = standIns.Screen.Frames.Single(f => f.Command == 0x35).Payload;
+            Assert.Equal(new byte[] { 1, 25, 2 }, p.Take(3));
+            Assert.Equal(480, U16(p, 3));
+            Assert.Equal("preset.jpg", Text(p, 8, 32));
+            Assert.Equal("000000", Text(p, 40, 6));
+            Assert.Equal("FF8000", Text(p, 46, 6));
+        }
+
+        [Fact]
+        public void CustomThemePush_SendsTheBackgroundThenTheDataElementsScaled()
+        {
+            string background = Picture("custom-bg.png");
+            var theme = new ThemeModel();
+            theme.ThemeElements.Add(new ThemeElement { ElementType = 3, ImageFilePath = background, ZIndex = 0 });
+            theme.ThemeElements.Add(new ThemeElement { ElementType = 1, Content = "title", ColorString = "#FFFFFF", ZIndex = 1 });
+            theme.ThemeElements.Add(new ThemeElement { ElementType = 4, DataType = (int)DataType.CPU温度, Content = "C", ColorString = "#00FF00", X = 50, Y = 10, ZIndex = 3 });
+            theme.ThemeElements.Add(new ThemeElement { ElementType = 2, DataType = (int)DataType.GPU温度, DataUnit = "C", ColorString = "#FF8000", X = 100, Y = 50, ScaleX = 1.25, ZIndex = 2 });
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".short");
+            using (var stream = File.Create(file))
+                new XmlSerializer(typeof(ThemeModel)).Serialize(stream, theme);
+            StaticConfig.IsConnection = true;
+
+            ADBFileHelper.PushCustomTheme(file);
+            File.Delete(file);
+
+            Assert.Contains(standIns.AdbCommands, c => c.EndsWith("/storage/emulated/0/custom-bg.png"));
+            var frames = standIns.Screen.Frames;
+            Assert.Equal(new byte[] { 0x39, 0x39 }, frames.Select(f => f.Command));
+            Assert.Equal("custom-bg.png", Text(frames[0].Payload, 3, 32));
+            byte[] p = frames[1].Payload;
+            Assert.Equal(new byte[] { 2, 0 }, p.Take(2));
+            // GPU temperature (device code 13) first by ZIndex, as a data element (1), at 1.6 times its place and size.
+            Assert.Equal(new byte[] { 1, 13 }, p.Skip(2).Take(2));
+            Assert.Equal(new[] { 160, 80, 28 }, new[] { U16(p, 7), U16(p, 9), U16(p, 11) });
+            Assert.Equal("FF8000", Text(p, 13, 6));
+            Assert.Equal(new byte[] { 2, 2 }, p.Skip(19).Take(2));
+            Assert.Equal(new[] { 80, 16 }, new[] { U16(p, 24), U16(p, 26) });
+        }
+
+        [Fact]
+        public void VideoResolution_IsReadWithFfmpeg()
+        {
+            string ffmpeg = Path.Combine(App, "resource", "ffmpeg.exe");
+            Directory.CreateDirectory(Path.GetDirectoryName(ffmpeg));
+            File.Copy("/usr/bin/ffmpeg", ffmpeg, true);
+            string video = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".mp4");
+            Process.Start(new ProcessStartInfo("ffmpeg", $"-v quiet -f lavfi -i color=c=red:s=320x240:d=1 \"{video}\"") { UseShellExecute = false }).WaitForExit();
+
+            VideoHelper.GetMovWidthAndHeight(video, out int? width, out int? height);
+            File.Delete(video);
+
+            Assert.Equal(320, width);
+            Assert.Equal(240, height);
         }
     }
 }

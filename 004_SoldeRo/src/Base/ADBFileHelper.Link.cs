@@ -1,9 +1,17 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Xml.Serialization;
+using SoldeRo.Model;
+using SoldeRo.View;
 
 namespace SoldeRo.Base
 {
     /// <summary>
-    /// App 与屏幕之间的工作（连接检查、硬件数据帧），不依赖 WPF；App 的定时器调用它们
+    /// App 与屏幕之间的工作（连接检查、硬件数据帧、推送主题），不依赖 WPF；App 的定时器和命令调用它们
     /// </summary>
     public partial class ADBFileHelper
     {
@@ -82,6 +90,173 @@ namespace SoldeRo.Base
         {
             byte[] data = ADBFileHelper.Get_OTAVersion();
             return data == null ? "" : Encoding.Default.GetString(data).TrimEnd('\0');
+        }
+
+        /// <summary>
+        /// 推送预设主题：先推送背景图片（纯色背景没有文件），再发送显示设置（0x35），颜色为 6 位 RRGGBB
+        /// </summary>
+        public static bool PushDefaultTheme(DefaultThemeModel theme, List<(int AgreementNumber, int DeviceData, string Unit)> DisplayDataList, string background, string foreground)
+        {
+            string BackgroundPicture = string.Empty;
+
+            // 背景設定：純色背景沒有檔案
+            if (theme.Type != DefaultThemeDisplayType.Color)
+            {
+                string img = StaticConfig.APP_Path + theme.ImageFilePath;
+                if (File.Exists(img))
+                {
+                    BackgroundPicture = Path.GetFileName(img);
+                    // 傳送檔案至機櫃主機 (背景圖片設定)
+                    ADBHelper.PushFile(img, BackgroundPicture);
+                }
+                else
+                {
+                    LogHelper.Error("PushTheme: " + img + " not found");
+                }
+            } 
+            // Half-second pause after a possible background file transfer and before the
+            // display settings go out to the cabinet.
+            Thread.Sleep(500);
+            // 機櫃-顯示資訊設定
+            return Set_DisplayDataByProject(theme.ThemeIndexForDevice, DisplayDataList, BackgroundPicture, background, foreground, theme.Angle);
+        }
+
+        /// <summary>
+        /// 推送自定义主题（.short 文件）：先推送背景图片，再把元素转换为设备的元素帧（0x39），发送完毕才返回
+        /// </summary>
+        public static void PushCustomTheme(string file)
+        {
+            ThemeElement tem;
+            DataType dataType;
+            XmlSerializer load = new XmlSerializer(typeof(ThemeModel));
+            ThemeModel themodel = null;
+            // FileMode.Open throws if the file is missing; the caller logs it.
+            using (var stream = new FileStream(file, FileMode.Open))
+            {
+                themodel = (ThemeModel)load.Deserialize(stream);
+            }
+            if (themodel == null)
+            {
+                LogHelper.Error("无效主题");
+                return;
+            }
+            // 背景图片：第一个图片元素，先推送到屏幕
+            ThemeElement background = themodel.ThemeElements.FirstOrDefault(r => r.ElementType == 3 && File.Exists(r.ImageFilePath));
+            string bgName = background == null ? "" : Path.GetFileName(background.ImageFilePath);
+            if (background != null)
+            {
+                ADBHelper.PushFile(background.ImageFilePath, bgName);
+            }
+            List<ThemeElement> ls = new List<ThemeElement>();
+            // Text and image elements are not sent as elements. The rest are pushed in
+            // ascending ZIndex order, so later entries are drawn over earlier ones.
+            foreach (var ele in GetVisibleElements(themodel.ThemeElements))
+            {
+                tem = new ThemeElement();
+                // ElementType 2 (data) becomes 1, and every other type becomes 2.
+                tem.ElementType = (ele.ElementType == 2 ? 1 : 2);
+                // Editor coordinates are scaled by 1.6 into device pixels, for example X = 100
+                // becomes 160; the device size is 14 × ScaleX. ZIndex is copied unscaled.
+                tem.X = ele.X * 1.6;
+                tem.Y = ele.Y * 1.6;
+                tem.ScaleX = ele.ScaleX * 1.6;
+                tem.ScaleY = ele.ScaleY * 1.6;
+                tem.ZIndex = ele.ZIndex;
+                tem.DataUnit = ele.DataUnit ?? "";
+                tem.ColorString = ele.ColorString ?? "";
+                // Data types not listed in the switch keep device type 0.
+                tem.DataType = 0;
+                dataType = (DataType)ele.DataType;
+                switch (dataType)
+                {
+                    case DataType.RAM容量:
+                        tem.DataType = 12;
+                        break;
+                    case DataType.HDD已用:
+                        tem.DataType = 32;
+                        break;
+                    case DataType.HDD可用:
+                        tem.DataType = 33;
+                        break;
+                    case DataType.RAM已用:
+                        tem.DataType = 28;
+                        break;
+                    case DataType.CPU使用率:
+                        tem.DataType = 5;
+                        break;
+                    case DataType.CPU电压:
+                        tem.DataType = 3;
+                        break;
+                    case DataType.时间:
+                        tem.DataType = 19;
+                        break;
+                    case DataType.RAM使用率:
+                        tem.DataType = 6;
+                        break;
+                    case DataType.HDD使用率:
+                        tem.DataType = 34;
+                        break;
+                    case DataType.GPU使用率:
+                        tem.DataType = 14;
+                        break;
+                    case DataType.GPU频率:
+                        tem.DataType = 15;
+                        break;
+                    case DataType.GPU温度:
+                        tem.DataType = 13;
+                        break;
+                    case DataType.HDD容量:
+                        tem.DataType = 31;
+                        break;
+                    case DataType.CPU温度:
+                        tem.DataType = 2;
+                        break;
+                    case DataType.CPU风扇转速:
+                        tem.DataType = 17;
+                        break;
+                    case DataType.HDD温度:
+                        tem.DataType = 30;
+                        break;
+                    case DataType.CPU频率:
+                        tem.DataType = 7;
+                        break;
+                    case DataType.RAM可用:
+                        tem.DataType = 37;
+                        break;
+                    case DataType.日期:
+                        tem.DataType = 20;
+                        break;
+                    case DataType.星期:
+                        tem.DataType = 21;
+                        break;
+                    case DataType.LAN下载速度:
+                        tem.DataType = 36;
+                        break;
+                    case DataType.LAN上传速度:
+                        tem.DataType = 35;
+                        break;
+                    case DataType.CPU功耗:
+                        tem.DataType = 4;
+                        break;
+                    default:
+                        break;
+                }
+                ls.Add(tem);
+            }
+            // The first argument 2 and the background name are passed through unchanged. The
+            // frames are sent off the UI thread and waited for, so the overlay closes after them.
+            Task.Run(() => ADBFileHelper.Set_CustomThemeData(2, ls, bgName)).Wait();
+
+        }
+
+        private static List<ThemeElement> GetVisibleElements(IEnumerable<ThemeElement> elements)
+        {
+            // Elements of type 1 and 3 are dropped, and the rest are ordered by ZIndex, lowest
+            // first.
+            return elements
+                .Where(element => element.ElementType != 1 && element.ElementType != 3)
+                .OrderBy(element => element.ZIndex)
+                .ToList();
         }
     }
 }

@@ -81,6 +81,8 @@ namespace SoldeRo.Base
                     if (hardware.HardwareType == HardwareType.Cpu)
                     {
                         shareData.CpuType.DataValue = hardware.Name;
+                        // 温度单位跟随 Temperature，与 GPU 温度一样
+                        shareData.CpuWenDu.DataUnit = shareData.CpuHxWenDu.DataUnit = Temperature == 1 ? "°C" : "°F";
                         // The name is captured only once, so the branch choice made by
                         // IsMatchedCpuType stays fixed for the life of the process even if the Cpu
                         // hardware name changes later.

@@ -96,6 +96,8 @@ public partial class PageSZModel : ObservableObject
 		set
 		{
 			_temperatureUnitIndex = value;
+			// Index 0 is 摄氏度 here, while the main model's Temperature is 1 for Celsius.
+			App.mainModelData.Temperature = 1 - value;
 			RaisePropertyChanged(() => TemperatureUnitIndex);
 		}
 	}

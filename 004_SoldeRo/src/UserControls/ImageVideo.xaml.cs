@@ -200,13 +200,13 @@ namespace SoldeRo.UserControls
         /// <param name="b"></param>
         private void DefaultBackground(bool b)
         {
-            string key = "DefaultBackground";
+            string key = "DisplayBackground";
             UserControl curPage = CurTheme;
             if (curPage == null || string.IsNullOrEmpty(key))
             {
                 return;
             }
-            // Themes opt in by exposing a public DefaultBackground property. Themes without one
+            // Themes opt in by exposing a public DisplayBackground property. Themes without one
             // are silently left alone. The property must take a bool, or SetValue throws to the
             // caller.
             PropertyInfo pinfo = curPage.GetType().GetProperty(key);
@@ -327,7 +327,7 @@ namespace SoldeRo.UserControls
                 try
                 {
                     BrushConverter converter = new BrushConverter();
-                    SetForgroundProperty(CurTheme, "Colors", value);
+                    SetForgroundProperty(CurTheme, "ForegroundUC", value);
                     // An empty font colour also clears the overlay to transparent. It is still
                     // passed to the theme first, where a brush conversion of "" may fail. In that
                     // case the catch below skips both the mask reset and storing the value.
@@ -402,7 +402,7 @@ namespace SoldeRo.UserControls
                 // clears it and fills it with fresh theme instances, so earlier controls keep a
                 // CurTheme that is no longer in the list.
                 DefaultThemeList.Clear();
-                var typeNameSpace = @"SoldeRo.Views.Themes";
+                var typeNameSpace = @"SoldeRo.UserControls.DefaultThemes";
                 // Retrieves all classes that need to be instantiated
                 Assembly.GetExecutingAssembly()
                              .GetTypes()
@@ -489,7 +489,7 @@ namespace SoldeRo.UserControls
                     // 如果属性存在
                     if (pinfo != null)
                     {
-                        // A theme with a public "Colors" property receives the raw colour string
+                        // A theme with a public "ForegroundUC" property receives the raw colour string
                         // unchanged. Other themes get it converted to a Foreground brush, which
                         // requires instance to be a UserControl.
                         pinfo.SetValue(instance, value);

@@ -39,8 +39,8 @@ namespace SoldeRo.UserControls
             this.Height = height + 20;
             circleImage.Width = width;
             circleImage.ImageSource = imageSource;
-            // Only type 2 shows the play marker; every other value is shown as a plain picture.
-            if(type == 2) { 
+            // Only type 1 (a video) shows the play marker; pictures are type 0.
+            if(type == 1) { 
                 circleImage.videoIcon.Visibility = Visibility.Visible; 
             }
         }

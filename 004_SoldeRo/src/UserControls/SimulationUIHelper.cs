@@ -108,7 +108,7 @@ namespace SoldeRo.UserControls
             // throw a FormatException, and parsing follows the current culture's decimal
             // separator.
             if (item.Data != null)
-                item.DeviceData = (int)double.Parse(item.Data) * factor;
+                item.DeviceData = (int)(double.Parse(item.Data) * factor);
             else
                 item.DeviceData = 0;
             item.Name = name;

@@ -87,10 +87,10 @@ namespace SoldeRo.View
             switch (type)
             {
                 case 0:
-                    System.Windows.Media.Imaging.BitmapImage bmp = (System.Windows.Media.Imaging.BitmapImage)ImageHelper.GetVideoImageByPath(App.APP_Path + url);
+                    System.Windows.Media.Imaging.BitmapImage bmp = (System.Windows.Media.Imaging.BitmapImage)ImageHelper.LoadImage(App.APP_Path + url);
                     return new MediaItem(w, h, bmp, type, url);
                 default:
-                    System.Windows.Media.Imaging.BitmapImage bmp1 = (System.Windows.Media.Imaging.BitmapImage)ImageHelper.LoadImage(App.APP_Path + url);
+                    System.Windows.Media.Imaging.BitmapImage bmp1 = (System.Windows.Media.Imaging.BitmapImage)ImageHelper.GetVideoImageByPath(App.APP_Path + url);
                     return new MediaItem(w, h, bmp1, type, url);
             }
         }

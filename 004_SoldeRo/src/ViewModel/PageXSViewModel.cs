@@ -148,9 +148,10 @@ namespace SoldeRo.ViewModel
                         App.mainModelData.CustomDefaultThemeItems.Add(customTheme);
                         App.SaveCustomThemeConfigData();
                         MessageBus.Instance.Publish("VideoUrl", customTheme.ThemeTitle);
-                        // LastThemeIndex is taken from CustomThemeItems.Count, but the new theme
-                        // was added to CustomDefaultThemeItems. It points at the last custom item
-                        // only if the add also appends to CustomThemeItems.
+                        // The copy is listed in the combo by its title, so LastThemeIndex, taken
+                        // from CustomThemeItems.Count, points at it.
+                        App.mainModelData.CustomThemeItems.Add(new ThemeComboxItem { Name = customTheme.ThemeTitle, FilePath = "" });
+                        RefreshCombox();
                         App.mainModelData.LastThemeIndex = App.mainModelData.CustomThemeItems.Count - 1;
                         App.mainModelData.LastThemeType = ThemeType.CustomTheme;
                     }
@@ -267,7 +268,7 @@ namespace SoldeRo.ViewModel
                 bool isValid = met.IsChecked.GetValueOrDefault();
                 if (isValid)
                 {
-                    App.mainModelData.PlayType = PlayTypeWay.循环播放;
+                    App.mainModelData.PlayType = PlayTypeWay.列表顺序循环播放;
                 }
                 else
                 {
