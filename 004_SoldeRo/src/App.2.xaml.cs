@@ -117,6 +117,10 @@ namespace SoldeRo
         {
             switch (e.PropertyName)
             {
+                case "IsOpenStart":
+                    // Windows starts the program with it, or no longer does.
+                    SetAutoRun(App.mainModelData.IsOpenStart);
+                    return;
                 case "PlayType":
                     // The play timer runs for every play type except 关闭.
                     if (App.mainModelData.PlayType != PlayTypeWay.关闭)

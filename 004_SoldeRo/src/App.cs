@@ -219,9 +219,8 @@ namespace SoldeRo
                 }
                 else
                 {
-                    // DeleteValue throws when the value does not exist, so disabling autorun that
-                    // was never enabled ends in the logged exception.
-                    rk.DeleteValue(appName);
+                    // A value that does not exist is nothing to remove.
+                    rk.DeleteValue(appName, false);
                 }
                 rk.Close();
             }

@@ -82,7 +82,7 @@ namespace SoldeRo
 		public static string OtaVersion { get => StaticConfig.OtaVersion; set => StaticConfig.OtaVersion = value; }
 		public static string CloseScreen;
 		public static string NotCloseScreen;
-		public static readonly string _autostart;
+		public static readonly string _autostart = "autostart";
 		public static bool Autostart;
 		public static bool StopSend21;
 

@@ -179,5 +179,48 @@ namespace SoldeRo.Tests
             Assert.Equal(320, width);
             Assert.Equal(240, height);
         }
+
+        private string UpdateWithScreenVersions(string apk, string ota)
+        {
+            Environment.SetEnvironmentVariable("SCREEN_VERSION", apk);
+            Environment.SetEnvironmentVariable("SCREEN_OTA_VERSION", ota);
+            StaticConfig.IsConnection = true;
+            try
+            {
+                return ADBFileHelper.UpdateAPKAndOTA(key => key);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SCREEN_VERSION", null);
+                Environment.SetEnvironmentVariable("SCREEN_OTA_VERSION", null);
+            }
+        }
+
+        [Fact]
+        public void UpdateAPKAndOTA_InstallsTheApkAndSendsTheOtaToAnOlderScreen()
+        {
+            // SysInfo.xml ships APK (RMON) and OTA versions 1.0; the updater downloads update\Fan.apk.
+            Directory.CreateDirectory(Path.Combine(App, "update"));
+            File.WriteAllText(Path.Combine(App, "update", "Fan.apk"), "apk");
+            File.WriteAllText(Path.Combine(App, "update", "update.zip"), "ota");
+
+            string result = UpdateWithScreenVersions("0", "0");
+
+            Assert.Equal("APK_Update_Success", result.Trim());
+            Assert.Contains(standIns.AdbCommands, c => c.Contains(" install -r -d ") && c.EndsWith("update/Fan.apk"));
+            Assert.Contains(standIns.AdbCommands, c => c.EndsWith(" reboot"));
+            Assert.Contains(standIns.AdbCommands, c => c.Contains(" push ") && c.EndsWith("/storage/emulated/0/ota_package/update.zip"));
+            Assert.Equal("1.0", StaticConfig.FanVersion);
+            Assert.Equal(new byte[] { 0x2E, 0x33, 0x32 }, standIns.Screen.Frames.Select(f => f.Command));
+        }
+
+        [Fact]
+        public void UpdateAPKAndOTA_LeavesAScreenOfTheSameVersionAlone()
+        {
+            Assert.Equal("", UpdateWithScreenVersions("1", "1.0"));
+
+            Assert.DoesNotContain(standIns.AdbCommands, c => c.Contains(" install ") || c.Contains(" push "));
+            Assert.Equal(new byte[] { 0x2E, 0x33 }, standIns.Screen.Frames.Select(f => f.Command));
+        }
     }
 }

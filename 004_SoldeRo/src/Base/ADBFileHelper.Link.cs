@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -11,7 +12,7 @@ using SoldeRo.View;
 namespace SoldeRo.Base
 {
     /// <summary>
-    /// App 与屏幕之间的工作（连接检查、硬件数据帧、推送主题），不依赖 WPF；App 的定时器和命令调用它们
+    /// App 与屏幕之间的工作（连接检查、硬件数据帧、推送主题、升级 APK 和 OTA），不依赖 WPF；App 的定时器和命令调用它们
     /// </summary>
     public partial class ADBFileHelper
     {
@@ -257,6 +258,173 @@ namespace SoldeRo.Base
                 .Where(element => element.ElementType != 1 && element.ElementType != 3)
                 .OrderBy(element => element.ZIndex)
                 .ToList();
+        }
+
+        /// <summary>
+        /// Compares device versions with packaged APK and OTA files and installs whichever is
+        /// newer, APK first. Any version string that is not numeric still makes new Version throw.
+        /// Returns the result messages, each found by its key through text.
+        /// </summary>
+        public static string UpdateAPKAndOTA(Func<string, string> text)
+        {
+            string s = string.Empty;
+            string _fanVersion = GetFanVersion();
+            StaticConfig.FanVersion = _fanVersion;
+            string _apkVersion = GetApkFileVersion();
+
+            // A missing device version counts as "0.0", so any packaged APK with a version is
+            // treated as newer.
+            if (string.IsNullOrEmpty(_fanVersion))
+            {
+                _fanVersion = "0.0";
+            }
+            // Version's constructor needs at least a major and minor part, so a bare "3" is padded
+            // to "3.0"; without the padding new Version would throw.
+            if (!_fanVersion.Contains("."))
+            {
+                _fanVersion = _fanVersion + ".0";
+            }
+            if (string.IsNullOrEmpty(_apkVersion))
+            {
+                _apkVersion = "0.0";
+            }
+            if (!_apkVersion.Contains("."))
+            {
+                _apkVersion = _apkVersion + ".0";
+            }
+
+            var _v = new Version(_fanVersion);
+            if (new Version(_apkVersion) > _v)
+            {
+                LogHelper.Info("检测到新的APK版本,开始更新");
+                // The Update subfolder is tried first, then the program folder; if neither holds
+                // the file, this step is skipped without a message.
+                string apkPath = StaticConfig.APP_Path.Replace("\\", "/") + "update/Fan.apk";
+                if (!File.Exists(apkPath))
+                {
+                    apkPath = StaticConfig.APP_Path.Replace("\\", "/") + "Fan.apk";
+                }
+                if (File.Exists(apkPath))
+                {
+                    LogHelper.Info("找到APK文件:" + apkPath + ",开始安装");
+                    if (InstallApk(apkPath))
+                    {
+                        LogHelper.Info("APK安装完成");
+                        Thread.Sleep(500);
+                        RestartFan();
+                        // FanVersion is set to the file version only after install and restart, so
+                        // a failed install leaves the device value read at the start.
+                        StaticConfig.FanVersion = _apkVersion;
+                        LogHelper.Info("APK版本已更新为:" + _apkVersion + "");
+                        s = text("APK_Update_Success");
+                    }
+                    else
+                    {
+                        s = text("APK_Update_Fail");
+                    }
+                }
+            }
+
+            string _otaVersion = GetOtaVersion();
+            StaticConfig.OtaVersion = _otaVersion;
+            // Dots are stripped from both before padding, so the file version "1.2.3" and the
+            // device version "123" or "1.2.3" compare as the same "123.0".
+            _otaVersion = _otaVersion.Replace(".", "");
+            string version = GetOtaFileVersion().Replace(".", "");
+
+            if (string.IsNullOrEmpty(_otaVersion))
+            {
+                _otaVersion = "0.0";
+            }
+            if (!_otaVersion.Contains("."))
+            {
+                _otaVersion = _otaVersion + ".0";
+            }
+            if (string.IsNullOrEmpty(version))
+            {
+                version = "0.0";
+            }
+            if (!version.Contains("."))
+            {
+                version = version + ".0";
+            }
+
+            var _a = new Version(_otaVersion);
+            if (new Version(version) > _a)
+            {
+                string otaPath = StaticConfig.APP_Path.Replace("\\", "/") + "update/update.zip";
+                if (!File.Exists(otaPath))
+                {
+                    otaPath = StaticConfig.APP_Path.Replace("\\", "/") + "update.zip";
+                }
+                if (File.Exists(otaPath))
+                {
+                    LogHelper.Info("OTA文件:" + otaPath + " 开始发送");
+                    if (SendOtaFile(otaPath))
+                    {
+                        LogHelper.Info("OTA文件:" + otaPath + " 发送完成");
+                        byte[] result = ReadOtaResult();
+                        LogHelper.Info("OTA文件:" + otaPath + " 读取结果");
+                        // The device reply may carry trailing NUL padding, which is trimmed before
+                        // the exact, case-sensitive match against "OK".
+                        string ret = Encoding.UTF8.GetString(result).TrimEnd('\0');
+                        LogHelper.Info("OTA文件:" + otaPath + " 结果:" + ret);
+                        if (ret.Equals("OK"))
+                        {
+                            // OTA success is only reported, and OtaVersion only advanced, when the
+                            // APK step produced no message; an APK outcome in s suppresses both.
+                            if (s == string.Empty)
+                            {
+                                StaticConfig.OtaVersion = version;
+                                s = s + "\r\n" + text("OTA_Update_Success");
+                            }
+                        }
+                        else
+                        {
+                            s = s + "\r\n" + text("OTA_Update_Fail");
+                        }
+                    }
+                    else
+                    {
+                        s = s + "\r\n" + text("OTA_Send_Fail");
+                    }
+                }
+            }
+            return s;
+        }
+
+        /// <summary>
+        /// 随程序发布的 APK 版本（SysInfo 的 RMON）
+        /// </summary>
+        public static string GetApkFileVersion()
+        {
+            return XmlHelper.ReadFanVersion();
+        }
+        public static bool InstallApk(string apkPath)
+        {
+            return ADBHelper.PushUpdate(apkPath);
+        }
+        public static void RestartFan()
+        {
+            ADBHelper.ReBootDevice();
+        }
+        /// <summary>
+        /// 随程序发布的 OTA 版本（SysInfo 的 OTA）
+        /// </summary>
+        public static string GetOtaFileVersion()
+        {
+            return XmlHelper.ReadOTAVersion();
+        }
+        public static bool SendOtaFile(string otaPath)
+        {
+            return ADBHelper.PushOTA(otaPath);
+        }
+        /// <summary>
+        /// 通知屏幕升级 OTA（0x32）并读回结果；未连接时为空
+        /// </summary>
+        public static byte[] ReadOtaResult()
+        {
+            return ADBFileHelper.Set_OTA() ?? new byte[0];
         }
     }
 }

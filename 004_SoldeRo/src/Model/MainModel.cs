@@ -148,7 +148,7 @@ namespace SoldeRo.Model
         private int brightnessIndex;
         public int BrightnessIndex { get { return brightnessIndex; } set { brightnessIndex = value; RaisePropertyChanged(() => BrightnessIndex); } }
         /// <summary>
-        /// OTA升级开关
+        /// 更新方式：0 手动更新，1 自动更新（SoftwareUpdateValue）
         /// </summary>
         private int updateIndex;
         public int UpdateIndex { get { return updateIndex; } set { updateIndex = value; RaisePropertyChanged(() => UpdateIndex); } }

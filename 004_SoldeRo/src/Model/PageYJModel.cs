@@ -289,15 +289,7 @@ namespace SoldeRo.Model
         }
         private string _LanDownloadSpeed_Show;
         /// <summary>
-        /// 升级包状态
-        /// 0=不显示
-        /// 1=检查完了，存在文件
-        /// 2=检查完了，无文件
-        /// 3=开始升级
-        /// 4=升级完成
-        /// 5=升级失败
-        /// 6=检查失败
-        /// 7=下载中...
+        /// 更新方式：0 手动更新，1 自动更新（SoftwareUpdateValue）
         /// </summary>
         public int UpdateIndex
         {

@@ -241,10 +241,11 @@ namespace SoldeRo.ViewModel
                 {
                     if (AduMessageBox.ShowYesNo((string)Application.Current.FindResource("Str_Knowfirst_AefindingaNewversion") + downloadUrl + (string)Application.Current.FindResource("Str_pageYJViewModelLog_144") + "ヾ(°∇°)ﾉ?", (string)Application.Current.FindResource("Str_pageYJViewModel_Update"), (string)Application.Current.FindResource("Str_pageYJViewModel_6780"), (string)Application.Current.FindResource("Str_pageYJViewModel_6794")) == MessageBoxResult.Yes)
                     {
+                        // The updater takes the language code of its window.
                         if (((MainModel)App.mainModelData).LanguageIndex == 0)
-                            AutoUpdater.Base.Updater.CheckUpdateStatus("正在下载更新工具。。。ヽ(✿ﾟ▽ﾟ)ノ");
+                            AutoUpdater.Base.Updater.CheckUpdateStatus("zh-cn");
                         else
-                            AutoUpdater.Base.Updater.CheckUpdateStatus("要下载更新工具。。。(*^▽^*)");
+                            AutoUpdater.Base.Updater.CheckUpdateStatus("en");
                     }
                     else
                     {
@@ -310,15 +311,15 @@ namespace SoldeRo.ViewModel
         {
             try
             {
-                // Any value other than the automatic option, including an unknown one, selects
-                // manual mode (1). A null SelectedValue throws and is logged.
+                // UpdateIndex is 1 for automatic updates; any other value, including an unknown
+                // one, selects manual mode (0). A null SelectedValue throws and is logged.
                 if (PUCom.SelectedValue.ToString() == (string)Application.Current.FindResource("Str_Status_auto"))
                 {
-                    pageYJModel.UpdateIndex = 0;
+                    pageYJModel.UpdateIndex = 1;
                 }
                 else
                 {
-                    pageYJModel.UpdateIndex = 1;
+                    pageYJModel.UpdateIndex = 0;
                 }
             }
             catch (Exception e)
@@ -358,18 +359,23 @@ namespace SoldeRo.ViewModel
                 fuck(dirPath);
 
                 ((MainModel)App.mainModelData).CustomThemeItems.Clear();
+                App.mainModelData.CustomDefaultThemeItems.Clear();
+                App.SaveCustomThemeConfigData();
 
                 // The last theme is recorded after the index is reset, so it holds the default
                 // index 0.
                 App.mainModelData.ThemeIndex = 0;
                 App.mainModelData.CustomThemeIndex = -1;
-                // YJIV and YJCTC are static and set only when a page loads; before that they are
-                // null and these lines throw, with no handler here.
-                YJIV.ThemeIndex = -1;
-                YJIV.SourceUrl = "";
-                App.CheckImageVideoType(YJIV, true);
-                YJIV.Visibility = Visibility.Visible;
-                YJCTC.Visibility = Visibility.Collapsed;
+                // YJIV and YJCTC are static and set only when the page loads; the preview is
+                // refreshed only once they exist.
+                if (YJIV != null && YJCTC != null)
+                {
+                    YJIV.ThemeIndex = -1;
+                    YJIV.SourceUrl = "";
+                    App.CheckImageVideoType(YJIV, true);
+                    YJIV.Visibility = Visibility.Visible;
+                    YJCTC.Visibility = Visibility.Collapsed;
+                }
                 App.mainModelData.LastThemeIndex = App.mainModelData.ThemeIndex;
                 App.mainModelData.LastThemeType = ThemeType.DefaultTheme;
                 CommonServiceLocator.ServiceLocator.Current.GetInstance<PageXSViewModel>().pageXSModel.IsDefaultTheme = true;
