@@ -27,14 +27,6 @@ namespace SoldeRo
             }
         }
 
-
-
-
-
-
-
-
-
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool CheckSheBei()
         {

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Threading;
 using SoldeRo.Model;
 using SoldeRo.Base;
-using System.IO;
 
 namespace SoldeRo
 {
