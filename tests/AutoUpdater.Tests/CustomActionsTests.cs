@@ -3,6 +3,9 @@ using System.IO;
 using CustomActionForWix;
 using Xunit;
 
+// KillSelf looks through every process on the machine: the tests here run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace AutoUpdater.Tests
 {
     public class CustomActionsTests
