@@ -4,8 +4,14 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-
+// SoldeRo compiles this file too (SOLDERO): there it reads its own program folder and SysInfo.xml.
+#if SOLDERO
+using CommLib = SoldeRo.Base.StaticConfig;
+namespace SoldeRo.Base
+#else
+using CommLib = CommLibs.CommLib;
 namespace Base
+#endif
 {
     public class ADBHelper
     {
@@ -29,11 +35,11 @@ namespace Base
             string result = "";
             // Looks for adb.exe under the program's Assets folder first and falls back to the
             // application path. If neither exists, Process.Start throws.
-            string dir = CommLibs.CommLib.APP_Path + "\\Assets\\ADB" + "\\adb.exe";
+            string dir = CommLib.APP_Path + "\\Assets\\ADB" + "\\adb.exe";
             if (!System.IO.File.Exists(dir))
             {
 
-                dir = CommLibs.CommLib.APP_Path + "\\ADB" + "\\adb.exe";
+                dir = CommLib.APP_Path + "\\ADB" + "\\adb.exe";
             }
 
 
