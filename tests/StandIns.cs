@@ -26,6 +26,12 @@ namespace Tests
             Screen = new Screen(Port);
         }
 
+        /// <summary>The screen's app started again on the same port.</summary>
+        public void StartScreen()
+        {
+            Screen = new Screen(Port);
+        }
+
         public void ListDevice(bool listed)
         {
             Environment.SetEnvironmentVariable(AdbStandIn.Program.SerialSetting, listed ? Serial : null);

@@ -43,12 +43,7 @@ namespace DaemonService.Tests
                 "</Computer>");
             Environment.SetEnvironmentVariable(Computer.SensorsSetting, sensors);
             GetCPUTemp.GetCpuOpen();
-            NewLink();
-        }
-
-        /// <summary>The helpers' socket as at program start: a socket that has lost its screen does not reconnect.</summary>
-        private static void NewLink()
-        {
+            // The helpers' socket as at program start.
             ADBFileHelper._sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
         }
 
@@ -87,11 +82,22 @@ namespace DaemonService.Tests
             Assert.Equal(new[] { 38, 50, 45, 3165 }, new[] { U16(p, 9), U16(p, 11), U16(p, 13), U16(p, 15) });
             Assert.Equal(new[] { 500, 5, 0, 0, 1101 }, new[] { U16(p, 29), U16(p, 31), U16(p, 33), U16(p, 35), U16(p, 37) });
             Assert.True(CommLib.SystemSettingModel.IsConnection);
+        }
 
-            standIns.Screen.Dispose();
-            NewLink();
+        [Fact]
+        public void SensorPass_ReachesTheScreenAgainAfterItRestarts()
+        {
             TaskManager.SendHardWareInfo();
+            standIns.Screen.Dispose();
+            for (int second = 0; second < 5; second++)
+                TaskManager.SendHardWareInfo();
             Assert.False(CommLib.SystemSettingModel.IsConnection);
+
+            standIns.StartScreen();
+            TaskManager.SendHardWareInfo();
+
+            Assert.Equal(0x15, standIns.Screen.Frames.Single().Command);
+            Assert.True(CommLib.SystemSettingModel.IsConnection);
         }
 
         [Fact]

@@ -105,6 +105,28 @@ namespace SoldeRo.Tests
             Assert.True(StaticConfig.IsConnection);
         }
 
+        [Fact]
+        public void SensorPass_ReachesTheScreenAgainAfterItRestarts()
+        {
+            bool pushed = false;
+            ADBFileHelper.ConnectTick(ref pushed, 1, 3);
+            standIns.Screen.Dispose();
+            // Each second, as App's connect and sensor timers run.
+            for (int second = 0; second < 5; second++)
+            {
+                ADBFileHelper.ConnectTick(ref pushed, 1, 3);
+                ADBFileHelper.SensorPass(ShareData.Default, 1, StaticConfig.IsConnection);
+            }
+            Assert.False(StaticConfig.IsConnection);
+
+            standIns.StartScreen();
+            ADBFileHelper.ConnectTick(ref pushed, 1, 3);
+            ADBFileHelper.SensorPass(ShareData.Default, 1, StaticConfig.IsConnection);
+
+            Assert.Equal(0x15, standIns.Screen.Frames.Single().Command);
+            Assert.True(StaticConfig.IsConnection);
+        }
+
         private static string Picture(string name)
         {
             string file = Path.Combine(App, "tempPic", name);

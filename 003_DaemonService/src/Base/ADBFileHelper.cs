@@ -51,14 +51,17 @@ namespace Base
                 try
                 {
                     _sock.Shutdown(SocketShutdown.Both);
-                    _sock.Close();
-
-                    _sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 }
                 catch (Exception)
                 {
 
 
+                }
+                finally
+                {
+                    _sock.Close();
+
+                    _sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 }
 
 
@@ -164,9 +167,6 @@ namespace Base
                 try
                 {
                     _sock.Shutdown(SocketShutdown.Both);
-                    _sock.Close();
-
-                    _sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 }
                 catch (Exception ex2)
                 {
@@ -186,6 +186,12 @@ namespace Base
 
                         return result;
                     }
+                }
+                finally
+                {
+                    _sock.Close();
+
+                    _sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 }
               
             }

@@ -51,11 +51,17 @@ namespace SoldeRo.Base
                 try
                 {
                     // A socket whose connect failed cannot be reused for another connect, so it is
-                    // closed and replaced before retrying.
-                    _sock.Shutdown(SocketShutdown.Both);
-                    _sock.Close();
-                    _sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                    _sock.Connect(new IPEndPoint(IPAddress.Parse("127.0.0.1"), port));
+                    // closed and replaced before retrying, also when Shutdown throws on it.
+                    try
+                    {
+                        _sock.Shutdown(SocketShutdown.Both);
+                    }
+                    finally
+                    {
+                        _sock.Close();
+                        _sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                        _sock.Connect(new IPEndPoint(IPAddress.Parse("127.0.0.1"), port));
+                    }
                 }
                 catch (SocketException ex2)
                 {
@@ -139,9 +145,6 @@ namespace SoldeRo.Base
                 try
                 {
                     _sock.Shutdown(SocketShutdown.Both);
-                    _sock.Close();
-
-                    _sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 }
                 catch (Exception ex2)
                 {
@@ -161,6 +164,12 @@ namespace SoldeRo.Base
 
                         return result;
                     }
+                }
+                finally
+                {
+                    _sock.Close();
+
+                    _sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 }
               
             }
