@@ -57,8 +57,10 @@ namespace SoldeRo
                     }
                 }
 
-                // 叠加层：预设 Index 0-7 对应 UCTheme1-8，自定义用空白层。ThemeName 要在 ThemeIndex 之前设置
+                // 叠加层：预设 Index 0-7 对应 UCTheme1-8，自定义用空白层。ThemeName 要在 ThemeIndex 之前设置；
+                // 保存的副本 ThemeIndex 都是 -1，所以先设一个别的值，每次选择都切换叠加层
                 image.ThemeName = defaultthemeModel.Index < 8 ? "UCTheme" + (defaultthemeModel.Index + 1) : "UCThemeBlank";
+                image.ThemeIndex = int.MinValue;
                 image.ThemeIndex = mainModelData.ThemeIndex;
 
                 // 颜色

@@ -140,17 +140,20 @@ namespace SoldeRo.Tests
         [Fact]
         public void PresetPush_SendsThePictureThenItsColoursAndName()
         {
-            Picture("preset.jpg");
-            var theme = new DefaultThemeModel { ThemeIndexForDevice = 25, ImageFilePath = @"tempPic\preset.jpg", Type = DefaultThemeDisplayType.ThemeImage };
-            StaticConfig.IsConnection = true;
+            // The presets as the program lists them, with the pictures it ships.
+            var model = new MainModel();
+            model.Init();
+            var theme = model.defaultTheme_List.Single(t => t.ThemeName == "三合一001");
+            StaticConfig.IsConnection = ADBHelper.ConnectDevice();
 
             Assert.True(ADBFileHelper.PushDefaultTheme(theme, new List<(int, int, string)> { (2, 480, "C") }, "000000", "FF8000"));
 
-            Assert.Contains(standIns.AdbCommands, c => c.Contains(" push ") && c.EndsWith("/storage/emulated/0/preset.jpg"));
+            string pushed = Path.Combine(standIns.AdbDir, "storage", "storage", "emulated", "0", "stat-8.jpg");
+            Assert.Equal(File.ReadAllBytes(Path.Combine(App, "Resources", "默认", "stat-8.jpg")), File.ReadAllBytes(pushed));
             byte[] p = standIns.Screen.Frames.Single(f => f.Command == 0x35).Payload;
             Assert.Equal(new byte[] { 1, 25, 2 }, p.Take(3));
             Assert.Equal(480, U16(p, 3));
-            Assert.Equal("preset.jpg", Text(p, 8, 32));
+            Assert.Equal("stat-8.jpg", Text(p, 8, 32));
             Assert.Equal("000000", Text(p, 40, 6));
             Assert.Equal("FF8000", Text(p, 46, 6));
         }

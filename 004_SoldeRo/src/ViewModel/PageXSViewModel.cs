@@ -121,10 +121,10 @@ namespace SoldeRo.ViewModel
                 if (App.mainModelData.ThemeIndex >= 0)
                 {
                     Model.DefaultThemeModel defaultThemeModel = App.mainModelData.defaultTheme_List[App.mainModelData.ThemeIndex];
-                    // The CustomPalette colour theme has no file of its own. Its current preview
-                    // is rendered to a timestamped jpg under tempPic so that ImageFilePath is set
-                    // before the empty check below.
-                    if (defaultThemeModel.ThemeName == "CustomPalette" && defaultThemeModel.Type == DefaultThemeDisplayType.Color && XSIV != null)
+                    // The custom preset (自定义) with a colour background has no file of its own. Its
+                    // current preview is rendered to a timestamped jpg under tempPic so that
+                    // ImageFilePath is set before the empty check below.
+                    if (defaultThemeModel.ThemeName == "自定义" && defaultThemeModel.Type == DefaultThemeDisplayType.Color && XSIV != null)
                     {
                         FrameworkElement content = XSIV.Content as FrameworkElement;
                         if (content == null) return;
