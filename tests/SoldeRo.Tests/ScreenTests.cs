@@ -222,21 +222,34 @@ namespace SoldeRo.Tests
         }
 
         [Fact]
-        public void UpdateAPKAndOTA_InstallsTheApkAndSendsTheOtaToAnOlderScreen()
+        public void UpdateAPKAndOTA_InstallsTheDownloadedApkOnlyWhenItsVersionIsNewer()
         {
-            // SysInfo.xml ships APK (RMON) and OTA versions 1.0; the updater downloads update\Fan.apk.
-            Directory.CreateDirectory(Path.Combine(App, "update"));
-            File.WriteAllText(Path.Combine(App, "update", "Fan.apk"), "apk");
-            File.WriteAllText(Path.Combine(App, "update", "update.zip"), "ota");
+            // SysInfo.xml ships APK (RMON) and OTA versions 1.0; the update check downloads
+            // update\Version.xml and update\Fan.apk.
+            string update = Path.Combine(App, "update");
+            Directory.CreateDirectory(update);
+            File.WriteAllText(Path.Combine(update, "Fan.apk"), "apk");
+            File.WriteAllText(Path.Combine(update, "update.zip"), "ota");
+            try
+            {
+                File.WriteAllText(Path.Combine(update, "Version.xml"), "<package><fanVersion>1.5</fanVersion></package>");
+                Assert.Equal("", UpdateWithScreenVersions("1.5", "1.0"));
+                Assert.DoesNotContain(standIns.AdbCommands, c => c.Contains(" install "));
 
-            string result = UpdateWithScreenVersions("0", "0");
+                File.WriteAllText(Path.Combine(update, "Version.xml"), "<package><fanVersion>2.5</fanVersion></package>");
+                string result = UpdateWithScreenVersions("1.5", "0");
 
-            Assert.Equal("APK_Update_Success", result.Trim());
-            Assert.Contains(standIns.AdbCommands, c => c.Contains(" install -r -d ") && c.EndsWith("update/Fan.apk"));
-            Assert.Contains(standIns.AdbCommands, c => c.EndsWith(" reboot"));
-            Assert.Contains(standIns.AdbCommands, c => c.Contains(" push ") && c.EndsWith("/storage/emulated/0/ota_package/update.zip"));
-            Assert.Equal("1.0", StaticConfig.FanVersion);
-            Assert.Equal(new byte[] { 0x2E, 0x33, 0x32 }, standIns.Screen.Frames.Select(f => f.Command));
+                Assert.Equal("APK_Update_Success", result.Trim());
+                Assert.Contains(standIns.AdbCommands, c => c.Contains(" install -r -d ") && c.EndsWith("update/Fan.apk"));
+                Assert.Contains(standIns.AdbCommands, c => c.EndsWith(" reboot"));
+                Assert.Contains(standIns.AdbCommands, c => c.Contains(" push ") && c.EndsWith("/storage/emulated/0/ota_package/update.zip"));
+                Assert.Equal("2.5", StaticConfig.FanVersion);
+                Assert.Equal(new byte[] { 0x2E, 0x33, 0x32 }, standIns.Screen.Frames.Skip(2).Select(f => f.Command));
+            }
+            finally
+            {
+                Directory.Delete(update, true);
+            }
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using System.Xml.Serialization;
 using SoldeRo.Model;
 using SoldeRo.View;
@@ -270,7 +271,15 @@ namespace SoldeRo.Base
             string s = string.Empty;
             string _fanVersion = GetFanVersion();
             StaticConfig.FanVersion = _fanVersion;
-            string _apkVersion = GetApkFileVersion();
+            // The update subfolder is tried first, then the program folder, and the version
+            // compared is that of the file found: update\Fan.apk has the fanVersion of the
+            // update\Version.xml downloaded with it, the shipped Fan.apk has RMON.
+            string apkPath = StaticConfig.APP_Path.Replace("\\", "/") + "update/Fan.apk";
+            string _apkVersion = File.Exists(apkPath) ? GetDownloadedApkVersion() : GetApkFileVersion();
+            if (!File.Exists(apkPath))
+            {
+                apkPath = StaticConfig.APP_Path.Replace("\\", "/") + "Fan.apk";
+            }
 
             // A missing device version counts as "0.0", so any packaged APK with a version is
             // treated as newer.
@@ -297,13 +306,7 @@ namespace SoldeRo.Base
             if (new Version(_apkVersion) > _v)
             {
                 LogHelper.Info("检测到新的APK版本,开始更新");
-                // The Update subfolder is tried first, then the program folder; if neither holds
-                // the file, this step is skipped without a message.
-                string apkPath = StaticConfig.APP_Path.Replace("\\", "/") + "update/Fan.apk";
-                if (!File.Exists(apkPath))
-                {
-                    apkPath = StaticConfig.APP_Path.Replace("\\", "/") + "Fan.apk";
-                }
+                // If neither folder holds the file, this step is skipped without a message.
                 if (File.Exists(apkPath))
                 {
                     LogHelper.Info("找到APK文件:" + apkPath + ",开始安装");
@@ -399,6 +402,14 @@ namespace SoldeRo.Base
         public static string GetApkFileVersion()
         {
             return XmlHelper.ReadFanVersion();
+        }
+        /// <summary>
+        /// 更新检查下载的 APK 版本（update\Version.xml 的 fanVersion）
+        /// </summary>
+        public static string GetDownloadedApkVersion()
+        {
+            string file = StaticConfig.APP_Path.Replace("\\", "/") + "update/Version.xml";
+            return File.Exists(file) ? (string)XDocument.Load(file).Element("package").Element("fanVersion") : "";
         }
         public static bool InstallApk(string apkPath)
         {

@@ -1,8 +1,10 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Media;
+using CommonServiceLocator;
 using GalaSoft.MvvmLight;
 using SoldeRo.Base;
+using SoldeRo.ViewModel;
 
 namespace SoldeRo.Model;
 
@@ -66,6 +68,7 @@ public partial class PageSZModel : ObservableObject
 		set
 		{
 			_isMinOrClose = value;
+			App.mainModelData.IsMinOrClose = value;
 			RaisePropertyChanged(() => IsMinOrClose);
 		}
 	}
@@ -81,6 +84,8 @@ public partial class PageSZModel : ObservableObject
 		set
 		{
 			_isOpenStart = value;
+			// App runs SetAutoRun when the main model's IsOpenStart changes.
+			App.mainModelData.IsOpenStart = value;
 			RaisePropertyChanged(() => IsOpenStart);
 		}
 	}
@@ -128,6 +133,8 @@ public partial class PageSZModel : ObservableObject
 		set
 		{
 			_languageIndex = value;
+			// The main window's language switch: it does nothing for the language already set.
+			ServiceLocator.Current.GetInstance<MainViewModel>().LanguageSelect(value);
 			RaisePropertyChanged(() => LanguageIndex);
 		}
 	}
@@ -158,6 +165,7 @@ public partial class PageSZModel : ObservableObject
 		set
 		{
 			_updateIndex = value;
+			App.mainModelData.UpdateIndex = value;
 			RaisePropertyChanged(() => UpdateIndex);
 		}
 	}
