@@ -275,10 +275,15 @@ namespace SoldeRo.Base
             // compared is that of the file found: update\Fan.apk has the fanVersion of the
             // update\Version.xml downloaded with it, the shipped Fan.apk has RMON.
             string apkPath = StaticConfig.APP_Path.Replace("\\", "/") + "update/Fan.apk";
-            string _apkVersion = File.Exists(apkPath) ? GetDownloadedApkVersion() : GetApkFileVersion();
-            if (!File.Exists(apkPath))
+            string _apkVersion;
+            if (File.Exists(apkPath))
+            {
+                _apkVersion = GetDownloadedApkVersion();
+            }
+            else
             {
                 apkPath = StaticConfig.APP_Path.Replace("\\", "/") + "Fan.apk";
+                _apkVersion = GetApkFileVersion();
             }
 
             // A missing device version counts as "0.0", so any packaged APK with a version is
