@@ -1,7 +1,8 @@
 // Stand-in for the cooler's LCD screen (the Android app behind "adb forward"), which is a
 // device and is not rebuilt. It listens on 127.0.0.1 at a port, reads each frame of the
-// ADBFileHelper format (AA F5, length, serial, command, payload, checksum) by its command,
-// checks the checksum with the programs' own DataHandle.CheckSum, records the decoded frame
+// ADBFileHelper format (AA F5, length, serial, command, payload, checksum) by its length
+// field (the display frame 0x35 by its entries), checks the checksum with the programs' own
+// DataHandle.CheckSum, records the decoded frame
 // and answers with at most 8 bytes: "0" to the time command 0x36, "OK" (first byte not 0xDE)
 // to the sensor frame 0x15, the version settings to 0x2E/0x33, "ERR" to a bad checksum and
 // "OK" to the rest.
@@ -112,7 +113,7 @@ namespace ScreenStandIn
                         if (command == 0x35)
                             data.AddRange(ReadDisplayData(stream));
                         else
-                            data.AddRange(Read(stream, FrameLength(command, length) - 6));
+                            data.AddRange(Read(stream, length - 2));
                         byte[] bytes = data.ToArray();
                         var frame = new Frame
                         {
@@ -133,17 +134,6 @@ namespace ScreenStandIn
             }
         }
 
-        /// <summary>Whole frame size by command; the length field is off by one or more for some.</summary>
-        private static int FrameLength(byte command, int length)
-        {
-            switch (command)
-            {
-                case 0x07: return 9;   // length 4, brightness carries two bytes
-                case 0x15: return 78;  // length 38 for the full sensor frame
-                case 0x36: return 15;  // 8-byte time in milliseconds
-                default: return length + 4;
-            }
-        }
 
         /// <summary>0x35: count, project, count × (type, data, unit or 25-byte text), name, colours, angle, sum.</summary>
         private static IEnumerable<byte> ReadDisplayData(Stream stream)

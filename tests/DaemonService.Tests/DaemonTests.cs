@@ -1,9 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Base;
 using CommLibs;
 using DaemonService.CommLibs;
@@ -98,6 +100,24 @@ namespace DaemonService.Tests
 
             Assert.Equal(0x15, standIns.Screen.Frames.Single().Command);
             Assert.True(CommLib.SystemSettingModel.IsConnection);
+        }
+
+        [Fact]
+        public void SensorPass_GivesUpOnAScreenThatNeverAnswers()
+        {
+            standIns.Screen.Dispose();
+            var silent = new TcpListener(IPAddress.Loopback, standIns.Port);
+            silent.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            silent.Start();
+            try
+            {
+                Assert.True(Task.Run(() => TaskManager.SendHardWareInfo()).Wait(10000));
+                Assert.False(CommLib.SystemSettingModel.IsConnection);
+            }
+            finally
+            {
+                silent.Stop();
+            }
         }
 
         [Fact]

@@ -54,6 +54,7 @@ namespace SoldeRo.Tests
             Assert.True(StaticConfig.IsConnection);
             Assert.Contains($"-s {StandIns.Serial} forward tcp:{standIns.Port} tcp:19530", standIns.AdbCommands);
             Assert.Contains("shell dat shell setbrightness 3", standIns.AdbCommands);
+            Assert.Contains($"-s {StandIns.Serial} shell am broadcast -a mmi.turn.on.screen", standIns.AdbCommands);
             var frames = standIns.Screen.Frames;
             Assert.Equal(new byte[] { 0x36, 0x30, 0x2E, 0x33 }, frames.Select(f => f.Command));
             Assert.Equal(new byte[] { 1 }, frames[1].Payload);
@@ -146,16 +147,23 @@ namespace SoldeRo.Tests
             var theme = model.defaultTheme_List.Single(t => t.ThemeName == "三合一001");
             StaticConfig.IsConnection = ADBHelper.ConnectDevice();
 
-            Assert.True(ADBFileHelper.PushDefaultTheme(theme, new List<(int, int, string)> { (2, 480, "C") }, "000000", "FF8000"));
+            // A unit longer than its 3 bytes, and a type 18 text longer than its 25.
+            var data = new List<(int, int, string)> { (2, 480, "C"), (30, 1200, "KB/s"), (18, 0, "一二三四五六七八九十") };
+            Assert.True(ADBFileHelper.PushDefaultTheme(theme, data, "000000", "FF8000"));
 
             string pushed = Path.Combine(standIns.AdbDir, "storage", "storage", "emulated", "0", "stat-8.jpg");
             Assert.Equal(File.ReadAllBytes(Path.Combine(App, "Resources", "默认", "stat-8.jpg")), File.ReadAllBytes(pushed));
-            byte[] p = standIns.Screen.Frames.Single(f => f.Command == 0x35).Payload;
-            Assert.Equal(new byte[] { 1, 25, 2 }, p.Take(3));
-            Assert.Equal(480, U16(p, 3));
-            Assert.Equal("stat-8.jpg", Text(p, 8, 32));
-            Assert.Equal("000000", Text(p, 40, 6));
-            Assert.Equal("FF8000", Text(p, 46, 6));
+            var frame = standIns.Screen.Frames.Single(f => f.Command == 0x35);
+            Assert.True(frame.SumOk);
+            Assert.Equal(80 + 3 * 6 + 22, frame.Length);
+            byte[] p = frame.Payload;
+            Assert.Equal(new byte[] { 3, 25, 2 }, p.Take(3));
+            Assert.Equal(new[] { 480, 1200 }, new[] { U16(p, 3), U16(p, 9) });
+            Assert.Equal("", Text(p, 11, 3));
+            Assert.Equal("一二三四五六七...", Text(p, 17, 25));
+            Assert.Equal("stat-8.jpg", Text(p, 42, 32));
+            Assert.Equal("000000", Text(p, 74, 6));
+            Assert.Equal("FF8000", Text(p, 80, 6));
         }
 
         [Fact]

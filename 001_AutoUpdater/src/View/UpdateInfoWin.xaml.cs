@@ -35,7 +35,7 @@ namespace AutoUpdater.View
             // program, which is expected in the startup folder.
             string file = (string)Info.FileName;
             string filePath = System.Windows.Forms.Application.StartupPath;
-            string dir = filePath + "Temp";
+            string dir = Path.Combine(filePath, "Temp");
             if (!Directory.Exists(dir))
             {
                 Directory.CreateDirectory(dir);
@@ -58,9 +58,9 @@ namespace AutoUpdater.View
             start.UseShellExecute = true;
             // The working directory becomes the GUID folder that holds the copy.
             start.WorkingDirectory = updateExePath.Substring(0, updateExePath.LastIndexOf(Path.DirectorySeparatorChar));
-            // Passes, in this order and separated by spaces: caller name, temp root, install
-            // folder, path of the copy.
-            start.Arguments = $@" {CallExeName} {dir} {filePath} {updateExePath}";
+            // Passes, in this order, each quoted and separated by spaces: caller name, temp root,
+            // install folder, path of the copy.
+            start.Arguments = $@" ""{CallExeName}"" ""{dir}"" ""{filePath}"" ""{updateExePath}""";
             Process.Start(start);
         }
 

@@ -123,11 +123,15 @@ namespace Base
                 socket.BeginReceive(bytes, 0, bytes.Length, SocketFlags.None, (asyncResult) =>
                 {
 
-                    // EndReceive can throw inside the callback, outside the try block below, for
-                    // example after the socket is closed.
-                    socket.EndReceive(asyncResult);
-
-                    AsynRecive(socket);
+                    // A closed socket throws here and a closed peer reads 0 bytes; both end the loop.
+                    try
+                    {
+                        if (socket.EndReceive(asyncResult) > 0)
+                            AsynRecive(socket);
+                    }
+                    catch (Exception)
+                    {
+                    }
 
                 }, null);
 
@@ -199,6 +203,8 @@ namespace Base
             try
             {
 
+                        // A fresh socket has no timeout yet; a silent screen must not block the pass.
+                        _sock.ReceiveTimeout = 3000;
                         _sock.Send(cmd);
                         _sock.Receive(result);
                         Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][发送] ") + DataHandle.ByteArrayToHexString(cmd.ToArray()));
@@ -277,8 +283,7 @@ namespace Base
         /// <summary>
         /// Frame layout shared by every command here: AA F5, 16-bit little-endian length, serial
         /// byte, command byte, payload, checksum. The length field counts serial + command +
-        /// payload + checksum, not the header or itself. Here that is 1 + 1 + 2 + 1 = 5, while the
-        /// field says 4.
+        /// payload + checksum, not the header or itself. Here that is 1 + 1 + 2 + 1 = 5.
         /// </summary>
         public static void Set_Brightness(int brightness)
         {
@@ -286,8 +291,8 @@ namespace Base
             _dataBytes.Add(0xAA);
             _dataBytes.Add(0xF5);
             // BitConverter uses the machine's byte order, which is little-endian on x86 and x64
-            // Windows. For example, 4 becomes 04 00.
-            _dataBytes.AddRange(BitConverter.GetBytes((ushort)4));//+64
+            // Windows. For example, 5 becomes 05 00.
+            _dataBytes.AddRange(BitConverter.GetBytes((ushort)5));//+64
             _dataBytes.Add((byte)GetserialNumber(0));
             _dataBytes.Add(0X07);
             _dataBytes.Add(0X00);
@@ -318,9 +323,9 @@ namespace Base
             List<byte> _dataBytes = new List<byte>();
             _dataBytes.Add(0xAA);
             _dataBytes.Add(0xF5);
-            // The declared length of 38 matches this frame exactly: serial 1 + command 1 + payload
-            // 35 + checksum 1.
-            _dataBytes.AddRange(BitConverter.GetBytes((ushort)38));
+            // The declared length of 42 matches this frame exactly: serial 1 + command 1 + payload
+            // 39 + checksum 1.
+            _dataBytes.AddRange(BitConverter.GetBytes((ushort)42));
             _dataBytes.Add((byte)GetserialNumber(number));
             _dataBytes.Add(0X15);
             _dataBytes.AddRange(BitConverter.GetBytes((ushort)surfaceTemperature));
@@ -353,7 +358,7 @@ namespace Base
             return sendOperationData(_dataBytes.ToArray());
         }
         /// <summary>
-        /// Extended 0x15 frame: the same first 35 payload bytes as the overload above, then 16
+        /// Extended 0x15 frame: the same first 39 payload bytes as the overload above, then 16
         /// extra 16-bit fields.
         /// </summary>
         public static byte[] Set_FanData(int surfaceTemperature, int CoreTemperature, int packageTemperature,
@@ -382,9 +387,8 @@ namespace Base
             List<byte> _dataBytes = new List<byte>();
             _dataBytes.Add(0xAA);
             _dataBytes.Add(0xF5);
-            // The length field still says 38, although the 32 extra bytes make the real count 70.
-            // The receiver must not rely on this field to find the checksum.
-            _dataBytes.AddRange(BitConverter.GetBytes((ushort)38));
+            // The 32 extra bytes make the count 42 + 32 = 74.
+            _dataBytes.AddRange(BitConverter.GetBytes((ushort)74));
             _dataBytes.Add((byte)GetserialNumber(0));
             _dataBytes.Add(0X15);
             _dataBytes.AddRange(BitConverter.GetBytes((ushort)surfaceTemperature));
@@ -511,14 +515,15 @@ namespace Base
             _dataBytes.AddRange(BitConverter.GetBytes((ushort)showData));//16位温度或者转速
 
             byte[] UnitByte = Encoding.UTF8.GetBytes(Unit);
-            // A unit over 3 bytes is left out entirely rather than cut short. The frame then comes
-            // out 3 bytes shorter, and the file name lands at the wrong offset.
+            // A unit over 3 bytes is sent empty, so the file name keeps its offset.
             if (UnitByte.Length <= 3)
             {
                 _dataBytes.AddRange(UnitByte);
                 DataHandle.List_Add(_dataBytes, 0x00, 3 - UnitByte.Length);
 
             }
+            else
+                DataHandle.List_Add(_dataBytes, 0x00, 3);
 
 
             //必填项
@@ -586,14 +591,15 @@ namespace Base
                     _dataBytes.AddRange(BitConverter.GetBytes((ushort)data));//16位温度或者转速
 
                     byte[] UnitByte = Encoding.UTF8.GetBytes(Unit);
-                    // As in Set_BackgroundImage, an oversized unit drops those 3 bytes and leaves
-                    // the item 3 bytes long instead of 6.
+                    // As in Set_BackgroundImage, an oversized unit is sent empty.
                     if (UnitByte.Length <= 3)
                     {
                         _dataBytes.AddRange(UnitByte);
                         DataHandle.List_Add(_dataBytes, 0x00, 3 - UnitByte.Length);
 
                     }
+                    else
+                        DataHandle.List_Add(_dataBytes, 0x00, 3);
                 }
             
             }
@@ -888,8 +894,8 @@ namespace Base
             List<byte> _dataBytes = new List<byte>();
             _dataBytes.Add(0xAA);
             _dataBytes.Add(0xF5);
-            // The length says 3 while the frame carries an option byte, making the real count 4.
-            _dataBytes.AddRange(BitConverter.GetBytes((ushort)3));
+            // Serial + command + option byte + checksum.
+            _dataBytes.AddRange(BitConverter.GetBytes((ushort)4));
             _dataBytes.Add((byte)GetserialNumber(0));
             _dataBytes.Add(0x37);
             _dataBytes.Add((byte)iOpt);

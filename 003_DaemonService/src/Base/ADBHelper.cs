@@ -24,6 +24,9 @@ namespace Base
         private static int ClientPort = Convert.ToInt32(XmlHelper.GetClientPort());
         private static List<string> PushFile_Lists = new List<string>();
         private static string ConnectDeviceID;
+        // adb's exit code for the last command this thread ran; 0 when it succeeded.
+        [ThreadStatic]
+        private static int LastExitCode;
 
         /// <summary>
         /// 发送adb命令
@@ -69,6 +72,7 @@ namespace Base
                 }
 
                 p.WaitForExit();//等待完成
+                LastExitCode = p.ExitCode;
                 p.Close();
                 p.Dispose();
             }
@@ -171,11 +175,11 @@ namespace Base
         {
 
             string p = "-s " + ConnectDeviceID + " push \"" + filePath.Replace("\"", "") + "\" \"/storage/emulated/0/ota_package/update.zip\"";
-            // Always returns true; the push output is not checked.
+            // adb reports a finished push as "1 file pushed".
             var resultPush = SendAdbCmd(p);
 
 
-            return true;
+            return resultPush.Contains("pushed");
 
 
 
@@ -214,11 +218,10 @@ namespace Base
         public static bool ReBootDevice()
         {
 
-            // Success is judged by adb output text, so the result depends on what adb prints for
-            // this command.
+            // adb prints nothing when a reboot succeeds, so its exit code tells the result.
             var cmdResult = SendAdbCmd("-s " + ConnectDeviceID + " reboot");
 
-            if (cmdResult.ToString().Contains("Success"))
+            if (LastExitCode == 0)
             {
 
 
@@ -244,9 +247,8 @@ namespace Base
             {
 
 
-                // Splits only on '/', so a Windows path using '\' is passed whole as the device
-                // file name.
-                string fileName = filePath.Split('/')[filePath.Split('/').Length - 1];
+                // Splits on both separators, so only the file name is used on the device.
+                string fileName = filePath.Split('/', '\\')[filePath.Split('/', '\\').Length - 1];
                 PushFile(filePath, fileName);
 
             }
@@ -282,10 +284,9 @@ namespace Base
         /// </summary>
         public static bool GetScreenState()
         {
-            // Unlike the other commands, this one passes no "-s" device ID. The pipe to grep runs
-            // in the device shell. It returns true for screenState=2, which the summary lists as
-            // screen off.
-            if (SendAdbCmd("shell dumpsys window policy | grep screenState").ToString().Contains("screenState=2"))
+            // The pipe to grep runs in the device shell. It returns true for screenState=2, which
+            // the summary lists as screen off.
+            if (SendAdbCmd("-s " + ConnectDeviceID + " shell dumpsys window policy | grep screenState").ToString().Contains("screenState=2"))
             {
 
 
@@ -300,7 +301,7 @@ namespace Base
         public static void SetScreenState()
         {
 
-            SendAdbCmd("shell input keyevent 26");//亮屏
+            SendAdbCmd("-s " + ConnectDeviceID + " shell input keyevent 26");//亮屏
         }
         /// <summary>
         /// 开启
@@ -308,7 +309,7 @@ namespace Base
         public static void SetScreenEnabled()
         {
 
-            SendAdbCmd("shell am broadcast -a mmi.turn.on.screen");
+            SendAdbCmd("-s " + ConnectDeviceID + " shell am broadcast -a mmi.turn.on.screen");
         }
         /// <summary>
         /// 关闭
@@ -316,7 +317,7 @@ namespace Base
         public static void SetScreenDisEnabled()
         {
 
-            SendAdbCmd("shell am broadcast -a mmi.turn.off.screen");
+            SendAdbCmd("-s " + ConnectDeviceID + " shell am broadcast -a mmi.turn.off.screen");
         }
     }
 }

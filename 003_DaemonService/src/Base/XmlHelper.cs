@@ -120,9 +120,9 @@ namespace Base
 
                 // The size check above reads the live list after the removals. With 11 "sys"
                 // entries left, the first child is dropped and this append brings the count back
-                // to 11. The new element takes nodeName as its tag, but its key is always "Files",
-                // which is the key GetPlayFiles reads back.
-                XmlElement xmlElem = xmlFile.CreateElement(nodeName, null);
+                // to 11. The new element is a "sys" entry whose key is always "Files", which is
+                // the key GetPlayFiles reads back.
+                XmlElement xmlElem = xmlFile.CreateElement("sys", null);
                 xmlElem.SetAttribute("key", "Files");
                 xmlElem.SetAttribute("value", nodeValue);
                 xmlNode.AppendChild(xmlElem);

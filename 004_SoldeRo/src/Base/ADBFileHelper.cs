@@ -107,8 +107,15 @@ namespace SoldeRo.Base
             {
                 socket.BeginReceive(array, 0, array.Length, SocketFlags.None, ar =>
                 {
-                    socket.EndReceive(ar);
-                    AsynRecive(socket);
+                    // A closed socket throws here and a closed peer reads 0 bytes; both end the loop.
+                    try
+                    {
+                        if (socket.EndReceive(ar) > 0)
+                            AsynRecive(socket);
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }, null);
             }
             catch (Exception ex)
@@ -177,6 +184,8 @@ namespace SoldeRo.Base
             try
             {
 
+                        // A fresh socket has no timeout yet; a silent screen must not block the pass.
+                        _sock.ReceiveTimeout = 3000;
                         _sock.Send(cmd);
                         _sock.Receive(result);
                         Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][发送] ") + DataHandle.ByteArrayToHexString(cmd.ToArray()));
@@ -261,8 +270,8 @@ namespace SoldeRo.Base
             list.Add(170);
             list.Add(245);
             // BitConverter uses machine byte order. On the x86/x64 Windows hosts this targets that
-            // is little-endian, so 4 goes out as 04 00.
-            list.AddRange(BitConverter.GetBytes((ushort)4));
+            // is little-endian, so 5 goes out as 05 00. It counts serial, command, 2 bytes, checksum.
+            list.AddRange(BitConverter.GetBytes((ushort)5));
             list.Add((byte)NextSequence(0));
             list.Add(7);
             list.Add(0);
@@ -291,7 +300,7 @@ namespace SoldeRo.Base
             List<byte> list = new List<byte>();
             list.Add(170);
             list.Add(245);
-            list.AddRange(BitConverter.GetBytes((ushort)38));
+            list.AddRange(BitConverter.GetBytes((ushort)74));
             list.Add((byte)NextSequence(0));
             list.Add(21);
             list.AddRange(BitConverter.GetBytes((ushort)surfaceTemperature));
@@ -344,7 +353,8 @@ namespace SoldeRo.Base
             List<byte> list = new List<byte>();
             list.Add(170);
             list.Add(245);
-            list.AddRange(BitConverter.GetBytes((ushort)38));
+            // Serial, command, 71 bytes of readings and the checksum.
+            list.AddRange(BitConverter.GetBytes((ushort)74));
             list.Add((byte)NextSequence(0));
             list.Add(21);
             list.AddRange(BitConverter.GetBytes((ushort)surfaceTemperature));
@@ -395,7 +405,7 @@ namespace SoldeRo.Base
             List<byte> list = new List<byte>();
             list.Add(170);
             list.Add(245);
-            list.AddRange(BitConverter.GetBytes((ushort)40));
+            list.AddRange(BitConverter.GetBytes((ushort)42));
             list.Add((byte)NextSequence(0));
             list.Add(21);
             list.AddRange(BitConverter.GetBytes((ushort)surfaceTemperature));
@@ -463,12 +473,14 @@ namespace SoldeRo.Base
             list.Add((byte)type);
             list.AddRange(BitConverter.GetBytes((ushort)showData));
             byte[] array = Encoding.UTF8.GetBytes(Unit);
-            // The unit is padded to 3 bytes only when it fits in 3 UTF-8 bytes.
+            // The unit is padded to 3 bytes when it fits in 3 UTF-8 bytes, else sent empty.
             if (array.Length <= 3)
             {
                 list.AddRange(array);
                 DataHandle.List_Add(list, 0, 3 - array.Length);
             }
+            else
+                DataHandle.List_Add(list, 0, 3);
             byte[] array2 = Encoding.UTF8.GetBytes(FileName);
             // This check comes after the earlier fields have been added. Returning here discards
             // the partly built frame, and nothing is sent.
@@ -671,7 +683,7 @@ namespace SoldeRo.Base
             List<byte> list = new List<byte>();
             list.Add(170);
             list.Add(245);
-            list.AddRange(BitConverter.GetBytes((ushort)10));
+            list.AddRange(BitConverter.GetBytes((ushort)11));
             list.Add((byte)NextSequence(0));
             list.Add(54);
             // Uses UtcNow, because subtracting the epoch from local time would shift the value by
@@ -693,7 +705,7 @@ namespace SoldeRo.Base
             List<byte> list = new List<byte>();
             list.Add(170);
             list.Add(245);
-            list.AddRange(BitConverter.GetBytes((ushort)41));
+            list.AddRange(BitConverter.GetBytes((ushort)43));
             list.Add((byte)NextSequence(0));
             list.Add(53);
             list.Add(1);
@@ -706,6 +718,8 @@ namespace SoldeRo.Base
                 list.AddRange(array);
                 DataHandle.List_Add(list, 0, 3 - array.Length);
             }
+            else
+                DataHandle.List_Add(list, 0, 3);
             byte[] array2 = Encoding.UTF8.GetBytes(FileName);
             if (array2.Length > 32)
             {
@@ -766,9 +780,9 @@ namespace SoldeRo.Base
             byte[] bytes;
             byte[] bytes2;
             byte[] bytes3;
-            // Declared length is 80 plus 6 per entry, matching the 6-byte entry shape. For
-            // example, 3 entries give 98.
-            list.AddRange(BitConverter.GetBytes((ushort) (80 + listData.Count * 6)));
+            // Declared length is 80 plus 6 per entry, matching the 6-byte entry shape, and 22 more
+            // for each type 18 entry's 25-byte text. For example, 3 plain entries give 98.
+            list.AddRange(BitConverter.GetBytes((ushort) (80 + listData.Count * 6 + listData.Count(d => d.type == 18) * 22)));
             list.Add((byte)NextSequence(0));
             list.Add(53);
             // The count is a single byte, so 256 or more entries wrap the count while every entry
@@ -792,13 +806,13 @@ namespace SoldeRo.Base
                         }
                         else
                         {
-                            // Text over 25 bytes is cut to its first 22 characters plus "...". The
-                            // limit is in characters, and the result is not padded. Substring
-                            // throws if the text has fewer than 22 characters but more than 25
-                            // bytes.
-                            text = text.Substring(0, 22) + "...";
-                            var value = Encoding.UTF8.GetBytes(text);
+                            // Text over 25 bytes is cut to whole characters within 22 bytes plus
+                            // "...", then padded to 25 bytes.
+                            while (Encoding.UTF8.GetByteCount(text) > 22)
+                                text = text.Substring(0, text.Length - 1);
+                            var value = Encoding.UTF8.GetBytes(text + "...");
                             list.AddRange(value);
+                            DataHandle.List_Add(list, 0, 25 - value.Length);
                         }
                     }
                     else if (array.Length <= 3)
@@ -806,6 +820,8 @@ namespace SoldeRo.Base
                         list.AddRange(array);
                         DataHandle.List_Add(list, 0, 3 - array.Length);
                     }
+                    else
+                        DataHandle.List_Add(list, 0, 3);
                 }
 
             bytes = Encoding.UTF8.GetBytes(FileName);

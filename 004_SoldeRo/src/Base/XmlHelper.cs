@@ -125,7 +125,7 @@ namespace SoldeRo.Base
                     node.RemoveChild(node.ChildNodes[0]);
                 }
                 //新增action
-                XmlElement AddItem = xmlDoc.CreateElement(nodeName);
+                XmlElement AddItem = xmlDoc.CreateElement("Info");
                 AddItem.SetAttribute("Name", "Action");
                 AddItem.SetAttribute("Value", nodeValue);
                 node.AppendChild(AddItem);
