@@ -141,9 +141,16 @@ namespace SoldeRo
             Process[] processesByName = Process.GetProcessesByName("ffmpeg");
             foreach (Process item in processesByName)
             {
-                // Kill throws if the process has already exited or cannot be ended, and the
-                // exception is not caught here.
-                item.Kill();
+                // Kill throws if the process has already exited or cannot be ended; that one is
+                // skipped.
+                try
+                {
+                    item.Kill();
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.Error("CloseFFmepg:" + ex.Message);
+                }
             }
         }
 
@@ -155,7 +162,14 @@ namespace SoldeRo
             Process[] processesByName = Process.GetProcessesByName("WellaDex-AutoUpdater");
             foreach (Process item in processesByName)
             {
-                item.Kill();
+                try
+                {
+                    item.Kill();
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.Error("CloseAutoUpdater:" + ex.Message);
+                }
             }
         }
 

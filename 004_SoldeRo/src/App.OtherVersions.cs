@@ -364,7 +364,7 @@ namespace SoldeRo
                             fileExt = arrayForFileExt.Length == 0 ? "" : (string)(arrayForFileExt.GetValue(0));
                         }
                     }
-                    else if (!"".Equals(defaultthemeModel.VideoPath))
+                    else if (!string.IsNullOrEmpty(defaultthemeModel.VideoPath))
                     {
                         // Video is used only when ImagePath is null or empty. An image path always
                         // wins over a video path.

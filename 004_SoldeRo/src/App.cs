@@ -222,11 +222,14 @@ namespace SoldeRo
                     // A value that does not exist is nothing to remove.
                     rk.DeleteValue(appName, false);
                 }
-                rk.Close();
             }
             catch (Exception ex)
             {
                 LogHelper.Error("设置开启自启动发生异常", ex);
+            }
+            finally
+            {
+                rk?.Close();
             }
         }
     }

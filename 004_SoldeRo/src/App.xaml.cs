@@ -221,6 +221,12 @@ namespace SoldeRo
 			catch (Exception ex) 
 			{
 				LogHelper.Error("Startup error: " + ex.Message);
+				// Without a main window nothing can be reached, so the app ends and frees the
+				// single-instance mutex.
+				if (MainWindow == null)
+				{
+					Shutdown();
+				}
 			}
 		}
 

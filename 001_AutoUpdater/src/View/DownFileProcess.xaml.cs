@@ -140,7 +140,14 @@ namespace AutoUpdater.View
         {
             foreach (Process process in Process.GetProcessesByName(this._updaterProgramName))
             {
-                process.Kill();
+                try
+                {
+                    process.Kill();
+                }
+                catch (Exception exception)
+                {
+                    LogFile.Write(exception.Message);
+                }
             }
             CloseADB();
             DownloadUpdateFile();

@@ -239,9 +239,14 @@ namespace Base
             catch (Exception)
             {
 
-                // Shutdown on a socket that never connected throws, and it is not caught here, so
-                // the exception reaches the caller.
-                _sock.Shutdown(SocketShutdown.Both);
+                // Shutdown on a socket that never connected throws; the socket is replaced anyway.
+                try
+                {
+                    _sock.Shutdown(SocketShutdown.Both);
+                }
+                catch (Exception)
+                {
+                }
                 _sock.Close();
                
 

@@ -229,7 +229,13 @@ namespace SoldeRo.Base
             {
                 _ = ex.Message;
                 LogHelper.Error("  发送:" + ex.Message, ex);
-                _sock.Shutdown(SocketShutdown.Both);
+                try
+                {
+                    _sock.Shutdown(SocketShutdown.Both);
+                }
+                catch (SocketException)
+                {
+                }
                 _sock.Close();
                 _sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 _sock.Connect(new IPEndPoint(IPAddress.Parse("127.0.0.1"), port));

@@ -34,9 +34,15 @@ namespace SoldeRo.Base
             }
             catch (Exception ex)
             {
-                // A socket that has been shut down cannot connect again, so it is replaced with a
-                // new one before retrying.
-                _sock.Shutdown(SocketShutdown.Both);
+                // A socket whose connect failed cannot connect again, so it is replaced with a
+                // new one before retrying; Shutdown throws on it, as it never connected.
+                try
+                {
+                    _sock.Shutdown(SocketShutdown.Both);
+                }
+                catch (SocketException)
+                {
+                }
                 _sock.Close();
                 _sock = new Socket(AddressFamily.InterNetwork,
                                                    SocketType.Stream,
@@ -133,8 +139,8 @@ namespace SoldeRo.Base
                 }
                 //异步发送
                 AsyncTCPClient.AsynSend(socket, payload.data);
-                // Each completed receive posts another one, so the loop keeps going until
-                // EndReceive throws.
+                // Each completed receive posts another one, so the loop keeps going until the
+                // peer closes or EndReceive throws.
                 AsyncTCPClient.AsynRecive(socket);
             }
         }
@@ -166,7 +172,14 @@ namespace SoldeRo.Base
             internal void OnSent(IAsyncResult b)
             {
                 //异步发送动作完成
-                socket.EndSend(b);
+                try
+                {
+                    socket.EndSend(b);
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.Info("数据发送错误：" + ex.Message);
+                }
             }
         }
         //接受数据
@@ -183,7 +196,7 @@ namespace SoldeRo.Base
             catch (Exception ex)
             {
                 LogHelper.Info("数据接受错误：" + ex.Message);
-
+                context.socket.Close();
             }
         }
         private sealed class ReceiveContext
@@ -192,8 +205,21 @@ namespace SoldeRo.Base
             internal void OnReceived(IAsyncResult b)
             {
                 //异步接受动作完成
-                socket.EndReceive(b);
-                AsynRecive(socket);
+                // A closed peer reads 0 bytes and a broken link throws; either ends the loop and
+                // closes the socket.
+                try
+                {
+                    if (socket.EndReceive(b) > 0)
+                    {
+                        AsynRecive(socket);
+                        return;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.Info("数据接受错误：" + ex.Message);
+                }
+                socket.Close();
             }
         }
     }

@@ -6,7 +6,7 @@ namespace SoldeRo.Base
     /// <summary>
     /// 温度采样缓冲区
     /// </summary>
-    public class CpuHXTemperature : RingArray<TemperaturePoint>
+    public partial class CpuHXTemperature : RingArray<TemperaturePoint>
     {
         /// <summary>
         /// Read once, when the class is first used, so a changed chart-time setting applies only

@@ -2,7 +2,7 @@ using Microsoft.Research.DynamicDataDisplay.Common;
 
 namespace SoldeRo.Base
 {
-    public class CpuLoadData : RingArray<TemperaturePoint>
+    public partial class CpuLoadData : RingArray<TemperaturePoint>
     {
         /// <summary>
         /// Read once at type initialization; non-numeric setting throws TypeInitializationException

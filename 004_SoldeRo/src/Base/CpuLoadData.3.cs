@@ -6,7 +6,7 @@ namespace SoldeRo.Base
     /// <summary>
     /// 负载采样缓冲区
     /// </summary>
-    public class CpuLoadData : RingArray<TemperaturePoint>
+    public partial class CpuLoadData : RingArray<TemperaturePoint>
     {
         /// <summary>
         /// Read once, when the class is first used, so a changed chart-time setting applies only

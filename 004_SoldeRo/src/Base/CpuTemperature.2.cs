@@ -2,7 +2,7 @@ using Microsoft.Research.DynamicDataDisplay.Common;
 
 namespace SoldeRo.Base
 {
-    public class CpuTemperature : RingArray<TemperaturePoint>
+    public partial class CpuTemperature : RingArray<TemperaturePoint>
     {
         /// <summary>
         /// Read once at type initialization; non-numeric setting throws TypeInitializationException

@@ -6,7 +6,7 @@ namespace SoldeRo.Base
     /// <summary>
     /// 温度采样缓冲区
     /// </summary>
-    public class CpuTemperature : RingArray<TemperaturePoint>
+    public partial class CpuTemperature : RingArray<TemperaturePoint>
     {
         /// <summary>
         /// Read once, when the class is first used, so a changed chart-time setting applies only

@@ -119,7 +119,7 @@ namespace SoldeRo.Base
                 {
                     sx = Math.Abs(int.Parse(Math.Round(((double)srcImage.Width - sw) / 2).ToString()));
                 }
-                else if (sh == srcImage.Height)
+                else if (sh != srcImage.Height)
                 {
                     sy = Math.Abs(int.Parse(Math.Round(((double)srcImage.Height - sh) / 2).ToString()));
                 }
@@ -264,13 +264,17 @@ namespace SoldeRo.Base
                     // to that side.
                     var leftTopX = 0; //左上角坐标
                     var leftTopy = 0;
-                    if (Image.FromFile(sourceFilePath).Width > 480)
-                        leftTopX = (Image.FromFile(sourceFilePath).Width - 480) / 2;
-                    if (Image.FromFile(sourceFilePath).Height > 480)
-                        leftTopy = (Image.FromFile(sourceFilePath).Height - 480) / 2;
-                    var img = CutImage(Image.FromFile(sourceFilePath), leftTopX, leftTopy, 480, 480);
-                    img.Save(outFilePath);
-                    img.Dispose();
+                    // The source is loaded once and released, so the file is not left locked.
+                    using (var resized = Image.FromFile(sourceFilePath))
+                    {
+                        if (resized.Width > 480)
+                            leftTopX = (resized.Width - 480) / 2;
+                        if (resized.Height > 480)
+                            leftTopy = (resized.Height - 480) / 2;
+                        var img = CutImage(resized, leftTopX, leftTopy, 480, 480);
+                        img.Save(outFilePath);
+                        img.Dispose();
+                    }
                 }
                 else
                 {
@@ -370,7 +374,7 @@ namespace SoldeRo.Base
             byte[] bytes;
             // The whole file is read into memory and the file stream is closed here. The
             // BitmapImage then depends only on the byte array and not on the file.
-            using (var br = new BinaryReader(File.Open(path, FileMode.Open)))
+            using (var br = new BinaryReader(File.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
             {
                 var fileInfo = new FileInfo(path);
                 bytes = br.ReadBytes((int)fileInfo.Length);

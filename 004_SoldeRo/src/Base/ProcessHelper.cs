@@ -127,6 +127,9 @@ namespace SoldeRo.Base
                 proc.StartInfo.FileName = exePath;
                 proc.StartInfo.Arguments = args;
                 proc.Start();
+                // Standard error is read alongside standard output, so a program that fills one
+                // pipe while the other is still open cannot block.
+                var errorText = proc.StandardError.ReadToEndAsync();
 
                 if (proc.StandardOutput.Peek() > -1)
                 {
@@ -134,10 +137,10 @@ namespace SoldeRo.Base
                     result.OutputString = proc.StandardOutput.ReadToEnd();
                 }
                 // When both streams have data, the error text replaces the normal output.
-                if (proc.StandardError.Peek() > -1)
+                if (errorText.Result.Length > 0)
                 {
                     //错误输出
-                    result.OutputString = proc.StandardError.ReadToEnd();
+                    result.OutputString = errorText.Result;
                 }
                 proc.WaitForExit();//cleaning
                 result.ExitCode = proc.ExitCode;

@@ -19,9 +19,9 @@ namespace SoldeRo.Helpers
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static bool IsImageFile(object path)
         {
-            // The lowercasing depends on the current culture, so the same path can lower
-            // differently on machines with different culture settings.
-            object extension = ToLower(GetExtension(path), GetCurrentCulture());
+            // The lowercasing uses the invariant culture, so the same path lowers alike on every
+            // machine.
+            object extension = ToLower(GetExtension(path), System.Globalization.CultureInfo.InvariantCulture);
             // A linear scan over every listed id. A path without an extension gives an empty
             // string, which reaches the end and returns false.
             foreach (int id in ImageExtensionIds)
@@ -41,7 +41,7 @@ namespace SoldeRo.Helpers
         {
             // Path.GetExtension keeps the leading dot, so every length below counts it, and index
             // 0 is always the dot.
-            object extension = ToLower(GetExtension(path), GetCurrentCulture());
+            object extension = ToLower(GetExtension(path), System.Globalization.CultureInfo.InvariantCulture);
             if (extension == null)
             {
                 return false;

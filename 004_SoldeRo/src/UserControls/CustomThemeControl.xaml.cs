@@ -131,6 +131,12 @@ namespace SoldeRo.UserControls
                     case View.DataType.HDD已用:
                         {
                             var element1 = element;
+                            // Blank readings show the same placeholder as the other readings.
+                            if (string.IsNullOrWhiteSpace(App.shareData.HddCapacity.DataValue) || string.IsNullOrWhiteSpace(App.shareData.HddUsedRate.DataValue))
+                            {
+                                element1.Content = "2050";
+                                break;
+                            }
                             var totalNum = Convert.ToDouble(App.shareData.HddCapacity.DataValue);
                             var usedPercent = Convert.ToDouble(App.shareData.HddUsedRate.DataValue) / 100.0;
                             // Truncate drops the fraction, e.g. capacity 500 at 37.5% used gives
@@ -142,6 +148,11 @@ namespace SoldeRo.UserControls
                     case View.DataType.HDD可用:
                         {
                             var element1 = element;
+                            if (string.IsNullOrWhiteSpace(App.shareData.HddCapacity.DataValue) || string.IsNullOrWhiteSpace(App.shareData.HddUsedRate.DataValue))
+                            {
+                                element1.Content = "2050";
+                                break;
+                            }
                             var totalNum = Convert.ToDouble(App.shareData.HddCapacity.DataValue);
                             // The free share is the remainder of the used percentage, e.g. 500 at
                             // 37.5% used gives 312.5, shown as "312".
@@ -168,7 +179,7 @@ namespace SoldeRo.UserControls
             try
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(ThemeModel));
-                using (FileStream filestream = new FileStream(filePath, FileMode.Open))
+                using (FileStream filestream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                 {
                     // The deserialized model replaces the current one before the canvas is
                     // cleared, so if an element fails later, ticks keep updating the new model.

@@ -55,8 +55,9 @@ namespace SoldeRo.UserControls
         /// 截取图片的事件
         private  void _ImageDealerU_OnCutImage(Base.CutImgInfo b)
         {
-            // The cut result travels as the event source, so handlers read it from
-            // RoutedEventArgs.Source; the event bubbles to ancestors.
+            // The cut result travels as the event's original source, so handlers read it from
+            // RoutedEventArgs.OriginalSource (routing resets Source to this control); the event
+            // bubbles to ancestors.
             this.RaiseEvent(new RoutedEventArgs(ImageDealer.OnCutImagingEventHandler, b)); 
         }
 

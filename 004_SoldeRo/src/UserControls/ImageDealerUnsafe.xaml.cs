@@ -271,10 +271,10 @@ public partial class ImageDealerUnsafe
 
             source.CopyPixels(rCroppedImage, size, stride, 0);
 
-            // The buffer is always read back as Bgr32, whatever format the source bitmap has.
+            // The buffer is read back in the source bitmap's own format, which the stride counts.
             croppedBitmap = BitmapSource.Create(width, height,
                 0, 0,
-                PixelFormats.Bgr32, null,
+                pixelFormat, source.Palette,
                 size, stride);
 
             if (OnCutImage != null)
@@ -309,13 +309,14 @@ public partial class ImageDealerUnsafe
 
     public BitmapSource ToBitmapSource(System.Drawing.Bitmap bmp)
     {
+        // The HBITMAP from GetHbitmap is copied and then freed; any failure returns null.
+        IntPtr hBitmap = IntPtr.Zero;
         try
         {
-            // The HBITMAP from GetHbitmap is handed over and not freed here; any failure returns
-            // null.
+            hBitmap = bmp.GetHbitmap();
             return System.Windows.Interop.Imaging
                 .CreateBitmapSourceFromHBitmap(
-                    bmp.GetHbitmap(),
+                    hBitmap,
                     IntPtr.Zero,
                     System.Windows.Int32Rect.Empty,
                     BitmapSizeOptions.FromEmptyOptions()
@@ -325,7 +326,14 @@ public partial class ImageDealerUnsafe
         {
             return null;
         }
+        finally
+        {
+            DeleteObject(hBitmap);
+        }
     }
+
+    [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+    private static extern bool DeleteObject(IntPtr hObject);
 
     private void EventSetter_OnHandler(object sender, MouseButtonEventArgs e)
     {

@@ -33,7 +33,7 @@ namespace SoldeRo.UserControls
         public static DependencyProperty fontColors = DependencyProperty.Register("FontColors", typeof(string), typeof(ImageVideo), new FrameworkPropertyMetadata("#ffffff"));
         public static DependencyProperty backgroundColors = DependencyProperty.Register("BackgroundColors", typeof(string), typeof(ImageVideo), new FrameworkPropertyMetadata("#55000000"));
         #endregion
-        public static List<UserControl> DefaultThemeList = new List<UserControl>();
+        public List<UserControl> DefaultThemeList = new List<UserControl>();
         /// <summary>
         /// 当前主题
         /// </summary>
@@ -398,9 +398,8 @@ namespace SoldeRo.UserControls
         {
             try
             {
-                // DefaultThemeList is static and shared by every ImageVideo. Each new control
-                // clears it and fills it with fresh theme instances, so earlier controls keep a
-                // CurTheme that is no longer in the list.
+                // Each ImageVideo has its own DefaultThemeList of theme instances, so a theme
+                // shown in one control is never handed to another.
                 DefaultThemeList.Clear();
                 var typeNameSpace = @"SoldeRo.UserControls.DefaultThemes";
                 // Retrieves all classes that need to be instantiated

@@ -113,7 +113,7 @@ namespace SoldeRo.View
                 // handler.
                 pp.deleteAction -= OnDeleteItem;
                 // Pictures (type 0) are also dropped from VideoList and CustomDefaultThemeItems.
-                // For other types only the thumbnail and file are removed.
+                // For other types the thumbnail, the VideoList entry and the file are removed.
                 if (pp.MediaType == 0)
                 {
                     MediaVideoPanel.Children.Remove(pp);
@@ -130,6 +130,7 @@ namespace SoldeRo.View
                 else
                 {
                     MediaVideoPanel.Children.Remove(pp);
+                    App.mainModelData.VideoList.Remove(pp.FileUrl);
                     //删除动图
                     System.IO.File.Delete(App.APP_Path + pp.FileUrl);
                 }

@@ -65,7 +65,9 @@ namespace SoldeRo.ViewModel
                 // parameter, which adds it to the history again; the entry is therefore removed
                 // just before that so it is not duplicated.
                 _history.RemoveAt(_history.Count - 1);
-                NavigateTo(_history.Last(), "");
+                string backPageKey = _history.Last();
+                _history.RemoveAt(_history.Count - 1);
+                NavigateTo(backPageKey, "");
             }
         }
 

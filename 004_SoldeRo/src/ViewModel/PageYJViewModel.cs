@@ -79,16 +79,16 @@ namespace SoldeRo.ViewModel
                 pageYJModel.CpuSpeed_Percentage = int.Parse(string.IsNullOrWhiteSpace(App.shareData.CpuSpeed.DataValue) ? (string)Application.Current.FindResource("Str_pageYJViewModel_2050") : App.shareData.CpuSpeed.DataValue) * 100 / 7000;
                 pageYJModel.CpuFszs_Show = App.shareData.CpuFszs.DataValue + App.shareData.CpuFszs.DataUnit;
                 pageYJModel.CpuFuZai_Show = App.shareData.CpuFuZai.DataValue + App.shareData.CpuFuZai.DataUnit;
-                // An empty or non-numeric load value throws here, and every reading assigned after
-                // this line then keeps its previous value until the next change notification.
-                pageYJModel.CpuFuZai_Percentage = int.Parse(App.shareData.CpuFuZai.DataValue);
+                // A blank or non-numeric load counts as 0 and a fraction is rounded, so the
+                // readings assigned after this line are still refreshed.
+                pageYJModel.CpuFuZai_Percentage = App.shareData.CpuFuZai.FrameValue();
                 pageYJModel.CpuWenDu_Show = App.shareData.CpuWenDu.DataValue + App.shareData.CpuWenDu.DataUnit;
                 pageYJModel.CpuVoltage_Show = App.shareData.CpuVoltage.DataValue + App.shareData.CpuVoltage.DataUnit;
                 pageYJModel.CpuSbzs_Show = App.shareData.CpuSbzs.DataValue + App.shareData.CpuSbzs.DataUnit;
 
                 pageYJModel.GpuFuZai_Show = App.shareData.GpuFuZai.DataValue + App.shareData.GpuFuZai.DataUnit;
                 if (App.shareData.GpuFuZai.DataValue != null)
-                    pageYJModel.GpuFuZai_Percentage = int.Parse(App.shareData.GpuFuZai.DataValue);
+                    pageYJModel.GpuFuZai_Percentage = App.shareData.GpuFuZai.FrameValue();
 
                 pageYJModel.GpuSpeed_Show = App.shareData.GpuSpeed.DataValue + App.shareData.GpuSpeed.DataUnit;
                 // The divisor here is 1000, so a graphics clock of 500 shows as 50 percent. The

@@ -57,11 +57,12 @@ namespace SoldeRo.UserControls.DefaultThemes
                 // also takes the custom branch and fails in ConvertFromString.
                 if(fGround != "")
                 {
-                    // The brush is built on the calling thread but used inside the Dispatcher
-                    // call, so it is only assigned to the text blocks on the UI thread.
+                    // The brush is built on the calling thread and frozen, so the UI thread may
+                    // use it; it is only assigned to the text blocks inside the Dispatcher call.
                     SolidColorBrush icFor = new SolidColorBrush(
                         (Color)ColorConverter.ConvertFromString(fGround)
                     );
+                    icFor.Freeze();
 
 
                     Application.Current.Dispatcher.Invoke(new Action(() =>

@@ -99,8 +99,9 @@ namespace SoldeRo.UserControls.DefaultThemes
                 if (m_foreground != "")
                 {
                     SolidColorBrush brush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(m_foreground));
-                    // Brushes are assigned through the application dispatcher, so the setter can
-                    // be called from a thread other than the UI thread.
+                    // The brush is frozen and assigned through the application dispatcher, so the
+                    // setter can be called from a thread other than the UI thread.
+                    brush.Freeze();
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         this.tbCpu.Foreground = brush;

@@ -83,9 +83,10 @@ namespace SoldeRo.UserControls.DefaultThemes
                 // to ConvertFromString, which throws, as does any unknown colour name.
                 if (_ForegroundUC != "")
                 {
-                    // The brush is built on the calling thread but applied through the application
-                    // dispatcher so the TextBlocks are touched on the UI thread.
+                    // The brush is built on the calling thread and frozen, then applied through the
+                    // application dispatcher so the TextBlocks are touched on the UI thread.
                     var brush = new SolidColorBrush((Color)System.Windows.Media.ColorConverter.ConvertFromString(_ForegroundUC));
+                    brush.Freeze();
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         tbGpuWenDuValue.Foreground = brush;

@@ -53,8 +53,9 @@ namespace SoldeRo.UserControls.DefaultThemes
                 if (_foregroundUC != "")
                 {
                     SolidColorBrush foregroundscb = new SolidColorBrush((Color)ColorConverter.ConvertFromString(_foregroundUC));
-                    // The brush is built on the calling thread; only the assignments go through
-                    // the dispatcher.
+                    // The brush is built on the calling thread and frozen; only the assignments go
+                    // through the dispatcher.
+                    foregroundscb.Freeze();
                     App.Current.Dispatcher.Invoke(new Action(() =>
                     {
                         tbCpuWenDuValue.Foreground = foregroundscb;

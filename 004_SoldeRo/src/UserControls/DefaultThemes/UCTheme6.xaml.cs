@@ -68,6 +68,7 @@ namespace SoldeRo.UserControls.DefaultThemes
                     // ConvertFromString throws on text that is not a colour. Accepted forms
                     // include "#AARRGGBB" and named colours.
                     var brush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(ForegroundUCField));
+                    brush.Freeze();
 
                     // Invoke runs the updates on the UI thread, so this setter may be called from
                     // other threads.

@@ -56,6 +56,7 @@ namespace SoldeRo.UserControls.DefaultThemes
                 if (foregroundUC != "")
                 {
                     SolidColorBrush brush = new SolidColorBrush((System.Windows.Media.Color)(System.Windows.Media.ColorConverter.ConvertFromString(foregroundUC)));
+                    brush.Freeze();
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         tbCpu.Foreground = brush;

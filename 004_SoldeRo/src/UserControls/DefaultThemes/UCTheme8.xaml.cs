@@ -60,6 +60,7 @@ namespace SoldeRo.UserControls.DefaultThemes
                 if(_foregroundUC !="")
                 {
                     SolidColorBrush foregroundBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(_foregroundUC));
+                    foregroundBrush.Freeze();
                     // Invoke runs the brush update on the UI thread, so the setter can be called
                     // from another thread.
                     Application.Current.Dispatcher.Invoke(() =>
