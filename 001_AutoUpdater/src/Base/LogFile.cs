@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-
 namespace AutoUpdater.Base
 {
     public class LogFile
@@ -7,7 +5,6 @@ namespace AutoUpdater.Base
         /// <summary>
         /// Write discards the message, so nothing is recorded anywhere.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Write(string msg)
         {
 

@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using Xceed.Wpf.Toolkit;
@@ -15,7 +14,6 @@ namespace AutoUpdater.Base
         /// Show a message which can be close
         /// </summary>
         /// <param name="msg">the message</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Show(string msg)
         {
             Style style = new Style { };
@@ -29,7 +27,6 @@ namespace AutoUpdater.Base
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static MessageBoxResult Show(string msg, MessageBoxButton messageBox)
         {
             Style style = new Style { };

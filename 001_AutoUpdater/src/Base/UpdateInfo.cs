@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 
 namespace AutoUpdater.Base
 {
@@ -21,12 +20,10 @@ namespace AutoUpdater.Base
 
         public string AppName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return appName;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 appName = value;
@@ -35,12 +32,10 @@ namespace AutoUpdater.Base
 
         public Version AppVersion
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return appVersion;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 appVersion = value;
@@ -49,12 +44,10 @@ namespace AutoUpdater.Base
 
         public Version FanVersion
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return fanVersion;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 fanVersion = value;
@@ -63,12 +56,10 @@ namespace AutoUpdater.Base
 
         public Version OtaVersion
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return otaVersion;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 otaVersion = value;
@@ -77,12 +68,10 @@ namespace AutoUpdater.Base
 
         public Version RequiredMinVersion
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return requiredMinVersion;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 requiredMinVersion = value;
@@ -91,12 +80,10 @@ namespace AutoUpdater.Base
 
         public Guid MD5
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return md5;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 md5 = value;
@@ -111,12 +98,10 @@ namespace AutoUpdater.Base
         public String Desc
         {
             // Returns null until Desc has been set.
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return description;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 // Splitting on '\r' and '\n' separately, with empty entries removed, turns any

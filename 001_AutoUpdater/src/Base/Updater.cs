@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -597,7 +596,6 @@ namespace AutoUpdater.Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void CompressZip2(string zipFilePath, string targetDir)
         {
             FastZip zip = new FastZip(new FastZipEvents());

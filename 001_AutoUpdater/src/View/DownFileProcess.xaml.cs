@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Timers;
 using System.Windows;
@@ -44,7 +43,6 @@ namespace AutoUpdater.View
             return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(value ?? ""));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void timer_Elapsed(object sender, EventArgs e)
         {
             timenum--;
@@ -57,7 +55,6 @@ namespace AutoUpdater.View
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void CloseADB()
         {
             try
@@ -74,13 +71,11 @@ namespace AutoUpdater.View
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void window_Loaded(object sender, RoutedEventArgs e)
         {
             this.Title = Application.Current.FindResource("TitleTip").ToString();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void DownloadUpdateFile()
         {
             try
@@ -114,7 +109,6 @@ namespace AutoUpdater.View
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdateProcess(long current, long total)
         {
             string str = null;
@@ -124,7 +118,6 @@ namespace AutoUpdater.View
             this.rectProcess.Width = (((float)current) / ((float)total)) * this.bProcess.ActualWidth;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void window_NotifyOwnerMsg(object sender, RoutedEventArgs e)
         {
             this.YesButton.Content = Application.Current.FindResource("Update").ToString();
@@ -135,7 +128,6 @@ namespace AutoUpdater.View
             this.txtDes.Text = this._updateContent;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void btnYes_Click(object sender, RoutedEventArgs e)
         {
             foreach (Process process in Process.GetProcessesByName(this._updaterProgramName))
@@ -153,19 +145,16 @@ namespace AutoUpdater.View
             DownloadUpdateFile();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void noBtn_Clicked(object sender, RoutedEventArgs e)
         {
             base.Close();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowUnzipStatus()
         {
             this.txtProcess.Text = Application.Current.FindResource("Unzip").ToString();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CleanUpDirectories()
         {
             this.txtProcess.Text = Application.Current.FindResource("InstallTip").ToString();
@@ -179,7 +168,6 @@ namespace AutoUpdater.View
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowUpdateResult()
         {
             string message = Application.Current.FindResource("UpdateSuccess").ToString();
@@ -210,7 +198,6 @@ namespace AutoUpdater.View
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object LookupString(int id)
         {
             return StringResources.StringTable.JfGtGj0ivt(id);
