@@ -15,7 +15,7 @@ namespace AutoUpdaterLauncher
         [STAThread]
         static void Main(string[] args)
         {
-            string dir, processId, updListName, app, title, iconPath, language;
+            string callExeName, updateFileDir, appDir, appName, appVersion, desc, language;
             // Without the exact "-AutoUpdater" switch in the first argument, the program exits
             // silently and shows no window.
             if (args == null || args.Length == 0 || args[0] != "-AutoUpdater") return;
@@ -23,14 +23,14 @@ namespace AutoUpdaterLauncher
             {
                 // Eight arguments are expected in a fixed order. With fewer, the index throws and
                 // the catch below shows the message instead of starting the updater.
-                dir = args[1];
-                processId = args[2];
-                updListName = args[3];
-                app = args[4];
-                title = args[5];
-                iconPath = args[6];
+                callExeName = args[1];
+                updateFileDir = args[2];
+                appDir = args[3];
+                appName = args[4];
+                appVersion = args[5];
+                desc = args[6];
                 language = args[7];
-                LogFile.Write("dir: " + dir + ", processId: " + processId + ", updListName: " + updListName + ", app: " + app + ", title: " + title + ", iconPath: " + iconPath);
+                LogFile.Write("callExeName: " + callExeName + ", updateFileDir: " + updateFileDir + ", appDir: " + appDir + ", appName: " + appName + ", appVersion: " + appVersion + ", desc: " + desc);
                 // Creating App sets Application.Current, so this must come before any access to
                 // Application.Current.Resources below.
                 var application = new App();
@@ -81,7 +81,7 @@ namespace AutoUpdaterLauncher
                     }
                 }
 
-                var downProcess = new DownFileProcess(dir, processId, updListName, app, title, iconPath)
+                var downProcess = new DownFileProcess(callExeName, updateFileDir, appDir, appName, appVersion, desc)
                 {
                     WindowStartupLocation = WindowStartupLocation.CenterScreen
                 };

@@ -323,7 +323,7 @@ namespace AutoUpdater.Base
             }
             catch (CosClientException clientEx)
             {
-                return "CosClientException: " + clientEx; ;
+                return "CosClientException: " + clientEx;
             }
             catch (CosServerException serverEx)
             {

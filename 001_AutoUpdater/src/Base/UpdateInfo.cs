@@ -13,10 +13,7 @@ namespace AutoUpdater.Base
         private Version fanVersion;
         private Version otaVersion;
         private Version requiredMinVersion;
-        /// <summary>
-        /// A Guid is 16 bytes, the same size as an MD5 digest.
-        /// </summary>
-        private Guid md5;
+        private Guid id;
 
         public string AppName
         {
@@ -78,15 +75,15 @@ namespace AutoUpdater.Base
             }
         }
 
-        public Guid MD5
+        public Guid Id
         {
             get
             {
-                return md5;
+                return id;
             }
             set
             {
-                md5 = value;
+                id = value;
             }
         }
 

@@ -98,7 +98,7 @@ namespace AutoUpdater.Base
                     CurLanguage = LanguageType.英文;
                 }
                 string updateFileDir = APP_Path + "\\update\\";
-                string apkFilePath = null;
+                string localMd5 = null;
                 if (cosXml == null)
                     cosXml = Storage.InitStorge();
                 COSXML.Model.Tag.ListBucket result = Storage.SearchFileList(cosXml);
@@ -109,8 +109,8 @@ namespace AutoUpdater.Base
                         #region 版本文件
                         if (item.key == "20210621")
                         {
-                            apkFilePath = GetMD5HashFromFile(updateFileDir + "Version.xml");
-                            if (apkFilePath == null || !item.eTag.Contains(apkFilePath))
+                            localMd5 = GetMD5HashFromFile(updateFileDir + "Version.xml");
+                            if (localMd5 == null || !item.eTag.Contains(localMd5))
                             {
                                 Storage.DownloadResult = "";
                                 Storage.DownLoadFile(cosXml, "20210621", updateFileDir, "Version.xml");
@@ -122,8 +122,8 @@ namespace AutoUpdater.Base
                         #region apk版本
                         if (item.key == "20210621/update/Fan.apk" && ApkHasNewVersion)
                         {
-                            apkFilePath = GetMD5HashFromFile(updateFileDir + "Fan.apk");
-                            if (apkFilePath == null || !item.eTag.Contains(apkFilePath))
+                            localMd5 = GetMD5HashFromFile(updateFileDir + "Fan.apk");
+                            if (localMd5 == null || !item.eTag.Contains(localMd5))
                             {
                                 DeleteFile(updateFileDir + "Fan.apk");
                                 Storage.DownloadResult = "";
@@ -136,8 +136,8 @@ namespace AutoUpdater.Base
                         #region ota版本
                         if (item.key == "20210617/update/OtaVersion.xml" && OtaHasNewVersion)
                         {
-                            apkFilePath = GetMD5HashFromFile(updateFileDir + "OtaVersion.xml");
-                            if (apkFilePath == null || !item.eTag.Contains(apkFilePath))
+                            localMd5 = GetMD5HashFromFile(updateFileDir + "OtaVersion.xml");
+                            if (localMd5 == null || !item.eTag.Contains(localMd5))
                             {
                                 DeleteFile(updateFileDir + "OtaVersion.xml");
                                 Storage.DownloadResult = "";
@@ -168,7 +168,7 @@ namespace AutoUpdater.Base
                                             null : new Version(xnode.Element("RequiredMinVersion").Value);
 
                         updateInfo.Desc = xnode.Element("desc").Value;
-                        updateInfo.MD5 = System.Guid.NewGuid();
+                        updateInfo.Id = System.Guid.NewGuid();
                         Instance.StartUpdate(updateInfo);
                     }
                 }
@@ -307,7 +307,7 @@ namespace AutoUpdater.Base
         public static bool DownLoadPackage()
         {
             string updateFileDir = APP_Path + "\\update\\";
-            string apkFilePath = null;
+            string localMd5 = null;
             if (cosXml == null)
                 cosXml = Storage.InitStorge();
             foreach (var item in Storage.SearchFileList(cosXml).contentsList)
@@ -316,8 +316,8 @@ namespace AutoUpdater.Base
                 {
                     continue;
                 }
-                apkFilePath = GetMD5HashFromFile(updateFileDir + "Sylara Install.exe");
-                if (apkFilePath != null && item.eTag.Contains(apkFilePath))
+                localMd5 = GetMD5HashFromFile(updateFileDir + "Sylara Install.exe");
+                if (localMd5 != null && item.eTag.Contains(localMd5))
                 {
                     return true;
                 }
@@ -350,8 +350,8 @@ namespace AutoUpdater.Base
                     return;
                 }
                 string entryLocation = System.Reflection.Assembly.GetEntryAssembly().Location;
-                string appDir = Path.Combine(entryLocation.Substring(0, entryLocation.LastIndexOf(Path.DirectorySeparatorChar)));
-                string updateFileDir = Path.Combine(appDir, "updatetemp", updateInfo.MD5.ToString());
+                string appDir = entryLocation.Substring(0, entryLocation.LastIndexOf(Path.DirectorySeparatorChar));
+                string updateFileDir = Path.Combine(appDir, "updatetemp", updateInfo.Id.ToString());
                 if (!Directory.Exists(updateFileDir))
                 {
                     Directory.CreateDirectory(updateFileDir);
@@ -378,15 +378,9 @@ namespace AutoUpdater.Base
                     if (item.key == "20910506")
                     {
                         Storage.DownloadResult = "";
-                        System.Threading.Tasks.Task taa =
-                                                System.Threading.Tasks.Task.Run<bool>(CheckDownLoad);
-
-                        var awaitera = taa.GetAwaiter();
-
-                        awaitera.OnCompleted(() =>
+                        Task.Run<bool>(CheckDownLoad).GetAwaiter().OnCompleted(() =>
                         {
-                            Action action = () => this.StartUpadate(updateFileDir, appDir, updateInfo);
-                            action();
+                            this.LaunchUpdater(updateFileDir, appDir, updateInfo);
                         });
                     }
                     #endregion
@@ -401,7 +395,7 @@ namespace AutoUpdater.Base
         /// <param name="updateFileDir">升级临时目录</param>
         /// <param name="appDir">应用程序目录</param>
         /// <param name="updateInfo">升级信息</param>
-        public void StartUpadate(string updateFileDir, string appDir, UpdateInfo updateInfo)
+        public void LaunchUpdater(string updateFileDir, string appDir, UpdateInfo updateInfo)
         {
             try
             {
@@ -465,7 +459,7 @@ namespace AutoUpdater.Base
                 startInfo.Arguments = UpdaterArguments(updateFileDir, appDir, updateInfo);
                 Process.Start(startInfo);
             }
-            catch (Exception ex) { MessageBox.Show("StartUpadate执行异常" + ex.StackTrace); }
+            catch (Exception ex) { MessageBox.Show("LaunchUpdater执行异常" + ex.StackTrace); }
         }
         /// <summary>
         /// 升级程序的命令行：-AutoUpdater 开关，然后七个值，每个都加引号，空值也占住位置
@@ -588,7 +582,7 @@ namespace AutoUpdater.Base
             {
                 Directory.CreateDirectory(path);
             }
-            CompressZip2(zipPath, path);
+            ExtractZip(zipPath, path);
 
             if (Directory.Exists(path))
             {
@@ -596,7 +590,7 @@ namespace AutoUpdater.Base
             }
         }
 
-        private static void CompressZip2(string zipFilePath, string targetDir)
+        private static void ExtractZip(string zipFilePath, string targetDir)
         {
             FastZip zip = new FastZip(new FastZipEvents());
             zip.ExtractZip(zipFilePath, targetDir, "");
@@ -607,25 +601,13 @@ namespace AutoUpdater.Base
         /// </summary>
         public static void CleanUpDirectories(string compressPath)
         {
-            IEnumerator<string> enumerator = Directory.EnumerateDirectories(compressPath.Substring(0, compressPath.LastIndexOf(Path.DirectorySeparatorChar))).GetEnumerator();
-            try
+            foreach (string current in Directory.EnumerateDirectories(compressPath.Substring(0, compressPath.LastIndexOf(Path.DirectorySeparatorChar))))
             {
-                while (enumerator.MoveNext())
+                if (current.ToLower().Equals(compressPath.ToLower()))
                 {
-                    string current = enumerator.Current;
-                    if (current.ToLower().Equals(compressPath.ToLower()))
-                    {
-                        continue;
-                    }
-                    Directory.Delete(current, true);
+                    continue;
                 }
-            }
-            finally
-            {
-                if (enumerator != null)
-                {
-                    enumerator.Dispose();
-                }
+                Directory.Delete(current, true);
             }
         }
         #endregion

@@ -94,9 +94,9 @@ namespace AutoUpdater.Base
         /// </summary>
         private void InitializeComponent()
         {
-            var huskStyle = (ResourceDictionary)Application.Current.Resources;
-            huskStyle.MergedDictionaries.Add(Application.LoadComponent(new Uri("Resources/ColorsDictionary.xaml", UriKind.Relative)) as ResourceDictionary);
-            huskStyle.MergedDictionaries.Add(Application.LoadComponent(new Uri("Resources/UIResources.xaml", UriKind.Relative)) as ResourceDictionary);
+            var appResources = Application.Current.Resources;
+            appResources.MergedDictionaries.Add(Application.LoadComponent(new Uri("Resources/ColorsDictionary.xaml", UriKind.Relative)) as ResourceDictionary);
+            appResources.MergedDictionaries.Add(Application.LoadComponent(new Uri("Resources/UIResources.xaml", UriKind.Relative)) as ResourceDictionary);
         }
     }
 }

@@ -6,17 +6,16 @@ using System.IO;
 using System.Threading;
 using System.Timers;
 using System.Windows;
-using System.Windows.Controls;
 
 namespace AutoUpdater.View
 {
     public partial class DownFileProcess : WindowBase
     {
-        private string _compressPath;
-        private string _updaterProgramName;
-        private string _updateProgramPath;
+        private string _updateFileDir;
+        private string _callExeName;
+        private string _appDir;
         private string _zipPassword = string.Empty;
-        private string _tempStatus;
+        private string _appVersion;
         private string _updateContent;
 
 
@@ -24,17 +23,17 @@ namespace AutoUpdater.View
         private int timenum = 120;
 
         /// <summary>
-        /// Takes the values that Updater.StartUpadate sends, each Base64 in UTF-8: calling exe
+        /// Takes the values that Updater.LaunchUpdater sends, each Base64 in UTF-8: calling exe
         /// name, update folder, app folder, app name, app version, description.
         /// </summary>
         public DownFileProcess(string callExeName, string updateFileDir, string appDir, string appName, string appVersion, string desc)
         {
             InitializeComponent();
-            Loaded += window_NotifyOwnerMsg;
-            _updaterProgramName = FromBase64(callExeName);
-            _compressPath = FromBase64(updateFileDir);
-            _updateProgramPath = FromBase64(appDir);
-            _tempStatus = FromBase64(appVersion);
+            Loaded += window_ShowUpdateInfo;
+            _callExeName = FromBase64(callExeName);
+            _updateFileDir = FromBase64(updateFileDir);
+            _appDir = FromBase64(appDir);
+            _appVersion = FromBase64(appVersion);
             _updateContent = FromBase64(desc);
         }
 
@@ -82,20 +81,15 @@ namespace AutoUpdater.View
             {
                 ThreadPool.QueueUserWorkItem(delegate(object obj)
                 {
-                    Action method = null;
+                    base.Dispatcher.Invoke(new Action(this.ShowUnzipStatus));
 
-                    method = new Action(this.ShowUnzipStatus);
-                    base.Dispatcher.Invoke(method);
+                    Updater.ApplyUpdatePackage(this._updateFileDir, (string)LookupString(3190), this._appDir);
 
-                    Updater.ApplyUpdatePackage(this._compressPath, (string)LookupString(3190), this._updateProgramPath);
-
-                    method = new Action(this.CleanUpDirectories);
-                    base.Dispatcher.Invoke(method);
+                    base.Dispatcher.Invoke(new Action(this.CleanUpDirectories));
 
                     try
                     {
-                        method = new Action(this.ShowUpdateResult);
-                        base.Dispatcher.Invoke(method);
+                        base.Dispatcher.Invoke(new Action(this.ShowUpdateResult));
                     }
                     catch (Exception exception)
                     {
@@ -111,26 +105,23 @@ namespace AutoUpdater.View
 
         public void UpdateProcess(long current, long total)
         {
-            string str = null;
-            int num = (int)((((float)current) * 100f) / ((float)total));
-            str = num + "%";
-            this.txtProcess.Text = str;
-            this.rectProcess.Width = (((float)current) / ((float)total)) * this.bProcess.ActualWidth;
+            this.txtProcess.Text = (int)(current * 100f / total) + "%";
+            this.rectProcess.Width = (float)current / total * this.bProcess.ActualWidth;
         }
 
-        private void window_NotifyOwnerMsg(object sender, RoutedEventArgs e)
+        private void window_ShowUpdateInfo(object sender, RoutedEventArgs e)
         {
             this.YesButton.Content = Application.Current.FindResource("Update").ToString();
             this.NoButton.Content = Application.Current.FindResource("UnUpdate").ToString();
             this.YesButton.Click += new RoutedEventHandler(this.btnYes_Click);
             this.NoButton.Click += new RoutedEventHandler(this.noBtn_Clicked);
-            this.txtProcess.Text = string.Format(Application.Current.FindResource("TmpUpdateTip").ToString(), this._tempStatus);
+            this.txtProcess.Text = string.Format(Application.Current.FindResource("TmpUpdateTip").ToString(), this._appVersion);
             this.txtDes.Text = this._updateContent;
         }
 
         private void btnYes_Click(object sender, RoutedEventArgs e)
         {
-            foreach (Process process in Process.GetProcessesByName(this._updaterProgramName))
+            foreach (Process process in Process.GetProcessesByName(this._callExeName))
             {
                 try
                 {
@@ -160,7 +151,7 @@ namespace AutoUpdater.View
             this.txtProcess.Text = Application.Current.FindResource("InstallTip").ToString();
             try
             {
-                Updater.CleanUpDirectories(this._compressPath);
+                Updater.CleanUpDirectories(this._updateFileDir);
             }
             catch (Exception ex)
             {
@@ -178,17 +169,17 @@ namespace AutoUpdater.View
             window.Title = title;
             window.Loaded += delegate(object o, RoutedEventArgs e)
                 {
-                    (window.YesButton as Button).Width = 40;
-                    (window.NoButton as Button).Width = 40;
+                    window.YesButton.Width = 40;
+                    window.NoButton.Width = 40;
                 };
             window.Width = 300;
             window.Height = 200;
             window.ShowDialog();
             if (window.YesBtnSelected)
             {
-                ProcessStartInfo processStartInfo = new ProcessStartInfo(Path.Combine(this._updateProgramPath, "cache/install.exe"));
+                ProcessStartInfo processStartInfo = new ProcessStartInfo(Path.Combine(this._appDir, "cache/install.exe"));
                 processStartInfo.UseShellExecute = true;
-                processStartInfo.WorkingDirectory = this._updateProgramPath;
+                processStartInfo.WorkingDirectory = this._appDir;
                 Process.Start(processStartInfo);
                 this.Close();
             }

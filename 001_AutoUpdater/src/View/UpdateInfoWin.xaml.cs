@@ -22,18 +22,18 @@ namespace AutoUpdater.View
             Loaded += OnWindowLoaded;
         }
 
-        private void OnWindowLoaded(object e, RoutedEventArgs o)
+        private void OnWindowLoaded(object sender, RoutedEventArgs e)
         {
             Title = (string)Application.Current.FindResource("ID_IMMEDIATEUPDATE");
             btnUpdate.Content = (string)Application.Current.FindResource("ID_UPDATE");
             btnNotUpdate.Content = (string)Application.Current.FindResource("ID_NOTUPDATE");
         }
 
-        private void OnBtnUpdateClick(object sender, RoutedEventArgs o)
+        private void OnBtnUpdateClick(object sender, RoutedEventArgs e)
         {
             // Info must be set before the button is clicked. Its FileName names the updater
             // program, which is expected in the startup folder.
-            string file = (string)Info.FileName;
+            string file = Info.FileName;
             string filePath = System.Windows.Forms.Application.StartupPath;
             string dir = Path.Combine(filePath, "Temp");
             if (!Directory.Exists(dir))
@@ -45,7 +45,7 @@ namespace AutoUpdater.View
             Guid uid = Guid.NewGuid();
             // A new GUID per click gives each launch its own folder, so separate launches do not
             // share one.
-            string temppath = (string)Path.Combine(dir, uid.ToString());
+            string temppath = Path.Combine(dir, uid.ToString());
             if (!Directory.Exists(temppath))
             {
                 Directory.CreateDirectory(temppath);
@@ -64,7 +64,7 @@ namespace AutoUpdater.View
             Process.Start(start);
         }
 
-        private void OnCloseWindow(object e, RoutedEventArgs o)
+        private void OnCloseWindow(object sender, RoutedEventArgs e)
         {
             Close();
         }
