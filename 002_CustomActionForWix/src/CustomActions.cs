@@ -3,9 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Windows;
 using Microsoft.Deployment.WindowsInstaller;
-using Microsoft.Win32;
-using System.Security;
-using System.Security.Principal;
 
 namespace CustomActionForWix
 {
@@ -17,34 +14,33 @@ namespace CustomActionForWix
             session.Log("Begin CustomAction1");
             MessageBox.Show("发现卸载程序1");
             // Stopping the service first releases its files so removal can delete them.
-            KillSelf();
+            KillDaemonService();
             return ActionResult.Success;
         }
-        public static void KillSelf()
+        public static void KillDaemonService()
         {
             try
             {
                 // Only the first process with this name is killed; if several instances run, the
                 // rest keep running. An empty array means none is running and nothing is done.
-                Process[] ProcessCur = Process.GetProcessesByName("DaemonService");
-                if (ProcessCur.Length != 0)
-                    ProcessCur[0].Kill();
+                Process[] daemons = Process.GetProcessesByName("DaemonService");
+                if (daemons.Length != 0)
+                    daemons[0].Kill();
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 // Any failure to find or kill the process is swallowed, so the custom action still
                 // returns Success.
-                string message = e.Message;
             }
         }
-        static void RemoveSubDirectory(DirectoryInfo uper)
+        static void RemoveSubDirectory(DirectoryInfo directory)
         {
-            FileInfo[] fileinfo = uper.GetFiles();
+            FileInfo[] fileinfo = directory.GetFiles();
             for (int i = 0; i < fileinfo.Length; i++)
             {
                 fileinfo[i].Delete();
             }
-            DirectoryInfo[] directoryinfo = uper.GetDirectories();
+            DirectoryInfo[] directoryinfo = directory.GetDirectories();
             for (int i = 0; i < directoryinfo.Length; i++)
             {
                 // A subdirectory must be emptied first, because DirectoryInfo.Delete() without

@@ -3,7 +3,7 @@ using System.IO;
 using CustomActionForWix;
 using Xunit;
 
-// KillSelf looks through every process on the machine: the tests here run one after another.
+// KillDaemonService looks through every process on the machine: the tests here run one after another.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace AutoUpdater.Tests
@@ -11,14 +11,14 @@ namespace AutoUpdater.Tests
     public class CustomActionsTests
     {
         [Fact]
-        public void KillSelf_EndsTheDaemonService()
+        public void KillDaemonService_EndsTheDaemonService()
         {
             // A copy of sleep named DaemonService stands for the daemon's process.
             string exe = Path.Combine(Path.GetTempPath(), "DaemonService");
             File.Copy("/bin/sleep", exe, true);
             using (var daemon = Process.Start(exe, "60"))
             {
-                CustomActions.KillSelf();
+                CustomActions.KillDaemonService();
 
                 Assert.True(daemon.WaitForExit(5000));
             }
