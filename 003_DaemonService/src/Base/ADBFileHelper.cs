@@ -79,8 +79,8 @@ namespace Base
                 // are cut off, and the leftover bytes stay queued on the stream for the next call.
                 _sock.Receive(result);
 
-                Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][发送] ") + DataHandle.ByteArrayToHexString(cmd.ToArray()));
-                Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][接收] ") + DataHandle.ByteArrayToHexString(result.ToArray()));
+                Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][发送] ") + DataHandle.ByteArrayToHexString(cmd));
+                Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][接收] ") + DataHandle.ByteArrayToHexString(result));
             }
             catch (Exception ex)
             {
@@ -137,7 +137,7 @@ namespace Base
 
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -165,7 +165,7 @@ namespace Base
 
                  }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
                 try
@@ -207,12 +207,11 @@ namespace Base
                         _sock.ReceiveTimeout = 3000;
                         _sock.Send(cmd);
                         _sock.Receive(result);
-                        Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][发送] ") + DataHandle.ByteArrayToHexString(cmd.ToArray()));
+                        Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][发送] ") + DataHandle.ByteArrayToHexString(cmd));
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string ss = ex.Message;
 
 
             }
@@ -257,9 +256,9 @@ namespace Base
             {
                 _sock.Send(cmd);
                 _sock.Receive(result);
-                Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][发送] ") + DataHandle.ByteArrayToHexString(cmd.ToArray()));
+                Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][发送] ") + DataHandle.ByteArrayToHexString(cmd));
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
                 
@@ -544,9 +543,6 @@ namespace Base
                 return;
 
             _dataBytes.Add(DataHandle.CheckSum(_dataBytes.ToArray(), _dataBytes.Count, 0));
-
-            // The hex string is built but not used afterwards.
-            string s = DataHandle.ByteArrayToHexString(_dataBytes.ToArray());
 
             if (CommLibs.CommLib.SystemSettingModel.IsConnection) {
 

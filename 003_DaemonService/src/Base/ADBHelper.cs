@@ -133,7 +133,7 @@ namespace Base
                 // Double quotes are stripped from both paths so they cannot break out of the
                 // quoted arguments. Until ConnectDevice has set the device ID, "-s" is followed by
                 // nothing.
-                var resultPush = SendAdbCmd("-s " + ConnectDeviceID + " push \"" + filePath.Replace("\"", "") + "\" \"/storage/emulated/0/" + fileName.Replace("\"", "") + "\"");
+                SendAdbCmd("-s " + ConnectDeviceID + " push \"" + filePath.Replace("\"", "") + "\" \"/storage/emulated/0/" + fileName.Replace("\"", "") + "\"");
 
 
             }).Wait();
@@ -151,7 +151,7 @@ namespace Base
 
             var resultPush = SendAdbCmd(p);
 
-            if (resultPush.ToString().Contains("Success"))
+            if (resultPush.Contains("Success"))
             {
                 return true;
 
@@ -195,7 +195,7 @@ namespace Base
             var unloadResult = SendAdbCmd("-s " + ConnectDeviceID + " uninstall com.bririvik.funcpuapplication");
 
 
-            if (unloadResult.ToString().Contains("Success"))
+            if (unloadResult.Contains("Success"))
             {
 
 
@@ -219,7 +219,7 @@ namespace Base
         {
 
             // adb prints nothing when a reboot succeeds, so its exit code tells the result.
-            var cmdResult = SendAdbCmd("-s " + ConnectDeviceID + " reboot");
+            SendAdbCmd("-s " + ConnectDeviceID + " reboot");
 
             if (LastExitCode == 0)
             {
@@ -286,7 +286,7 @@ namespace Base
         {
             // The pipe to grep runs in the device shell. It returns true for screenState=2, which
             // the summary lists as screen off.
-            if (SendAdbCmd("-s " + ConnectDeviceID + " shell dumpsys window policy | grep screenState").ToString().Contains("screenState=2"))
+            if (SendAdbCmd("-s " + ConnectDeviceID + " shell dumpsys window policy | grep screenState").Contains("screenState=2"))
             {
 
 

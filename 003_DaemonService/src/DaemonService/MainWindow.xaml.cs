@@ -69,9 +69,8 @@ namespace DaemonService
                 // handling.
                 ADBFileHelper.Set_ImageVideoOrDelete(0, "CloseDefault.mp4");
             }
-            catch (Exception exp)
+            catch (Exception)
             {
-                string s = exp.Message;
             }
         }
 

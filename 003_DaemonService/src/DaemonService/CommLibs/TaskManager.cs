@@ -6,7 +6,6 @@ using SoldeRo.Base;
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Security.Policy;
 using System.Threading;
 
 
@@ -100,9 +99,8 @@ namespace DaemonService.CommLibs
                     }
                     Thread.Sleep(1000);
                 }
-                catch (Exception exp)
+                catch (Exception)
                 {
-                    string s = exp.Message;
                     //针对客户端，防止调节运行中删除Daemon应用后崩溃，错误
                     Thread.Sleep(2000);
                 }
@@ -150,9 +148,8 @@ namespace DaemonService.CommLibs
                     }
                     Thread.Sleep(1000);
                 }
-                catch (Exception exp)
+                catch (Exception)
                 {
-                    string s = exp.Message;
                     //针对客户端，防止调节运行中删除Daemon应用后崩溃，错误
                     Thread.Sleep(2000);
                 }
@@ -172,9 +169,8 @@ namespace DaemonService.CommLibs
                     // waits two seconds instead.
                     Thread.Sleep(1000);
                 }
-                catch (Exception exp)
+                catch (Exception)
                 {
-                    string s = exp.Message;
                     //针对客户端，防止调节运行中删除Daemon应用后崩溃，错误
                     Thread.Sleep(2000);
                 }
@@ -227,9 +223,8 @@ namespace DaemonService.CommLibs
                     tasks[0].Kill();
                 }
             }
-            catch (Exception exp)
+            catch (Exception)
             {
-                string s = exp.Message;
             }
         }
 
