@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Windows;
@@ -27,7 +26,6 @@ namespace SoldeRo
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool CheckSheBei()
         {
             bool IsJiaZAi = false;
@@ -71,7 +69,6 @@ namespace SoldeRo
             return IsJiaZAi;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void timer_AppPlay_Tick(object sender, EventArgs e)
         {
             try
@@ -131,7 +128,6 @@ namespace SoldeRo
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         static void OnRecieveTimer(object obj, object e)
         {
             // Starts the play timer only if it is stopped, so repeated receipts do not restart its

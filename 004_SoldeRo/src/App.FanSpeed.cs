@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Windows;
 using SoldeRo.ViewModel;
 
@@ -10,7 +9,6 @@ namespace SoldeRo
     /// </summary>
     public partial class App : Application
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void Timer_Tick(object b, EventArgs e)
         {
             var param1 = 0.0;
@@ -102,7 +100,6 @@ namespace SoldeRo
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void GetFanData()
         {
             int num2 = 0;

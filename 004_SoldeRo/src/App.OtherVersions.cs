@@ -859,7 +859,6 @@ namespace SoldeRo
                 LogHelper.SaveError("推送数据异常 " + ex);
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void timer_AppPlay_Tick(object sender, EventArgs e)
         {
             try

@@ -52,10 +52,8 @@ namespace SoldeRo
 
 		public static ShareData shareData
 		{
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get => _shareData;
 
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			set => _shareData = value; 
 		}
 
@@ -63,10 +61,8 @@ namespace SoldeRo
 
 		public static MainModel mainModelData
 		{
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get => _mainModelData; 
 
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			set => _mainModelData = value;
 		}
 
@@ -101,7 +97,6 @@ namespace SoldeRo
 
 		private bool resendFlag;
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private void SystemEvents_PowerModeChanged(object sender, PowerModeChangedEventArgs e)
 		{
 			PowerModes powerModes = e.Mode;
@@ -140,7 +135,6 @@ namespace SoldeRo
 			isPushData = false;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private void Application_Startup(object sender, StartupEventArgs e)
 		{
 			try
@@ -230,7 +224,6 @@ namespace SoldeRo
 			}
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private void UpdateSysInfoFromFile()
 		{
 			string file = "SYSINFO_SOURCE_FILE";
@@ -273,7 +266,6 @@ namespace SoldeRo
 		/// <summary>
 		/// 设置语言选项
 		/// </summary>
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static void Set_SystemLanguage()
 		{
 			if (mainModelData.LanguageIndex != 0)
@@ -296,7 +288,6 @@ namespace SoldeRo
 			}
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public bool CheckSingle()
 		{
 			try
@@ -321,7 +312,6 @@ namespace SoldeRo
 			return false;
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private static void ActivateRunningInstance()
 		{
 			string windowTitle = "MAIN_WINDOW_TITLE";
@@ -337,7 +327,6 @@ namespace SoldeRo
 			}
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void Init_Config_Info()
 		{
 			StaticConfig.config_Info.SysInfo_File = "/Assets/Xml/SysInfo.xml";
@@ -505,7 +494,6 @@ namespace SoldeRo
 			}
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void InitData()
 		{
 			try

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading.Tasks;
 using Base;
@@ -30,7 +29,6 @@ namespace SoldeRo.Base
         /// </summary>
         public static int ErrCount = 0;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] sendData(byte[] cmd)
         {
             DateTime now;
@@ -99,7 +97,6 @@ namespace SoldeRo.Base
             return array;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void AsynRecive(Socket socket)
         {
             byte[] array = new byte[8];
@@ -215,7 +212,6 @@ namespace SoldeRo.Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void sendOperationData_bak(byte[] cmd)
         {
             try
@@ -258,7 +254,6 @@ namespace SoldeRo.Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static int NextSequence(int b)
         {
             int num = b + 1;
@@ -269,7 +264,6 @@ namespace SoldeRo.Base
             return num;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Set_Brightness(int brightness)
         {
             List<byte> list = new List<byte>();
@@ -290,7 +284,6 @@ namespace SoldeRo.Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool Set_Brightness2(int brightness)
         {
             if (ADBHelper.SendAdbCmd(string.Format("shell dat shell setbrightness {0}", brightness)).ToString().Contains("Success"))
@@ -300,7 +293,6 @@ namespace SoldeRo.Base
             return false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] Set_FanData_org(int surfaceTemperature, int CoreTemperature, int packageTemperature, int voltage, int CpuPower, int CPUUsage, int cpuSpeed, int MemoryUsage, int gpuTemp, int gpuLoadrate, int gpuFrequency, int speed, int GPUXianCunUsed, int GPUXianCunFuZai, int GpuFuZai, int GpuVoltage, int GpuPower, int GpuFszs, int RamUsed, int CpuSbzs, int HddWenDu, int HddCapacity, int HDDUsed, int HDDCanUse, int HddUsedRate, int LanUploadSpeed, int LanDownloadSpeed, int RamAvailable)
         {
             List<byte> list = new List<byte>();
@@ -353,7 +345,6 @@ namespace SoldeRo.Base
             return sendOperationData(list.ToArray());
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] Set_FanData(int surfaceTemperature, int CoreTemperature, int packageTemperature, int voltage, int CpuPower, int CPUUsage, int cpuSpeed, int RamSize, int MemoryUsage, int gpuTemp, int gpuLoadrate, int gpuFrequency, int speed, int GPUXianCunUsed, int GPUXianCunFuZai, int GpuFuZai, int GpuVoltage, int GpuPower, int GpuFszs, int RamUsed, int CpuSbzs, int HddWenDu, int HddCapacity, int HDDUsed, int HDDCanUse, int HddUsedRate, int LanUploadSpeed, int LanDownloadSpeed, int RamAvailable)
         {
             List<byte> list = new List<byte>();
@@ -405,7 +396,6 @@ namespace SoldeRo.Base
             return sendOperationData(list.ToArray());
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Set_FanData2(int surfaceTemperature, int CoreTemperature, int packageTemperature, int voltage, int CpuPower, int speed, int cpuFrequency, int CPUUsage, int MemoryUsage, int gpuTemp, int gpuLoadrate, int gpuFrequency)
         {
             List<byte> list = new List<byte>();
@@ -441,7 +431,6 @@ namespace SoldeRo.Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Set_ImageVideoOrDelete(string FileName)
         {
             List<byte> list = new List<byte>();
@@ -467,7 +456,6 @@ namespace SoldeRo.Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Set_BackgroundImage(int type, int showData, string Unit, string FileName)
         {
             List<byte> list = new List<byte>();
@@ -504,7 +492,6 @@ namespace SoldeRo.Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] Set_ImageVideoOrDelete(int number, string FileName)
         {
             List<byte> bytes = new List<byte>();
@@ -528,7 +515,6 @@ namespace SoldeRo.Base
             return sendData(bytes.ToArray());
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Set_OpenOrCloseScreen(int operation)
         {
             List<byte> list = new List<byte>();
@@ -545,7 +531,6 @@ namespace SoldeRo.Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Set_VideoLoopMode(int operation)
         {
             List<byte> list = new List<byte>();
@@ -562,7 +547,6 @@ namespace SoldeRo.Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Set_VideoRandomMode(int operation)
         {
             List<byte> list = new List<byte>();
@@ -579,7 +563,6 @@ namespace SoldeRo.Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] Get_TerminalVersion()
         {
             List<byte> list = new List<byte>();
@@ -597,7 +580,6 @@ namespace SoldeRo.Base
             return sendData(list.ToArray());
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] Get_TerminalEnvironmentalNoise()
         {
             List<byte> list = new List<byte>();
@@ -615,7 +597,6 @@ namespace SoldeRo.Base
             return sendData(list.ToArray());
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Set_PictureRotationAngle(int angle)
         {
             List<byte> list = new List<byte>();
@@ -632,7 +613,6 @@ namespace SoldeRo.Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Set_Language(int language)
         {
             List<byte> list = new List<byte>();
@@ -649,7 +629,6 @@ namespace SoldeRo.Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] Set_OTA()
         {
             List<byte> list = new List<byte>();
@@ -666,7 +645,6 @@ namespace SoldeRo.Base
             return null;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] Get_OTAVersion()
         {
             List<byte> list = new List<byte>();
@@ -683,7 +661,6 @@ namespace SoldeRo.Base
             return sendData(list.ToArray());
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Set_Time()
         {
             List<byte> list = new List<byte>();
@@ -705,7 +682,6 @@ namespace SoldeRo.Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Set_ThemeImage(int theme_index, int type, int showData, string Unit, string FileName)
         {
             List<byte> list = new List<byte>();
@@ -741,7 +717,6 @@ namespace SoldeRo.Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Set_DisplayTime(bool flag, string sFileName = "")
         {
             List<byte> list = new List<byte>();
@@ -774,7 +749,6 @@ namespace SoldeRo.Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool Set_DisplayDataByProject(int projectIndex, List<(int type, int data, string unit)> listData, string FileName, string background, string foreground, int angle)
         {
             var flag = false;
@@ -886,7 +860,6 @@ namespace SoldeRo.Base
             return flag;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static async Task Set_CustomThemeData(int number, List<ThemeElement> listData, string FileName)
         {
             List<byte> list = new List<byte>();
@@ -982,7 +955,6 @@ namespace SoldeRo.Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Set_Angle(int angle)
         {
             List<byte> list = new List<byte>();
@@ -999,7 +971,6 @@ namespace SoldeRo.Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool GetScreenState()
         {
             if (ADBHelper.SendAdbCmd("shell dumpsys power").ToString().Contains("mWakefulness=Awake"))
@@ -1009,7 +980,6 @@ namespace SoldeRo.Base
             return false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SetScreenState()
         {
             ADBHelper.SendAdbCmd("shell input keyevent 26");

@@ -1,13 +1,11 @@
 using System;
 using Microsoft.Research.DynamicDataDisplay.Common;
 using System.Windows;
-using System.Runtime.CompilerServices;
 
 namespace SoldeRo.Base
 {
     public partial class CpuHXTemperature : RingArray<TemperaturePoint>
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         static CpuHXTemperature()
         {
             CpuHXTemperature.InitializeRuntime();
@@ -16,31 +14,26 @@ namespace SoldeRo.Base
             CpuHXTemperature.curveTime = CpuHXTemperature.ToInt32(CpuHXTemperature.GetCurveTimeSetting());
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void InitializeRuntime()
         {
             SoldeRo.Runtime.RuntimeInitializer.Initialize();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool ReturnTrue()
         {
             return true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool ReturnFalse()
         {
             return false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetCurveTimeSetting()
         {
             return XmlHelper.GetCurveTime();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int ToInt32(object value)
         {
             // The setting must be a string holding a whole number; a non-numeric value throws

@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 namespace SoldeRo.Base
 {
 	public class FanByWinRing
@@ -11,7 +10,6 @@ namespace SoldeRo.Base
 		public static ushort ec_data_port11;
 		private static byte sioIndexPort = 46;
 		private static byte sioDataPort = 47;
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool Initialize()
 		{
 			ols = new Ols();
@@ -19,7 +17,6 @@ namespace SoldeRo.Base
 			// MSR access.
 			return ols.GetStatus() == 0u;
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SIOOpenConfig()
 		{
 			// This key sequence has to reach the index port before any configuration register can
@@ -29,25 +26,21 @@ namespace SoldeRo.Base
 			ols.WriteIoPortByte(sioIndexPort, 85);
 			ols.WriteIoPortByte(sioIndexPort, 85);
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SIOCloseConfig()
 		{
 			ols.WriteIoPortByte(sioIndexPort, 2);
 			ols.WriteIoPortByte(sioDataPort, 2);
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SIOWriteData(byte SIOIndex, byte SIOData)
 		{
 			ols.WriteIoPortByte(sioIndexPort, SIOIndex);
 			ols.WriteIoPortByte(sioDataPort, SIOData);
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte SIOReadData(byte SIOIndex)
 		{
 			ols.WriteIoPortByte(sioIndexPort, SIOIndex);
 			return ols.ReadIoPortByte(sioDataPort);
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public int GetAndUpdateFanSpeed(ushort hwm_indexPort, byte offset_HSB, byte offset_LSB)
 		{
 			byte divisor = 2;
@@ -65,7 +58,6 @@ namespace SoldeRo.Base
 			// RPM = 1350000 / (2 * count); a count of 675 gives 1000 RPM.
 			return 1350000 / (divisor * count);
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void InitSuperIO()
 		{
 			// Both possible config port pairs (0x2E/0x2F and 0x4E/0x4F) are unlocked because the
@@ -81,7 +73,6 @@ namespace SoldeRo.Base
 			ols.WriteIoPortByte(78, 85);
 			ols.WriteIoPortByte(78, 85);
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static int ReadPrimarySioWord(byte register)
 		{
 			ols.WriteIoPortByte(46, register);
@@ -91,7 +82,6 @@ namespace SoldeRo.Base
 			ols.WriteIoPortByte(46, (byte)(register + 1));
 			return value | ols.ReadIoPortByte(47);
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static int ReadSecondarySioWord(byte register)
 		{
 			ols.WriteIoPortByte(78, register);
@@ -99,14 +89,12 @@ namespace SoldeRo.Base
 			ols.WriteIoPortByte(78, (byte)(register + 1));
 			return value | ols.ReadIoPortByte(79);
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public string GetChipName()
 		{
 			ushort chipId = (ushort)ReadPrimarySioWord(32);
 			Console.WriteLine("" + Convert.ToString(chipId, 16));
 			return "" + Convert.ToString(chipId, 16);
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void InitEc()
 		{
 			// Logical device 4 is selected through register 7 and then enabled through register
@@ -135,7 +123,6 @@ namespace SoldeRo.Base
 			ols.WriteIoPortByte(ec_addr_port11, 19);
 			ols.WriteIoPortByte(ec_data_port11, 11);
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public int CpuTemp()
 		{
 			uint eax = uint.MinValue;
@@ -151,7 +138,6 @@ namespace SoldeRo.Base
 			// TjMax minus that; TjMax 100 and readout 35 give 65.
 			return (int)(tjMax - readout);
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public int GetFanRpm()
 		{
 			ols.WriteIoPortByte(ec_addr_port, 13);
@@ -166,7 +152,6 @@ namespace SoldeRo.Base
 			}
 			return (int)(1.35 * Math.Pow(10.0, 6.0) / (count * 2));
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public int GetFan2Rpm()
 		{
 			ols.WriteIoPortByte(ec_addr_port, 14);
@@ -179,7 +164,6 @@ namespace SoldeRo.Base
 			}
 			return (int)(1.35 * Math.Pow(10.0, 6.0) / (count * 2));
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public int GetFan3Rpm()
 		{
 			ols.WriteIoPortByte(ec_addr_port, 15);
@@ -192,7 +176,6 @@ namespace SoldeRo.Base
 			}
 			return (int)(1.35 * Math.Pow(10.0, 6.0) / (count * 2));
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public int GetFanRpm11()
 		{
 			ols.WriteIoPortByte(ec_addr_port11, 25);
@@ -205,7 +188,6 @@ namespace SoldeRo.Base
 			}
 			return (int)(1.35 * Math.Pow(10.0, 6.0) / (count * 2));
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public int GetSysFanRpm()
 		{
 			ols.WriteIoPortByte(ec_addr_port, 13);

@@ -16,7 +16,7 @@ using Rectangle = System.Drawing.Rectangle;
 
 namespace SoldeRo.Base
 {
-    public static class ImageHelper
+    public static partial class ImageHelper
     {
         [DllImport("gdi32.dll", EntryPoint = "DeleteObject", SetLastError = true)]
         private static extern bool DeleteObject(IntPtr hObject);
@@ -27,7 +27,6 @@ namespace SoldeRo.Base
         /// <param name="srcImage">源文件</param>
         /// <param name="percent">压缩比例 如等于0.8 则压缩到原来图片大小的80%</param>
         /// <returns>返回压缩后的图片</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static Bitmap PercentImage(Image srcImage, double percent)
         {
             //宽度
@@ -64,7 +63,6 @@ namespace SoldeRo.Base
         /// <param name="iWidth">压缩文件宽度</param>
         /// <param name="iHeight">压缩文件高度</param>
         /// <returns>返回压缩后的图片</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static Bitmap SizeImage(Image srcImage, int iWidth, int iHeight)
         {
             // Width and height are used as given, so the result is stretched whenever their ratio
@@ -96,7 +94,6 @@ namespace SoldeRo.Base
         /// <param name="strNewFile">压缩文件保存地址</param>
         /// <param name="iWidth">压缩文件宽度</param>
         /// <param name="iHeight">压缩文件高度</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void SizeImageWithOldPercent(Image srcImage, string strNewFile, int iWidth, int iHeight)
         {
             try
@@ -146,7 +143,6 @@ namespace SoldeRo.Base
         /// <summary> 
         /// 根据文件和文件路径创建图片缩略图 flag为图片质量
         /// </summary> 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static bool GetPicThumbnail(string sFile, string outPath, int flag)
         {
             var image = Image.FromFile(sFile);
@@ -199,7 +195,6 @@ namespace SoldeRo.Base
         /// <param name="StartY">起始位置Y</param>
         /// <param name="iWidth">裁剪宽度</param>
         /// <param name="iHeight">裁剪高度</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static Bitmap CutImage(Image b, int StartX, int StartY, int iWidth, int iHeight)
         {
             if (b == null)
@@ -245,7 +240,6 @@ namespace SoldeRo.Base
         /// <summary>
         /// Returns false on any failure, including when the source cannot be read or written back.
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static bool ResizeImage(string outFilePath, string sourceFilePath, int outWidth, int outtHeight)
         {
             try
@@ -296,7 +290,6 @@ namespace SoldeRo.Base
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static Bitmap GetThumbnailByPath(string filePath)
         {
             // The extra large shell thumbnail is cast to Bitmap. Any failure in the shell lookup
@@ -305,7 +298,6 @@ namespace SoldeRo.Base
                 .ExtraLargeBitmap;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static Bitmap ImageSourceToBitmap(ImageSource imageSource)
         {
             var source = (BitmapSource)imageSource;
@@ -323,7 +315,6 @@ namespace SoldeRo.Base
             return bitmapImage;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static ImageSource ToImageSource(this Bitmap bitmap)
         {
             // GetHbitmap creates a separate GDI bitmap that the caller owns. It is deleted once
@@ -346,7 +337,6 @@ namespace SoldeRo.Base
             return wpfBitmap;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static BitmapImage ConvertBitmap(Bitmap bitmap)
         {
             var memoryStream = new MemoryStream();
@@ -361,14 +351,12 @@ namespace SoldeRo.Base
             return bitmapImage;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static BitmapImage GetVideoImageByPath(string filePath)
         {
             return (BitmapImage)ConvertBitmap((Bitmap)
                 Microsoft.WindowsAPICodePack.Shell.ShellFile.FromFilePath(filePath).Thumbnail.ExtraLargeBitmap);
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static BitmapSource LoadImage(string path)
         {
             byte[] bytes;

@@ -12,7 +12,7 @@ namespace SoldeRo.Base
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            var imagesize = ImageHelper1.GetMinImageSize((string)value);
+            var imagesize = ImageHelper.GetMinImageSize((string)value);
             return imagesize.Width;
         }
 

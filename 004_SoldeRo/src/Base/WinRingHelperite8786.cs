@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 
 namespace SoldeRo.Base
 {
@@ -10,7 +9,6 @@ namespace SoldeRo.Base
 
 		private static ushort dataPort;
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static int GetDate(int DateType)
 		{
 			if (!InitializeOls())
@@ -44,20 +42,17 @@ namespace SoldeRo.Base
 			return DateType;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static bool InitializeOls()
 		{
 			ols = new Ols();
 			return ols.GetStatus() == 0;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void DeinitializeOls()
 		{
 			ols.DeinitializeOls();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void SIOOpenConfig()
 		{
 			// Writes the four-byte key that puts the chip into configuration mode; the index/data
@@ -68,7 +63,6 @@ namespace SoldeRo.Base
 			ols.WriteIoPortByte(indexPort, 85);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void SIOCloseConfig()
 		{
 			// Writing 2 to register 2 leaves configuration mode; this must run before the monitor
@@ -77,21 +71,18 @@ namespace SoldeRo.Base
 			ols.WriteIoPortByte(dataPort, 2);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static void SIOWriteData(byte index, byte value)
 		{
 			ols.WriteIoPortByte(indexPort, index);
 			ols.WriteIoPortByte(dataPort, value);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static byte SIOReadData(byte SIOIndex)
 		{
 			ols.WriteIoPortByte(indexPort, SIOIndex);
 			return ols.ReadIoPortByte(dataPort);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static int GetAndUpdateFanSpeed(ushort hwm_indexPort, byte offset_HSB, byte offset_LSB)
 		{
 			ols.WriteIoPortByte(hwm_indexPort, offset_LSB);
@@ -109,7 +100,6 @@ namespace SoldeRo.Base
 			return 1350000 / (divisor * num);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		static WinRingHelperite8786()
 		{
 			indexPort = 46;

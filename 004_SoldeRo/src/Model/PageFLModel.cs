@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using SoldeRo.Base;
 
 namespace SoldeRo.Model;
@@ -8,7 +7,6 @@ namespace SoldeRo.Model;
 /// </summary>
 public class PageFLModel : ShareData
 {
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public PageFLModel()
 	{
 	}

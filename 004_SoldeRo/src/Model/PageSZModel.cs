@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Windows.Media;
 using CommonServiceLocator;
 using GalaSoft.MvvmLight;
@@ -59,12 +58,10 @@ public partial class PageSZModel : ObservableObject
 	/// </summary>
 	public bool IsMinOrClose
 	{
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
 			return _isMinOrClose;
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		set
 		{
 			_isMinOrClose = value;
@@ -75,12 +72,10 @@ public partial class PageSZModel : ObservableObject
 
 	public bool IsOpenStart
 	{
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
 			return _isOpenStart;
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		set
 		{
 			_isOpenStart = value;
@@ -92,12 +87,10 @@ public partial class PageSZModel : ObservableObject
 
 	public int TemperatureUnitIndex
 	{
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
 			return _temperatureUnitIndex;
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		set
 		{
 			_temperatureUnitIndex = value;
@@ -109,12 +102,10 @@ public partial class PageSZModel : ObservableObject
 
 	public string TemperatureUnit
 	{
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
 			return _temperatureUnit;
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		set
 		{
 			_temperatureUnit = value;
@@ -124,12 +115,10 @@ public partial class PageSZModel : ObservableObject
 
 	public int LanguageIndex
 	{
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
 			return _languageIndex;
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		set
 		{
 			_languageIndex = value;
@@ -141,12 +130,10 @@ public partial class PageSZModel : ObservableObject
 
 	public string SoftwareVersion
 	{
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
 			return _softwareVersion;
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		set
 		{
 			_softwareVersion = value;
@@ -156,12 +143,10 @@ public partial class PageSZModel : ObservableObject
 
 	public int UpdateIndex
 	{
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
 			return _updateIndex;
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		set
 		{
 			_updateIndex = value;
@@ -172,12 +157,10 @@ public partial class PageSZModel : ObservableObject
 
 	public string SoftwareUpdate
 	{
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
 			return _softwareUpdate;
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		set
 		{
 			_softwareUpdate = value;
@@ -187,12 +170,10 @@ public partial class PageSZModel : ObservableObject
 
 	public string WebSiteUrl
 	{
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
 			return _webSiteUrl;
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		set
 		{
 			_webSiteUrl = value;
@@ -202,12 +183,10 @@ public partial class PageSZModel : ObservableObject
 
 	public Uri WebSiteUri
 	{
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
 			return _webSiteUri;
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		set
 		{
 			_webSiteUri = value;
@@ -217,12 +196,10 @@ public partial class PageSZModel : ObservableObject
 
 	public string QualityAssurance
 	{
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
 			return _qualityAssurance;
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		set
 		{
 			_qualityAssurance = value;
@@ -232,12 +209,10 @@ public partial class PageSZModel : ObservableObject
 
 	public string Telphone
 	{
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
 			return _telphone;
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		set
 		{
 			_telphone = value;
@@ -247,12 +222,10 @@ public partial class PageSZModel : ObservableObject
 
 	public ImageSource QrCode
 	{
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
 			return _qrCode;
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		set
 		{
 			_qrCode = value;
@@ -285,7 +258,6 @@ public partial class PageSZModel : ObservableObject
 	/// <summary>
 	/// Fields keep their defaults (false, 0, null) unless InitializeSettings assigns them.
 	/// </summary>
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public PageSZModel()
 	{
 		// Passing this lets the initializer fill settings through the setters, which also raises

@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using System.Windows;
 using SoldeRo.Base;
 using SoldeRo.Model;
@@ -32,7 +31,6 @@ namespace SoldeRo.UserControls
             CPU型号,
             NONE,
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SetDisplayData(DisplayDataItem item, ShowType showType)
         {
             // A blank reading is replaced by the text from GetXianshi(2050) rather than left

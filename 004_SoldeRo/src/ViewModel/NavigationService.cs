@@ -3,7 +3,6 @@ using GalaSoft.MvvmLight.Views;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -22,12 +21,10 @@ namespace SoldeRo.ViewModel
 
         public string CurrentPageKey
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return _currentPageKey;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
                 Set(() => CurrentPageKey, ref _currentPageKey, value);
@@ -36,26 +33,22 @@ namespace SoldeRo.ViewModel
 
         public object Parameter
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return _parameter;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
                 _parameter = value;
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public NavigationService()
         {
             _pagesByKey = new Dictionary<string, Uri>();
             _history = new List<string>();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void GoBack()
         {
             // Keeps the first page in the history, so going back from the only entry does nothing.
@@ -71,13 +64,11 @@ namespace SoldeRo.ViewModel
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void NavigateTo(string pageKey)
         {
             NavigateTo(pageKey, "");
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void NavigateTo(string pageKey, object parameter)
         {
             lock (_pagesByKey)
@@ -111,7 +102,6 @@ namespace SoldeRo.ViewModel
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Configure(string key, Uri pageType)
         {
             // Registering an existing key replaces its address, so the last call for a key wins.
@@ -128,7 +118,6 @@ namespace SoldeRo.ViewModel
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static FrameworkElement FindVisualChildByName(DependencyObject parent, string name)
         {
             int count = VisualTreeHelper.GetChildrenCount(parent);

@@ -4,7 +4,7 @@ using System.Windows.Media.Imaging;
 
 namespace SoldeRo.Base
 {
-    public class ImageHelper1
+    public static partial class ImageHelper
     {
         /// <summary>
         /// Scales so the shorter side is 200 and keeps the aspect ratio: 800x400 gives 400x200.
