@@ -32,7 +32,7 @@ namespace SoldeRo.Base
         public static byte[] sendData(byte[] cmd)
         {
             DateTime now;
-            byte[] array = new byte[8];
+            byte[] reply = new byte[8];
             try
             {
                 // Connect throws on refusal, so this loop normally runs once. Either it exits
@@ -43,9 +43,8 @@ namespace SoldeRo.Base
                     _sock.Connect(new IPEndPoint(IPAddress.Parse("127.0.0.1"), port));
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                _ = ex.Message;
                 try
                 {
                     // A socket whose connect failed cannot be reused for another connect, so it is
@@ -61,9 +60,8 @@ namespace SoldeRo.Base
                         _sock.Connect(new IPEndPoint(IPAddress.Parse("127.0.0.1"), port));
                     }
                 }
-                catch (SocketException ex2)
+                catch (SocketException)
                 {
-                    _ = ex2.Message;
                 }
             }
             try
@@ -79,30 +77,30 @@ namespace SoldeRo.Base
                     now = DateTime.Now;
                     // Index 5 is the command byte. Each frame is two header bytes, a two-byte
                     // length, the sequence byte, and then the command.
-                    Console.WriteLine(now.ToString() + "  发送:" + string.Format("{1}:{0}", cmd[5], DataHandle.ByteArrayToHexString(cmd.ToArray())));
-                    LogHelper.Debug(string.Format("{1}:{0}", cmd[5], DataHandle.ByteArrayToHexString(cmd.ToArray())));
+                    Console.WriteLine(now.ToString() + "  发送:" + string.Format("{1}:{0}", cmd[5], DataHandle.ByteArrayToHexString(cmd)));
+                    LogHelper.Debug(string.Format("{1}:{0}", cmd[5], DataHandle.ByteArrayToHexString(cmd)));
                     _sock.Send(cmd);
                     // A single Receive may return fewer than 8 bytes. The rest of the buffer then
                     // stays zero, and callers comparing text rely on trimming those zeros.
-                    _sock.Receive(array);
+                    _sock.Receive(reply);
                     now = DateTime.Now;
-                    Console.WriteLine(now.ToString() + "  接收:" + DataHandle.ByteArrayToHexString(array.ToArray()));
-                    LogHelper.Debug("  接收:" + DataHandle.ByteArrayToHexString(array.ToArray()));
+                    Console.WriteLine(now.ToString() + "  接收:" + DataHandle.ByteArrayToHexString(reply));
+                    LogHelper.Debug("  接收:" + DataHandle.ByteArrayToHexString(reply));
                 }
             }
             catch (Exception ex3)
             {
                 LogHelper.Error("  接收:" + ex3.Message, ex3);
             }
-            return array;
+            return reply;
         }
 
         public static void AsynRecive(Socket socket)
         {
-            byte[] array = new byte[8];
+            byte[] buffer = new byte[8];
             try
             {
-                socket.BeginReceive(array, 0, array.Length, SocketFlags.None, ar =>
+                socket.BeginReceive(buffer, 0, buffer.Length, SocketFlags.None, ar =>
                 {
                     // A closed socket throws here and a closed peer reads 0 bytes; both end the loop.
                     try
@@ -185,7 +183,7 @@ namespace SoldeRo.Base
                         _sock.ReceiveTimeout = 3000;
                         _sock.Send(cmd);
                         _sock.Receive(result);
-                        Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][发送] ") + DataHandle.ByteArrayToHexString(cmd.ToArray()));
+                        Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][发送] ") + DataHandle.ByteArrayToHexString(cmd));
 
             }
             catch (Exception ex)
@@ -223,7 +221,6 @@ namespace SoldeRo.Base
             }
             catch (Exception ex)
             {
-                _ = ex.Message;
                 LogHelper.Error("  发送:" + ex.Message, ex);
                 try
                 {
@@ -240,12 +237,11 @@ namespace SoldeRo.Base
             {
                 _sock.Send(cmd);
                 DateTime now = DateTime.Now;
-                Console.WriteLine(now.ToString() + "  发送:" + string.Format("{1}:{0}", cmd[5], DataHandle.ByteArrayToHexString(cmd.ToArray())));
-                LogHelper.Debug(string.Format("{1}:{0}", cmd[5], DataHandle.ByteArrayToHexString(cmd.ToArray())));
+                Console.WriteLine(now.ToString() + "  发送:" + string.Format("{1}:{0}", cmd[5], DataHandle.ByteArrayToHexString(cmd)));
+                LogHelper.Debug(string.Format("{1}:{0}", cmd[5], DataHandle.ByteArrayToHexString(cmd)));
             }
             catch (Exception ex2)
             {
-                _ = ex2.Message;
                 LogHelper.Error("  发送:" + ex2.Message, ex2);
                 _sock.Shutdown(SocketShutdown.Both);
                 _sock.Close();
@@ -256,12 +252,12 @@ namespace SoldeRo.Base
 
         private static int NextSequence(int b)
         {
-            int num = b + 1;
+            int next = b + 1;
             if (b >= 65536)
             {
                 b = 0;
             }
-            return num;
+            return next;
         }
 
         public static void Set_Brightness(int brightness)
@@ -439,15 +435,15 @@ namespace SoldeRo.Base
             list.AddRange(BitConverter.GetBytes((ushort)35));
             list.Add((byte)NextSequence(0));
             list.Add((byte)31);
-            byte[] array = Encoding.UTF8.GetBytes(FileName);
-            if (array.Length > 32)
+            byte[] nameBytes = Encoding.UTF8.GetBytes(FileName);
+            if (nameBytes.Length > 32)
             {
                 return;
             }
-            list.AddRange(array);
+            list.AddRange(nameBytes);
             // Zero padding keeps the field at exactly 32 bytes, so the checksum position stays
             // fixed.
-            DataHandle.List_Add(list, 0, 32 - array.Length);
+            DataHandle.List_Add(list, 0, 32 - nameBytes.Length);
             byte value = DataHandle.CheckSum(list.ToArray(), list.Count, 0);
             list.Add(value);
             if (StaticConfig.IsConnection)
@@ -466,24 +462,24 @@ namespace SoldeRo.Base
             list.Add((byte)34);
             list.Add((byte)type);
             list.AddRange(BitConverter.GetBytes((ushort)showData));
-            byte[] array = Encoding.UTF8.GetBytes(Unit);
+            byte[] unitBytes = Encoding.UTF8.GetBytes(Unit);
             // The unit is padded to 3 bytes when it fits in 3 UTF-8 bytes, else sent empty.
-            if (array.Length <= 3)
+            if (unitBytes.Length <= 3)
             {
-                list.AddRange(array);
-                DataHandle.List_Add(list, 0, 3 - array.Length);
+                list.AddRange(unitBytes);
+                DataHandle.List_Add(list, 0, 3 - unitBytes.Length);
             }
             else
                 DataHandle.List_Add(list, 0, 3);
-            byte[] array2 = Encoding.UTF8.GetBytes(FileName);
+            byte[] nameBytes = Encoding.UTF8.GetBytes(FileName);
             // This check comes after the earlier fields have been added. Returning here discards
             // the partly built frame, and nothing is sent.
-            if (array2.Length > 32)
+            if (nameBytes.Length > 32)
             {
                 return;
             }
-            list.AddRange(array2);
-            DataHandle.List_Add(list, 0, 32 - array2.Length);
+            list.AddRange(nameBytes);
+            DataHandle.List_Add(list, 0, 32 - nameBytes.Length);
             byte value = DataHandle.CheckSum(list.ToArray(), list.Count, 0);
             list.Add(value);
             if (StaticConfig.IsConnection)
@@ -694,21 +690,21 @@ namespace SoldeRo.Base
             list.Add((byte)theme_index);
             list.Add((byte)type);
             list.AddRange(BitConverter.GetBytes((ushort)showData));
-            byte[] array = Encoding.UTF8.GetBytes(Unit);
-            if (array.Length <= 3)
+            byte[] unitBytes = Encoding.UTF8.GetBytes(Unit);
+            if (unitBytes.Length <= 3)
             {
-                list.AddRange(array);
-                DataHandle.List_Add(list, 0, 3 - array.Length);
+                list.AddRange(unitBytes);
+                DataHandle.List_Add(list, 0, 3 - unitBytes.Length);
             }
             else
                 DataHandle.List_Add(list, 0, 3);
-            byte[] array2 = Encoding.UTF8.GetBytes(FileName);
-            if (array2.Length > 32)
+            byte[] nameBytes = Encoding.UTF8.GetBytes(FileName);
+            if (nameBytes.Length > 32)
             {
                 return;
             }
-            list.AddRange(array2);
-            DataHandle.List_Add(list, 0, 32 - array2.Length);
+            list.AddRange(nameBytes);
+            DataHandle.List_Add(list, 0, 32 - nameBytes.Length);
             list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
             Console.WriteLine(string.Format("{0},{1},{2},{3},{4}", theme_index, type, showData, Unit, FileName));
             if (StaticConfig.IsConnection)
@@ -735,13 +731,13 @@ namespace SoldeRo.Base
                 list.Add(1);
             }
             // With the default empty name, the 32-byte field is all zero padding.
-            byte[] array = Encoding.UTF8.GetBytes(sFileName);
-            if (array.Length > 32)
+            byte[] nameBytes = Encoding.UTF8.GetBytes(sFileName);
+            if (nameBytes.Length > 32)
             {
                 return;
             }
-            list.AddRange(array);
-            DataHandle.List_Add(list, 0, 32 - array.Length);
+            list.AddRange(nameBytes);
+            DataHandle.List_Add(list, 0, 32 - nameBytes.Length);
             list.Add(DataHandle.CheckSum(list.ToArray(), list.Count, 0));
             if (StaticConfig.IsConnection)
             {
@@ -751,7 +747,7 @@ namespace SoldeRo.Base
 
         public static bool Set_DisplayDataByProject(int projectIndex, List<(int type, int data, string unit)> listData, string FileName, string background, string foreground, int angle)
         {
-            var flag = false;
+            var ok = false;
             List<byte> list = new List<byte>
             {
                 170,
@@ -775,14 +771,14 @@ namespace SoldeRo.Base
                     list.Add((byte)type);
                     list.AddRange(BitConverter.GetBytes((ushort)data));
                     var text = unit;
-                    var array = Encoding.UTF8.GetBytes(text);
+                    var unitBytes = Encoding.UTF8.GetBytes(text);
                     // Type 18 carries a longer 25-byte text field instead of the 3-byte unit.
                     if (type == 18)
                     {
-                        if (array.Length <= 25)
+                        if (unitBytes.Length <= 25)
                         {
-                            list.AddRange(array);
-                            DataHandle.List_Add(list, 0, 25 - array.Length);
+                            list.AddRange(unitBytes);
+                            DataHandle.List_Add(list, 0, 25 - unitBytes.Length);
                         }
                         else
                         {
@@ -795,10 +791,10 @@ namespace SoldeRo.Base
                             DataHandle.List_Add(list, 0, 25 - value.Length);
                         }
                     }
-                    else if (array.Length <= 3)
+                    else if (unitBytes.Length <= 3)
                     {
-                        list.AddRange(array);
-                        DataHandle.List_Add(list, 0, 3 - array.Length);
+                        list.AddRange(unitBytes);
+                        DataHandle.List_Add(list, 0, 3 - unitBytes.Length);
                     }
                     else
                         DataHandle.List_Add(list, 0, 3);
@@ -813,7 +809,7 @@ namespace SoldeRo.Base
             else
             {
                 // Any oversized string field aborts before sending, and the method returns false.
-                return flag;
+                return ok;
             }
 
             bytes2 = Encoding.UTF8.GetBytes(background);
@@ -824,7 +820,7 @@ namespace SoldeRo.Base
             }
             else
             {
-                return flag;
+                return ok;
             }
 
             bytes3 = Encoding.UTF8.GetBytes(foreground);
@@ -835,7 +831,7 @@ namespace SoldeRo.Base
             }
             else
             {
-                return flag;
+                return ok;
             }
 
             list.AddRange(BitConverter.GetBytes((ushort) angle));
@@ -851,13 +847,13 @@ namespace SoldeRo.Base
             // after trimming, so it also yields false.
             if (buffer == null)
             {
-                return flag;
+                return ok;
             }
 
             // new char[1] holds a single '\0', so only the trailing zero padding of the 8-byte
             // reply is trimmed.
-            flag = Encoding.UTF8.GetString(buffer).TrimEnd(new char[1]) == "OK";
-            return flag;
+            ok = Encoding.UTF8.GetString(buffer).TrimEnd(new char[1]) == "OK";
+            return ok;
         }
 
         public static async Task Set_CustomThemeData(int number, List<ThemeElement> listData, string FileName)
@@ -895,27 +891,27 @@ namespace SoldeRo.Base
             }
 
             list = null;
-            int num = 8;
+            int pageSize = 8;
             // Ceiling division gives the number of frames. 20 elements give 3 frames of 8, 8 and
             // 4, and an empty list sends only the header frame.
-            int num2 = listData.Count / num + ((listData.Count % num > 0) ? 1 : 0);
-            for (int i = 0; i < num2; i++)
+            int pageCount = listData.Count / pageSize + ((listData.Count % pageSize > 0) ? 1 : 0);
+            for (int i = 0; i < pageCount; i++)
             {
-                List<ThemeElement> list2 = listData.Skip(i * num).Take(num).ToList();
+                List<ThemeElement> page = listData.Skip(i * pageSize).Take(pageSize).ToList();
                 list = new List<byte>();
                 list.Add(170);
                 list.Add(245);
                 // Each element takes 17 bytes: type 1, data type 1, unit 3, X 2, Y 2, size 2 and
                 // colour 6. For example, 8 elements give a declared length of 141.
-                list.AddRange(BitConverter.GetBytes((ushort)(5 + list2.Count * 17)));
+                list.AddRange(BitConverter.GetBytes((ushort)(5 + page.Count * 17)));
                 list.Add((byte)NextSequence(number));
                 list.Add(57);
-                list.Add((byte)list2.Count);
+                list.Add((byte)page.Count);
                 // The 0 here, where the header frame has 1, marks this as an element frame.
                 list.Add(0);
-                if (list2 != null && list2.Count > 0)
+                if (page != null && page.Count > 0)
                 {
-                    foreach (ThemeElement item in list2)
+                    foreach (ThemeElement item in page)
                     {
                         list.Add((byte)item.ElementType);
                         list.Add((byte)item.DataType);
