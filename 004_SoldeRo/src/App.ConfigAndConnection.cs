@@ -35,10 +35,10 @@ namespace SoldeRo
                 // This block is in finally so that both the loaded path and the fallback path get
                 // the handler, theme list and subscriptions.
                 App.mainModelData.PropertyChanged += this.MainData_PropertyChanged;
-                string text2 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigCustomThemePath");
-                if (Directory.Exists(text2))
+                string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigCustomThemePath");
+                if (Directory.Exists(path))
                 {
-                    foreach (FileInfo fileInfo in new DirectoryInfo(text2).GetFiles())
+                    foreach (FileInfo fileInfo in new DirectoryInfo(path).GetFiles())
                     {
                         // Only files ending in ".short" become custom themes. Other files in the
                         // folder are ignored.
@@ -56,34 +56,34 @@ namespace SoldeRo
                 }
                 // The settings file itself is BaseDirectory\ConfigPath, so the theme list sits beside
                 // it rather than in a folder of that name.
-                text2 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigFilePath");
+                path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigFilePath");
                 // Custom theme definitions are optional. With no file, only the ".short" themes
                 // are listed.
-                if (File.Exists(text2))
+                if (File.Exists(path))
                 {
-                    XmlSerializer xmlSerializer2 = new XmlSerializer(typeof(List<DefaultThemeModel>));
-                    FileStream fileStream2 = new FileStream(text2, FileMode.Open);
+                    XmlSerializer xmlSerializer = new XmlSerializer(typeof(List<DefaultThemeModel>));
+                    FileStream fileStream = new FileStream(path, FileMode.Open);
                     try
                     {
-                        App.mainModelData.CustomDefaultThemeItems = (List<DefaultThemeModel>)xmlSerializer2.Deserialize(fileStream2);
+                        App.mainModelData.CustomDefaultThemeItems = (List<DefaultThemeModel>)xmlSerializer.Deserialize(fileStream);
                     }
                     finally
                     {
-                        if (fileStream2 != null)
+                        if (fileStream != null)
                         {
-                            fileStream2.Dispose();
+                            fileStream.Dispose();
                         }
                     }
                     foreach (DefaultThemeModel defaultThemeModel in App.mainModelData.CustomDefaultThemeItems)
                     {
-                        List<ThemeComboxItem> customThemeItems2 = App.mainModelData.CustomThemeItems;
-                        ThemeComboxItem themeComboxItem2 = new ThemeComboxItem();
+                        List<ThemeComboxItem> customThemeItems = App.mainModelData.CustomThemeItems;
+                        ThemeComboxItem themeComboxItem = new ThemeComboxItem();
                         // Saved copies are found again by their title.
-                        themeComboxItem2.Name = defaultThemeModel.ThemeTitle;
+                        themeComboxItem.Name = defaultThemeModel.ThemeTitle;
                         // Entries built from the serialized list carry an empty FilePath, unlike
                         // entries backed by a ".short" file.
-                        themeComboxItem2.FilePath = "";
-                        customThemeItems2.Add(themeComboxItem2);
+                        themeComboxItem.FilePath = "";
+                        customThemeItems.Add(themeComboxItem);
                     }
                 }
             }
@@ -97,9 +97,9 @@ namespace SoldeRo
         public static void SaveCustomThemeConfigData()
         {
             // Beside the settings file BaseDirectory\ConfigPath, as LoadConfigData reads it.
-            string text = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigFilePath");
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigFilePath");
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(List<DefaultThemeModel>));
-            FileStream fileStream = new FileStream(text, FileMode.Create);
+            FileStream fileStream = new FileStream(path, FileMode.Create);
             try
             {
                 xmlSerializer.Serialize(fileStream, App.mainModelData.CustomDefaultThemeItems);

@@ -42,7 +42,7 @@ namespace SoldeRo
             }
             catch (Exception ex)
             {
-                LogHelper.Error("CloseADB:" + ex.Message.ToString());
+                LogHelper.Error("CloseADB:" + ex.Message);
             }
         }
 
@@ -58,7 +58,7 @@ namespace SoldeRo
             }
             catch (Exception ex)
             {
-                LogHelper.Error("CloseFFmepg:" + ex.Message.ToString());
+                LogHelper.Error("CloseFFmepg:" + ex.Message);
             }
         }
 
@@ -75,7 +75,7 @@ namespace SoldeRo
             }
             catch (Exception ex)
             {
-                LogHelper.Error("CloseAutoUpdater:" + ex.Message.ToString());
+                LogHelper.Error("CloseAutoUpdater:" + ex.Message);
             }
         }
 
@@ -87,7 +87,7 @@ namespace SoldeRo
             }
             catch (Exception ex)
             {
-                LogHelper.Error(ex.Message.ToString());
+                LogHelper.Error(ex.Message);
             }
         }
 
@@ -107,7 +107,7 @@ namespace SoldeRo
             }
             catch (Exception ex)
             {
-                LogHelper.Error(ex.Message.ToString());
+                LogHelper.Error(ex.Message);
                 // On any failure, including DisplayDataItems being null, the caller gets null
                 // rather than an empty list.
                 return null;

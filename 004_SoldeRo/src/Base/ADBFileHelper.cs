@@ -434,7 +434,7 @@ namespace SoldeRo.Base
             list.Add(245);
             list.AddRange(BitConverter.GetBytes((ushort)35));
             list.Add((byte)NextSequence(0));
-            list.Add((byte)31);
+            list.Add(31);
             byte[] nameBytes = Encoding.UTF8.GetBytes(FileName);
             if (nameBytes.Length > 32)
             {
@@ -459,7 +459,7 @@ namespace SoldeRo.Base
             list.Add(245);
             list.AddRange(BitConverter.GetBytes((ushort)41));
             list.Add((byte)NextSequence(0));
-            list.Add((byte)34);
+            list.Add(34);
             list.Add((byte)type);
             list.AddRange(BitConverter.GetBytes((ushort)showData));
             byte[] unitBytes = Encoding.UTF8.GetBytes(Unit);

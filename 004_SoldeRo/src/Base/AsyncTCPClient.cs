@@ -187,10 +187,10 @@ namespace SoldeRo.Base
         {
             ReceiveContext context = new ReceiveContext();
             context.socket = socket;
-            byte[] array = new byte[1024];
+            byte[] buffer = new byte[1024];
             try
             {
-                context.socket.BeginReceive(array, 0, array.Length, SocketFlags.None, new AsyncCallback(context.OnReceived), null);
+                context.socket.BeginReceive(buffer, 0, buffer.Length, SocketFlags.None, new AsyncCallback(context.OnReceived), null);
 
             }
             catch (Exception ex)

@@ -58,12 +58,12 @@ namespace SoldeRo.Model
         /// <summary>
         /// 读取设置文件：没有文件时用默认设置；读取失败时也用默认设置
         /// </summary>
-        public static MainModel Load(string text)
+        public static MainModel Load(string path)
         {
             MainModel model;
             try
             {
-                if (!File.Exists(text))
+                if (!File.Exists(path))
                 {
                     model = new MainModel();
                     model.Init();
@@ -71,7 +71,7 @@ namespace SoldeRo.Model
                 else
                 {
                     XmlSerializer xmlSerializer = new XmlSerializer(typeof(MainModel));
-                    FileStream fileStream = new FileStream(text, FileMode.Open);
+                    FileStream fileStream = new FileStream(path, FileMode.Open);
                     try
                     {
                         model = (MainModel)xmlSerializer.Deserialize(fileStream);
@@ -105,12 +105,12 @@ namespace SoldeRo.Model
         /// <summary>
         /// 保存设置文件（覆盖原文件）
         /// </summary>
-        public void Save(string text)
+        public void Save(string path)
         {
             XmlSerializer xmlSerializer = new XmlSerializer(GetType());
             // FileMode.Create truncates an existing file, so the saved XML fully replaces the
             // previous settings.
-            FileStream fileStream = new FileStream(text, FileMode.Create);
+            FileStream fileStream = new FileStream(path, FileMode.Create);
             try
             {
                 xmlSerializer.Serialize(fileStream, this);

@@ -257,7 +257,7 @@ namespace SoldeRo.ViewModel
 
                 // Other pages listen for "Language_update" and receive the new index as the
                 // payload.
-                MessageBus.Instance.Publish("Language_update", (object)index);
+                MessageBus.Instance.Publish("Language_update", index);
             }
             catch (Exception ex)
             {
