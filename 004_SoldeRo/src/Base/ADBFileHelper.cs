@@ -496,13 +496,13 @@ namespace SoldeRo.Base
             bytes.AddRange(BitConverter.GetBytes((ushort)35));
             bytes.Add((byte)NextSequence(number));
             bytes.Add(31);
-            byte[] bytes2 = Encoding.UTF8.GetBytes(FileName);
-            if (bytes2.Length > 32)
+            byte[] nameBytes = Encoding.UTF8.GetBytes(FileName);
+            if (nameBytes.Length > 32)
             {
                 return null;
             }
-            bytes.AddRange(bytes2);
-            DataHandle.List_Add(bytes, 0, 32 - bytes2.Length);
+            bytes.AddRange(nameBytes);
+            DataHandle.List_Add(bytes, 0, 32 - nameBytes.Length);
             bytes.Add(DataHandle.CheckSum(bytes.ToArray(), bytes.Count, 0));
             if (!StaticConfig.IsConnection)
             {
@@ -754,8 +754,8 @@ namespace SoldeRo.Base
                 245
             };
             byte[] bytes;
-            byte[] bytes2;
-            byte[] bytes3;
+            byte[] backgroundBytes;
+            byte[] foregroundBytes;
             // Declared length is 80 plus 6 per entry, matching the 6-byte entry shape, and 22 more
             // for each type 18 entry's 25-byte text. For example, 3 plain entries give 98.
             list.AddRange(BitConverter.GetBytes((ushort) (80 + listData.Count * 6 + listData.Count(d => d.type == 18) * 22)));
@@ -812,22 +812,22 @@ namespace SoldeRo.Base
                 return ok;
             }
 
-            bytes2 = Encoding.UTF8.GetBytes(background);
-            if (bytes2.Length <= 6)
+            backgroundBytes = Encoding.UTF8.GetBytes(background);
+            if (backgroundBytes.Length <= 6)
             {
-                list.AddRange(bytes2);
-                DataHandle.List_Add(list, 0, 6 - bytes2.Length);
+                list.AddRange(backgroundBytes);
+                DataHandle.List_Add(list, 0, 6 - backgroundBytes.Length);
             }
             else
             {
                 return ok;
             }
 
-            bytes3 = Encoding.UTF8.GetBytes(foreground);
-            if (bytes3.Length <= 6)
+            foregroundBytes = Encoding.UTF8.GetBytes(foreground);
+            if (foregroundBytes.Length <= 6)
             {
-                list.AddRange(bytes3);
-                DataHandle.List_Add(list, 0, 6 - bytes3.Length);
+                list.AddRange(foregroundBytes);
+                DataHandle.List_Add(list, 0, 6 - foregroundBytes.Length);
             }
             else
             {
@@ -915,11 +915,11 @@ namespace SoldeRo.Base
                     {
                         list.Add((byte)item.ElementType);
                         list.Add((byte)item.DataType);
-                        byte[] bytes2 = Encoding.UTF8.GetBytes(item.DataUnit);
-                        if (bytes2.Length <= 3)
+                        byte[] unitBytes = Encoding.UTF8.GetBytes(item.DataUnit);
+                        if (unitBytes.Length <= 3)
                         {
-                            list.AddRange(bytes2);
-                            DataHandle.List_Add(list, 0, 3 - bytes2.Length);
+                            list.AddRange(unitBytes);
+                            DataHandle.List_Add(list, 0, 3 - unitBytes.Length);
                         }
 
                         // Coordinates are cast to ushort, so negative positions wrap to large
@@ -931,11 +931,11 @@ namespace SoldeRo.Base
                         list.AddRange(BitConverter.GetBytes((ushort)(14.0 * item.ScaleX)));
                         // The colour is sent as hex text without '#', for example "FF8800", in a
                         // 6-byte field.
-                        byte[] bytes3 = Encoding.UTF8.GetBytes(item.ColorString.Replace("#", ""));
-                        if (bytes3.Length <= 6)
+                        byte[] colorBytes = Encoding.UTF8.GetBytes(item.ColorString.Replace("#", ""));
+                        if (colorBytes.Length <= 6)
                         {
-                            list.AddRange(bytes3);
-                            DataHandle.List_Add(list, 0, 6 - bytes3.Length);
+                            list.AddRange(colorBytes);
+                            DataHandle.List_Add(list, 0, 6 - colorBytes.Length);
                         }
                     }
                 }

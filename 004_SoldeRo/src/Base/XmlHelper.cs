@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
@@ -30,25 +29,15 @@ namespace SoldeRo.Base
                     doc.Load(filePath);
                     var root = doc.DocumentElement;
                     var node = doc.SelectSingleNode("List");
-                    IEnumerator enumerator = doc.GetElementsByTagName("Info").GetEnumerator();
-                    try
+                    foreach (XmlNode info in doc.GetElementsByTagName("Info"))
                     {
-                        while (enumerator.MoveNext())
+                        // There is no break, so when several Info entries share a name the
+                        // last one in document order wins. An Info element without Name or
+                        // Value attributes throws a NullReferenceException here.
+                        if (nodeName == info.Attributes["Name"].Value)
                         {
-
-                            var info = (XmlNode)enumerator.Current;
-                            // There is no break, so when several Info entries share a name the
-                            // last one in document order wins. An Info element without Name or
-                            // Value attributes throws a NullReferenceException here.
-                            if (nodeName == info.Attributes["Name"].Value)
-                            {
-                                result = info.Attributes["Value"].Value;
-                            }
+                            result = info.Attributes["Value"].Value;
                         }
-                    }
-                    finally
-                    {
-                        (enumerator as IDisposable)?.Dispose();
                     }
                 }
             }
@@ -174,23 +163,14 @@ namespace SoldeRo.Base
                 xmlDoc.Load(filePath);
                 var root = xmlDoc.DocumentElement;
                 XmlNode node = xmlDoc.SelectSingleNode("List");
-                IEnumerator enumerator = xmlDoc.GetElementsByTagName("Info").GetEnumerator();
-                try
+                foreach (XmlNode info in xmlDoc.GetElementsByTagName("Info"))
                 {
-                    while (enumerator.MoveNext())
+                    // Every entry with a matching Name gets the new value. A name that is not
+                    // present adds nothing, yet the file is still rewritten.
+                    if (nodeName == info.Attributes["Name"].Value)
                     {
-                        var info = (XmlNode)enumerator.Current;
-                        // Every entry with a matching Name gets the new value. A name that is not
-                        // present adds nothing, yet the file is still rewritten.
-                        if (nodeName == info.Attributes["Name"].Value)
-                        {
-                            info.Attributes["Value"].Value = nodeValue;
-                        }
+                        info.Attributes["Value"].Value = nodeValue;
                     }
-                }
-                finally
-                {
-                    (enumerator as IDisposable)?.Dispose();
                 }
                 xmlDoc.Save(filePath);
 

@@ -130,11 +130,10 @@ namespace SoldeRo.UserControls
                         break;
                     case View.DataType.HDD已用:
                         {
-                            var element1 = element;
                             // Blank readings show the same placeholder as the other readings.
                             if (string.IsNullOrWhiteSpace(App.shareData.HddCapacity.DataValue) || string.IsNullOrWhiteSpace(App.shareData.HddUsedRate.DataValue))
                             {
-                                element1.Content = "2050";
+                                element.Content = "2050";
                                 break;
                             }
                             var totalNum = Convert.ToDouble(App.shareData.HddCapacity.DataValue);
@@ -142,15 +141,14 @@ namespace SoldeRo.UserControls
                             // Truncate drops the fraction, e.g. capacity 500 at 37.5% used gives
                             // 187.5, shown as "187".
                             var usedNum = Math.Truncate(totalNum * usedPercent);
-                            element1.Content = usedNum.ToString();
+                            element.Content = usedNum.ToString();
                             break;
                         }
                     case View.DataType.HDD可用:
                         {
-                            var element1 = element;
                             if (string.IsNullOrWhiteSpace(App.shareData.HddCapacity.DataValue) || string.IsNullOrWhiteSpace(App.shareData.HddUsedRate.DataValue))
                             {
-                                element1.Content = "2050";
+                                element.Content = "2050";
                                 break;
                             }
                             var totalNum = Convert.ToDouble(App.shareData.HddCapacity.DataValue);
@@ -158,7 +156,7 @@ namespace SoldeRo.UserControls
                             // 37.5% used gives 312.5, shown as "312".
                             var usedPercent = 1.0 - Convert.ToDouble(App.shareData.HddUsedRate.DataValue) / 100.0;
                             var usedNum = Math.Truncate(totalNum * usedPercent);
-                            element1.Content = usedNum.ToString();
+                            element.Content = usedNum.ToString();
                             break;
                         }
                     case View.DataType.LAN上传速度:
